@@ -1,0 +1,19 @@
+using System;
+
+namespace CSPLibNET
+{
+    /// <summary>
+    /// Digest of 64 bytes under the 512-bit OID.
+    /// </summary>
+    internal class Dstu7564Hash512 : Dstu7564Hasher
+    {
+        public static String getoid()
+        {
+            return CSPLibNET.Dstu7564Hasher.DSTU7564_HASH512_OID;
+        }
+
+        public Dstu7564Hash512() : base(512, getoid())
+        {
+        }
+    }
+}

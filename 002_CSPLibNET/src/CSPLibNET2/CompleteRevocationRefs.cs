@@ -1,0 +1,18 @@
+namespace CSPLibNET2 {
+    /// <summary>
+    /// Attribute holding a sequence of CrlOcspRef entries, one per certificate in the path.
+    /// </summary>
+    public class CompleteRevocationRefs : AttributeValues {
+        public Sequence s1 = new Sequence();
+        public CompleteRevocationRefs() {
+            add(s1);
+            s1.of(new CrlOcspRef());
+        }
+        public static string getoid() {
+            return "1.2.840.113549.1.9.16.2.22";
+        }
+        public override object Clone() {
+            return new CompleteRevocationRefs();
+        }
+    }
+}

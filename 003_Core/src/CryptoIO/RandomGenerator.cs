@@ -1,0 +1,70 @@
+using CSPLibNET2;
+using System;
+
+namespace CryptoIO
+{
+    public class RandomGenerator
+    {
+        private static readonly object locker = new object();
+        private static RandomGenerator instance;
+
+        public static RandomGenerator Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    lock (locker)
+                    {
+                        if (instance == null) instance = new RandomGenerator();
+                    }
+                }
+
+                return instance;
+            }
+        }
+
+        Dstu4145Rng rng;
+        System.Random rngSystem;
+
+        public RandomGenerator()
+        {
+            try
+            {
+                rng = new Dstu4145Rng();
+            }
+            catch (CryptoLibException)
+            {
+                rngSystem = new System.Random();
+            }
+        }
+        /// <summary>
+        /// Вырабатывает случайную последовательность
+        /// </summary>
+        /// <param name="length">Длина последовательности</param>
+        /// <returns>Случайную последовательность</returns>
+        public byte[] NextBytes(int length)
+        {
+            try
+            {
+                if (rng != null)
+                {
+                    return rng.nextBytes((uint)length);
+                }
+                else if (rngSystem != null)
+                {
+                    byte[] bytes = new byte[length];
+                    rngSystem.NextBytes(bytes);
+                    return bytes;
+                }
+                else
+                    throw new Exception("Not found random generator");
+            }
+            catch (Exception ex)
+            {
+                ErrorLogger.Log(ex);
+            }
+            return new byte[length];
+        }
+    }
+}
