@@ -1,6 +1,6 @@
 using System;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     public class AESCypher : Choice, Interface.Cypher, Interface.StreamCypher, Interface.SymmetricKeyGenerator
     {
@@ -34,7 +34,7 @@ namespace CSPLibNET
         protected internal bool encryptDirection;
         public override object Clone()
         {
-            return new CSPLibNET.AESCypher(this.mode, this.keybytes * 8);
+            return new CSPLibNET2.AESCypher(this.mode, this.keybytes * 8);
         }
         /// <summary>
         /// Mode 0 has no IV; otherwise the IV comes from whichever choice alternative is selected

@@ -1,6 +1,6 @@
 using System.Text;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// An ASN.1 string accepting any universal tag whose bit is set in tags_allowed.

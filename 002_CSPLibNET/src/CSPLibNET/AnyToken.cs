@@ -1,6 +1,6 @@
 using System.Text;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Holds a body as raw bytes without interpretation.

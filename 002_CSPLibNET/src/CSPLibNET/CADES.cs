@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 
 using CSPLibNET.quicklib2.asn.remote;
-using CSPLibNET.quicklib2.asn.rfc3161;
-using CSPLibNET.quicklib2.asn.rfc3280;
 using Org.BouncyCastle.Utilities;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
 	public class CADES : ObjectToken, Interface.ByteStorage
 	{
@@ -119,7 +117,7 @@ namespace CSPLibNET
 		/// Декодирует CADES из блоба
 		/// </summary>
 		/// <param name="signeddata">блоб с подписанными данными</param>
-		/// <exception cref="CSPLibNET.CryptoLibException"></exception>
+		/// <exception cref="CSPLibNET2.CryptoLibException"></exception>
 		public CADES(byte[] signeddata)
 			: this()
 		{
@@ -135,7 +133,7 @@ namespace CSPLibNET
 		/// <param name="password">пароль на ключ подписывающего сертификата</param>
 		/// <param name="fieldsToWrite">параметры подписи</param>
 		/// <param name="storeContent"></param>
-		/// <exception cref="CSPLibNET.CryptoLibException"></exception>
+		/// <exception cref="CSPLibNET2.CryptoLibException"></exception>
 		public CADES(byte[] data, byte[] cert,
 			byte[] privateKey, byte[] password, UACADESInfo fieldsToWrite, bool storeContent = true)
 			: this()
@@ -148,7 +146,7 @@ namespace CSPLibNET
 		/// </summary>
 		/// <param name="data">байты сообщения</param>
 		/// <param name="remoteContext">Удаленный подписывающий агент</param>
-		/// <exception cref="CSPLibNET.CryptoLibException"></exception>
+		/// <exception cref="CSPLibNET2.CryptoLibException"></exception>
 		public CADES(byte[] data, RemoteContext remoteContext, UACADESInfo fieldsToWrite)
 			: this()
 		{
@@ -163,7 +161,7 @@ namespace CSPLibNET
 		/// <param name="privateKey">ключ подписывающего сертификата (задекодированный из ASN)</param>
 		/// <param name="password">пароль на ключ подписывающего сертификата</param>
 		/// <param name="fieldsToWrite">параметры подписи</param>
-		/// <exception cref="CSPLibNET.CryptoLibException"></exception>
+		/// <exception cref="CSPLibNET2.CryptoLibException"></exception>
 		public CADES(OctetString hash, byte[] cert,
 			byte[] privateKey, byte[] password, UACADESInfo fieldsToWrite)
 			: this()
@@ -174,7 +172,7 @@ namespace CSPLibNET
 		/// Кодирует себя в последовательность байт
 		/// </summary>
 		/// <returns>последовательность байт, полностью описывающую данный объект</returns>
-		/// <exception cref="CSPLibNET.CryptoLibException"></exception>
+		/// <exception cref="CSPLibNET2.CryptoLibException"></exception>
 		public virtual byte[] getBytes()
 		{
 			return getEncoded();
@@ -184,7 +182,7 @@ namespace CSPLibNET
 		/// Заполняет данный объект на основе поля v
 		/// </summary>
 		/// <param name="v">последовательность байт, из которой восстанавливается объект</param>
-		/// <exception cref="CSPLibNET.CryptoLibException">исключение в случае ошибочных данных</exception>
+		/// <exception cref="CSPLibNET2.CryptoLibException">исключение в случае ошибочных данных</exception>
 		public virtual void setBytes(byte[] v)
 		{
 			try
@@ -197,7 +195,7 @@ namespace CSPLibNET
 			}
 			// Well-formed ASN.1 that is not SignedData is rejected as well, so every other method
 			// can rely on a CMSSignedData object.
-			if (!(getObjectOrNull() is quicklib2.asn.rfc3852.CMSSignedData))
+			if (!(getObjectOrNull() is CMSSignedData))
 				throw new CryptoLibException(2006, "Can't Decode CADES: expected CMSSignedData object");
 		}
 
@@ -207,9 +205,9 @@ namespace CSPLibNET
 		/// <returns>количество сигнантов</returns>
 		public virtual int getSignerCount()
 		{
-			if (hasObject() && getObject() is quicklib2.asn.rfc3852.CMSSignedData)
+			if (hasObject() && getObject() is CMSSignedData)
 			{
-				quicklib2.asn.rfc3852.CMSSignedData cSignedData = (quicklib2.asn.rfc3852.CMSSignedData) getObject();
+				CMSSignedData cSignedData = (CMSSignedData) getObject();
 				// Returns 0 rather than throwing when the object is empty, unlike most methods
 				// here.
 				return cSignedData.signerInfos.count() ;
@@ -223,10 +221,10 @@ namespace CSPLibNET
 		/// <returns>массив BASE64-представлений сертификатов</returns>
 		public virtual string[] getCertificates()
 		{
-			if (hasObject() && getObject() is quicklib2.asn.rfc3852.CMSSignedData)
+			if (hasObject() && getObject() is CMSSignedData)
 			{
-				quicklib2.asn.rfc3852.CMSSignedData cadesInfo =
-					(quicklib2.asn.rfc3852.CMSSignedData) getObject();
+				CMSSignedData cadesInfo =
+					(CMSSignedData) getObject();
 				int count = cadesInfo.certificates.count();
 				// An empty certificate set gives null rather than an empty array.
 				if (count == 0)
@@ -255,28 +253,28 @@ namespace CSPLibNET
 		/// </summary>
 		/// <param name="signerIndex">индекс сигнанта (подписавшего)</param>
 		/// <returns>заполненная структура</returns>
-		/// <exception cref="CSPLibNET.CryptoLibException"></exception>
+		/// <exception cref="CSPLibNET2.CryptoLibException"></exception>
 		public virtual UACADESInfo getInfo(int signerIndex)
 		{
 			UACADESInfo info = new UACADESInfo();
-			if (hasObject() && getObject() is quicklib2.asn.rfc3852.CMSSignedData)
+			if (hasObject() && getObject() is CMSSignedData)
 			{
-				quicklib2.asn.rfc3852.CMSSignedData cadesInfo =
-					(quicklib2.asn.rfc3852.CMSSignedData) getObject();
+				CMSSignedData cadesInfo =
+					(CMSSignedData) getObject();
 				// Only the upper bound is checked here, so a negative index reaches
 				// signerInfos.at.
 				if (signerIndex >= cadesInfo.signerInfos.count())
 				{
 					throw new CryptoLibException(2005, "CADES.getInfo wrong signerIndex");
 				}
-				if (cadesInfo.contentInfo.hasObject() && cadesInfo.contentInfo.getObject() is quicklib2.asn.rfc3852.CMSContent)
+				if (cadesInfo.contentInfo.hasObject() && cadesInfo.contentInfo.getObject() is CMSContent)
 				{
-					quicklib2.asn.rfc3852.CMSContent cntnt = ((quicklib2.asn.rfc3852.CMSContent) cadesInfo.contentInfo.getObject());
+					CMSContent cntnt = ((CMSContent) cadesInfo.contentInfo.getObject());
 					info.content = cntnt.getBytes();
 				}
 
-				quicklib2.asn.rfc3852.SignerInfo siginfo =
-					(quicklib2.asn.rfc3852.SignerInfo) cadesInfo.signerInfos.at(signerIndex);
+				SignerInfo siginfo =
+					(SignerInfo) cadesInfo.signerInfos.at(signerIndex);
 				Certificate signedByCertificate = null;
 				for (int i = 0; i < cadesInfo.certificates.count(); i++)
 				{
@@ -286,7 +284,7 @@ namespace CSPLibNET
 							(Certificate) cadesInfo.certificates.at(i);
 						// The signer certificate is the first one in the set that matches sid.
 						// When nothing matches, signerCert stays unset.
-						if (quicklib2.asn.rfc3852.CMSContent.Same(siginfo.sid, cert))
+						if (CMSContent.Same(siginfo.sid, cert))
 						{
 							signedByCertificate = cert;
 							break;
@@ -302,53 +300,53 @@ namespace CSPLibNET
 					info.signerKeyId = Codec.toHexString(siginfo.sid.id.value);
 				}
 
-				quicklib2.asn.rfc3852.SigningTime signTime =
-					(quicklib2.asn.rfc3852.SigningTime) siginfo.signedAttrs.get(quicklib2.asn.rfc3852.SigningTime.getoid());
+				SigningTime signTime =
+					(SigningTime) siginfo.signedAttrs.get(SigningTime.getoid());
 				if (signTime != null)
 					info.signingTime = signTime.time.getTime();
 
-				quicklib2.asn.rfc3852.SignaturePolicyIdentifier policy =
-					(quicklib2.asn.rfc3852.SignaturePolicyIdentifier)
-					siginfo.signedAttrs.get(quicklib2.asn.rfc3852.SignaturePolicyIdentifier.getoid());
+				SignaturePolicyIdentifier policy =
+					(SignaturePolicyIdentifier)
+					siginfo.signedAttrs.get(SignaturePolicyIdentifier.getoid());
 				if (policy != null)
 				{
 					info.sigPolicy = policy.sigPolicyId.value;
-					quicklib2.asn.rfc3852.SPUserNotice policyNotice =
-						(quicklib2.asn.rfc3852.SPUserNotice)
-						policy.sigPolicyQualifiers.get(quicklib2.asn.rfc3852.SPUserNotice.getoid());
+					SPUserNotice policyNotice =
+						(SPUserNotice)
+						policy.sigPolicyQualifiers.get(SPUserNotice.getoid());
 					if (policyNotice != null)
 					{
 						info.spUserNotice = policyNotice.explicitText.value;
 					}
-					quicklib2.asn.rfc3852.SPuri policyUri =
-						(quicklib2.asn.rfc3852.SPuri)
-						policy.sigPolicyQualifiers.get(quicklib2.asn.rfc3852.SPuri.getoid());
+					SPuri policyUri =
+						(SPuri)
+						policy.sigPolicyQualifiers.get(SPuri.getoid());
 					if (policyUri != null)
 					{
 						info.spURI = policyUri.value;
 					}
 				}
 
-				quicklib2.asn.rfc3852.TimeStamp tstm = (quicklib2.asn.rfc3852.TimeStamp)
-					siginfo.signedAttrs.get(quicklib2.asn.rfc3852.TimeStamp.ContentTSOid);
+				TimeStamp tstm = (TimeStamp)
+					siginfo.signedAttrs.get(TimeStamp.ContentTSOid);
 				if (tstm != null)
 				{
 					info.contentTS = tstm.getTSresponse().getEncoded();
 				}
-				quicklib2.asn.rfc3852.SigningCertificateV2 scV2 =
-					(quicklib2.asn.rfc3852.SigningCertificateV2)
-					siginfo.signedAttrs.get(quicklib2.asn.rfc3852.SigningCertificateV2.getoid());
+				SigningCertificateV2 scV2 =
+					(SigningCertificateV2)
+					siginfo.signedAttrs.get(SigningCertificateV2.getoid());
 				if (scV2 != null)
 				{
 					// Only the first ESSCertIDv2 is read, which describes the signing certificate
 					// itself.
-					quicklib2.asn.rfc3852.ESSCertIDv2 sc = scV2.getCertId(0);
+					ESSCertIDv2 sc = scV2.getCertId(0);
 					info.signerCertHash = sc.certHash.value;
 					info.signerSerialNumber = Codec.toHexString(sc.serialNumber.value);
 				}
 
-				tstm = (quicklib2.asn.rfc3852.TimeStamp)
-					siginfo.unsignedAttrs.get(quicklib2.asn.rfc3852.TimeStamp.SignatureTSOid);
+				tstm = (TimeStamp)
+					siginfo.unsignedAttrs.get(TimeStamp.SignatureTSOid);
 				if (tstm != null)
 				{
 					info.signatureTS = tstm.getTSresponse().getEncoded();
@@ -358,9 +356,9 @@ namespace CSPLibNET
 				int refCount = 0;
 				List<byte[]> newcert = new List<byte[]>();
 
-				quicklib2.asn.rfc3852.CertificateValues cvalues =
-					(quicklib2.asn.rfc3852.CertificateValues)
-					siginfo.unsignedAttrs.get(quicklib2.asn.rfc3852.CertificateValues.getoid());
+				CertificateValues cvalues =
+					(CertificateValues)
+					siginfo.unsignedAttrs.get(CertificateValues.getoid());
 				if (cvalues != null)
 				{
 					// Slot 0 is reserved as a null placeholder so that stored certificates start
@@ -387,9 +385,9 @@ namespace CSPLibNET
 				info.certs = newcert.ToArray();
 
 				List<UACADESrefs> newrefs = new List<UACADESrefs>();
-				quicklib2.asn.rfc3852.CompleteCertificateRefs refs =
-					(quicklib2.asn.rfc3852.CompleteCertificateRefs)
-					siginfo.unsignedAttrs.get(quicklib2.asn.rfc3852.CompleteCertificateRefs.getoid());
+				CompleteCertificateRefs refs =
+					(CompleteCertificateRefs)
+					siginfo.unsignedAttrs.get(CompleteCertificateRefs.getoid());
 				// Entry 0 stands for the signer certificate, which has no OtherCertID reference,
 				// so the references from the attribute start at index 1.
 				newrefs.Add(new UACADESrefs());
@@ -397,7 +395,7 @@ namespace CSPLibNET
 				{
 					for (int i = 0; i < refs.s1.count(); i++)
 					{
-						quicklib2.asn.rfc3852.OtherCertID cid = (quicklib2.asn.rfc3852.OtherCertID) refs.s1.at(i);
+						OtherCertID cid = (OtherCertID) refs.s1.at(i);
 						if (refs != null)
 						{
 							UACADESrefs newref = new UACADESrefs();
@@ -421,16 +419,16 @@ namespace CSPLibNET
 				// The array always holds at least entry 0, even without CompleteCertificateRefs.
 				info.chain_refs = newrefs.ToArray();
 
-				quicklib2.asn.rfc3852.RevocationValues revoc =
-					(quicklib2.asn.rfc3852.RevocationValues)
-					siginfo.unsignedAttrs.get(quicklib2.asn.rfc3852.RevocationValues.getoid());
+				RevocationValues revoc =
+					(RevocationValues)
+					siginfo.unsignedAttrs.get(RevocationValues.getoid());
 				List<byte[]> newcrls = new List<byte[]>();
 				List<byte[]> newspvs = new List<byte[]>();
 				if (revoc != null)
 				{
 					for (int i = 0; i < revoc.crlVals.count(); i++)
 					{
-						quicklib2.asn.rfc3280.CertificateList clist = (quicklib2.asn.rfc3280.CertificateList) revoc.crlVals.at(i);
+						CertificateList clist = (CertificateList) revoc.crlVals.at(i);
 						if (clist != null)
 						{
 							try
@@ -445,8 +443,8 @@ namespace CSPLibNET
 					}
 					for (int i = 0; i < revoc.ocspVals.count(); i++)
 					{
-						quicklib2.asn.rfc3852.BasicOCSPResponseCache bOCSP = 
-							(quicklib2.asn.rfc3852.BasicOCSPResponseCache) revoc.ocspVals.at(i);
+						BasicOCSPResponseCache bOCSP = 
+							(BasicOCSPResponseCache) revoc.ocspVals.at(i);
 						if (bOCSP != null)
 						{
 							try
@@ -467,9 +465,9 @@ namespace CSPLibNET
 				info.crls = newcrls.ToArray();
 				info.ocsps = newspvs.ToArray();
 
-				quicklib2.asn.rfc3852.CompleteRevocationRefs revRefs =
-					(quicklib2.asn.rfc3852.CompleteRevocationRefs)
-					siginfo.unsignedAttrs.get(quicklib2.asn.rfc3852.CompleteRevocationRefs.getoid());
+				CompleteRevocationRefs revRefs =
+					(CompleteRevocationRefs)
+					siginfo.unsignedAttrs.get(CompleteRevocationRefs.getoid());
 				if (revRefs != null)
 				{
 					// Revocation reference i belongs to chain entry i, entry 0 being the signer.
@@ -480,14 +478,14 @@ namespace CSPLibNET
 						List<int> newcrlStored = new List<int>();
 						List<byte[]> newospRef = new List<byte[]>();
 						List<int> newospStored = new List<int>();
-						quicklib2.asn.rfc3852.CrlOcspRef crlosp =
-							(quicklib2.asn.rfc3852.CrlOcspRef) revRefs.s1.at(i);
+						CrlOcspRef crlosp =
+							(CrlOcspRef) revRefs.s1.at(i);
 						if (crlosp != null)
 						{
 							for (int j = 0; j < crlosp.crls.count(); j++)
 							{
-								quicklib2.asn.rfc3852.CrlValidatedID crlID =
-									(quicklib2.asn.rfc3852.CrlValidatedID) crlosp.crls.at(j);
+								CrlValidatedID crlID =
+									(CrlValidatedID) crlosp.crls.at(j);
 								if (crlID != null)
 								{
 									try
@@ -503,7 +501,7 @@ namespace CSPLibNET
 									{
 										for (int k = 0; k < revoc.crlVals.count(); k++)
 										{
-											quicklib2.asn.rfc3280.CertificateList chCrl = (quicklib2.asn.rfc3280.CertificateList) revoc.crlVals.at(k);
+											CertificateList chCrl = (CertificateList) revoc.crlVals.at(k);
 											if (chCrl != null)
 											{
 												try
@@ -528,8 +526,8 @@ namespace CSPLibNET
 							}
 							for (int j = 0; j < crlosp.ocspResponses.count(); j++)
 							{
-								quicklib2.asn.rfc3852.OcspResponsesID osID =
-									(quicklib2.asn.rfc3852.OcspResponsesID) crlosp.ocspResponses.at(j);
+								OcspResponsesID osID =
+									(OcspResponsesID) crlosp.ocspResponses.at(j);
 								if (osID != null)
 								{
 									try
@@ -545,16 +543,16 @@ namespace CSPLibNET
 									{
 										for (int k = 0; k < revoc.ocspVals.count(); k++)
 										{
-											quicklib2.asn.rfc3852.BasicOCSPResponseCache osPV =
-												(quicklib2.asn.rfc3852.BasicOCSPResponseCache) revoc.ocspVals.at(k);
+											BasicOCSPResponseCache osPV =
+												(BasicOCSPResponseCache) revoc.ocspVals.at(k);
 											if (osPV != null)
 											{
-												quicklib2.asn.rfc3852.OCSPResponse bosp =
-													new quicklib2.asn.rfc3852.OCSPResponse();
+												OCSPResponse bosp =
+													new OCSPResponse();
 												try
 												{
 													bosp.DecodeByteArray(osPV.getEncodedOCSPResponse());
-													quicklib2.asn.rfc3852.BasicOCSPResponse bchOsp = bosp.getBasicOCSPResponse();
+													BasicOCSPResponse bchOsp = bosp.getBasicOCSPResponse();
 													if (bchOsp != null && osID.isOcspID(bchOsp))
 													{
 														// The stored position is 1-based, so 0 means that no
@@ -595,16 +593,16 @@ namespace CSPLibNET
 		/// Получить информацию о данной подписи
 		/// </summary>
 		/// <returns>заполненная структура</returns>
-		/// <exception cref="CSPLibNET.CryptoLibException"></exception>
+		/// <exception cref="CSPLibNET2.CryptoLibException"></exception>
 		public virtual UACADESInfo[] getInfos()
 		{
 			
 			// Same extraction as getInfo, repeated for every signer. Returns null when there are
 			// no signers.
-			if (hasObject() && getObject() is quicklib2.asn.rfc3852.CMSSignedData)
+			if (hasObject() && getObject() is CMSSignedData)
 			{
-				quicklib2.asn.rfc3852.CMSSignedData cadesInfo =
-						(quicklib2.asn.rfc3852.CMSSignedData)getObject();
+				CMSSignedData cadesInfo =
+						(CMSSignedData)getObject();
 				int count = cadesInfo.signerInfos.count();
 				if (count == 0)
 					return null;
@@ -612,14 +610,14 @@ namespace CSPLibNET
 				for (int ind = 0; ind < count; ind++)
 				{
 					UACADESInfo info =new UACADESInfo();
-					if (cadesInfo.contentInfo.hasObject() && cadesInfo.contentInfo.getObject() is quicklib2.asn.rfc3852.CMSContent)
+					if (cadesInfo.contentInfo.hasObject() && cadesInfo.contentInfo.getObject() is CMSContent)
 					{
-						quicklib2.asn.rfc3852.CMSContent cntnt = ((quicklib2.asn.rfc3852.CMSContent)cadesInfo.contentInfo.getObject());
+						CMSContent cntnt = ((CMSContent)cadesInfo.contentInfo.getObject());
 						info.content = cntnt.getBytes();
 					}
 
-					quicklib2.asn.rfc3852.SignerInfo siginfo =
-						(quicklib2.asn.rfc3852.SignerInfo)cadesInfo.signerInfos.at(ind);
+					SignerInfo siginfo =
+						(SignerInfo)cadesInfo.signerInfos.at(ind);
 					Certificate signedByCertificate = null;
 					for (int i = 0; i < cadesInfo.certificates.count(); i++)
 					{
@@ -627,7 +625,7 @@ namespace CSPLibNET
 						{
 							Certificate cert =
 								(Certificate)cadesInfo.certificates.at(i);
-							if (quicklib2.asn.rfc3852.CMSContent.Same(siginfo.sid, cert))
+							if (CMSContent.Same(siginfo.sid, cert))
 							{
 								signedByCertificate = cert;
 								break;
@@ -641,51 +639,51 @@ namespace CSPLibNET
 						info.signerKeyId = Codec.toHexString(siginfo.sid.id.value);
 					}
 
-					quicklib2.asn.rfc3852.SigningTime signTime =
-						(quicklib2.asn.rfc3852.SigningTime)siginfo.signedAttrs.get(quicklib2.asn.rfc3852.SigningTime.getoid());
+					SigningTime signTime =
+						(SigningTime)siginfo.signedAttrs.get(SigningTime.getoid());
 					if (signTime != null)
 						info.signingTime = signTime.time.getTime();
 
-					quicklib2.asn.rfc3852.SignaturePolicyIdentifier policy =
-						(quicklib2.asn.rfc3852.SignaturePolicyIdentifier)
-						siginfo.signedAttrs.get(quicklib2.asn.rfc3852.SignaturePolicyIdentifier.getoid());
+					SignaturePolicyIdentifier policy =
+						(SignaturePolicyIdentifier)
+						siginfo.signedAttrs.get(SignaturePolicyIdentifier.getoid());
 					if (policy != null)
 					{
 						info.sigPolicy = policy.sigPolicyId.value;
-						quicklib2.asn.rfc3852.SPUserNotice policyNotice =
-							(quicklib2.asn.rfc3852.SPUserNotice)
-							policy.sigPolicyQualifiers.get(quicklib2.asn.rfc3852.SPUserNotice.getoid());
+						SPUserNotice policyNotice =
+							(SPUserNotice)
+							policy.sigPolicyQualifiers.get(SPUserNotice.getoid());
 						if (policyNotice != null)
 						{
 							info.spUserNotice = policyNotice.explicitText.value;
 						}
-						quicklib2.asn.rfc3852.SPuri policyUri =
-							(quicklib2.asn.rfc3852.SPuri)
-							policy.sigPolicyQualifiers.get(quicklib2.asn.rfc3852.SPuri.getoid());
+						SPuri policyUri =
+							(SPuri)
+							policy.sigPolicyQualifiers.get(SPuri.getoid());
 						if (policyUri != null)
 						{
 							info.spURI = policyUri.value;
 						}
 					}
 
-					quicklib2.asn.rfc3852.TimeStamp tstm = (quicklib2.asn.rfc3852.TimeStamp)
-						siginfo.signedAttrs.get(quicklib2.asn.rfc3852.TimeStamp.ContentTSOid);
+					TimeStamp tstm = (TimeStamp)
+						siginfo.signedAttrs.get(TimeStamp.ContentTSOid);
 					if (tstm != null)
 					{
 						info.contentTS = tstm.getTSresponse().getEncoded();
 					}
-					quicklib2.asn.rfc3852.SigningCertificateV2 scV2 =
-						(quicklib2.asn.rfc3852.SigningCertificateV2)
-						siginfo.signedAttrs.get(quicklib2.asn.rfc3852.SigningCertificateV2.getoid());
+					SigningCertificateV2 scV2 =
+						(SigningCertificateV2)
+						siginfo.signedAttrs.get(SigningCertificateV2.getoid());
 					if (scV2 != null)
 					{
-						quicklib2.asn.rfc3852.ESSCertIDv2 sc = scV2.getCertId(0);
+						ESSCertIDv2 sc = scV2.getCertId(0);
 						info.signerCertHash = sc.certHash.value;
 						info.signerSerialNumber = Codec.toHexString(sc.serialNumber.value);
 					}
 
-					tstm = (quicklib2.asn.rfc3852.TimeStamp)
-						siginfo.unsignedAttrs.get(quicklib2.asn.rfc3852.TimeStamp.SignatureTSOid);
+					tstm = (TimeStamp)
+						siginfo.unsignedAttrs.get(TimeStamp.SignatureTSOid);
 					if (tstm != null)
 					{
 						info.signatureTS = tstm.getTSresponse().getEncoded();
@@ -695,9 +693,9 @@ namespace CSPLibNET
 					int refCount = 0;
 					List<byte[]> newcert = new List<byte[]>();
 
-					quicklib2.asn.rfc3852.CertificateValues cvalues =
-						(quicklib2.asn.rfc3852.CertificateValues)
-						siginfo.unsignedAttrs.get(quicklib2.asn.rfc3852.CertificateValues.getoid());
+					CertificateValues cvalues =
+						(CertificateValues)
+						siginfo.unsignedAttrs.get(CertificateValues.getoid());
 					if (cvalues != null)
 					{
 						newcert.Add(null);
@@ -721,15 +719,15 @@ namespace CSPLibNET
 					info.certs = newcert.ToArray();
 
 					List<UACADESrefs> newrefs = new List<UACADESrefs>();
-					quicklib2.asn.rfc3852.CompleteCertificateRefs refs =
-						(quicklib2.asn.rfc3852.CompleteCertificateRefs)
-						siginfo.unsignedAttrs.get(quicklib2.asn.rfc3852.CompleteCertificateRefs.getoid());
+					CompleteCertificateRefs refs =
+						(CompleteCertificateRefs)
+						siginfo.unsignedAttrs.get(CompleteCertificateRefs.getoid());
 					newrefs.Add(new UACADESrefs());
 					if (refs != null)
 					{
 						for (int i = 0; i < refs.s1.count(); i++)
 						{
-							quicklib2.asn.rfc3852.OtherCertID cid = (quicklib2.asn.rfc3852.OtherCertID)refs.s1.at(i);
+							OtherCertID cid = (OtherCertID)refs.s1.at(i);
 							if (refs != null)
 							{
 								UACADESrefs newref = new UACADESrefs();
@@ -749,16 +747,16 @@ namespace CSPLibNET
 					}
 					info.chain_refs = newrefs.ToArray();
 
-					quicklib2.asn.rfc3852.RevocationValues revoc =
-						(quicklib2.asn.rfc3852.RevocationValues)
-						siginfo.unsignedAttrs.get(quicklib2.asn.rfc3852.RevocationValues.getoid());
+					RevocationValues revoc =
+						(RevocationValues)
+						siginfo.unsignedAttrs.get(RevocationValues.getoid());
 					List<byte[]> newcrls = new List<byte[]>();
 					List<byte[]> newspvs = new List<byte[]>();
 					if (revoc != null)
 					{
 						for (int i = 0; i < revoc.crlVals.count(); i++)
 						{
-							quicklib2.asn.rfc3280.CertificateList clist = (quicklib2.asn.rfc3280.CertificateList)revoc.crlVals.at(i);
+							CertificateList clist = (CertificateList)revoc.crlVals.at(i);
 							if (clist != null)
 							{
 								try
@@ -773,8 +771,8 @@ namespace CSPLibNET
 						}
 						for (int i = 0; i < revoc.ocspVals.count(); i++)
 						{
-							quicklib2.asn.rfc3852.BasicOCSPResponseCache bOCSP =
-								(quicklib2.asn.rfc3852.BasicOCSPResponseCache)revoc.ocspVals.at(i);
+							BasicOCSPResponseCache bOCSP =
+								(BasicOCSPResponseCache)revoc.ocspVals.at(i);
 							if (bOCSP != null)
 							{
 								try
@@ -795,9 +793,9 @@ namespace CSPLibNET
 					info.crls = newcrls.ToArray();
 					info.ocsps = newspvs.ToArray();
 
-					quicklib2.asn.rfc3852.CompleteRevocationRefs revRefs =
-						(quicklib2.asn.rfc3852.CompleteRevocationRefs)
-						siginfo.unsignedAttrs.get(quicklib2.asn.rfc3852.CompleteRevocationRefs.getoid());
+					CompleteRevocationRefs revRefs =
+						(CompleteRevocationRefs)
+						siginfo.unsignedAttrs.get(CompleteRevocationRefs.getoid());
 					if (revRefs != null)
 					{
 						for (int i = 0; i < revRefs.s1.count() && i < info.chain_refs.Length; i++)
@@ -806,14 +804,14 @@ namespace CSPLibNET
 							List<int> newcrlStored = new List<int>();
 							List<byte[]> newospRef = new List<byte[]>();
 							List<int> newospStored = new List<int>();
-							quicklib2.asn.rfc3852.CrlOcspRef crlosp =
-								(quicklib2.asn.rfc3852.CrlOcspRef)revRefs.s1.at(i);
+							CrlOcspRef crlosp =
+								(CrlOcspRef)revRefs.s1.at(i);
 							if (crlosp != null)
 							{
 								for (int j = 0; j < crlosp.crls.count(); j++)
 								{
-									quicklib2.asn.rfc3852.CrlValidatedID crlID =
-										(quicklib2.asn.rfc3852.CrlValidatedID)crlosp.crls.at(j);
+									CrlValidatedID crlID =
+										(CrlValidatedID)crlosp.crls.at(j);
 									if (crlID != null)
 									{
 										try
@@ -829,7 +827,7 @@ namespace CSPLibNET
 										{
 											for (int k = 0; k < revoc.crlVals.count(); k++)
 											{
-												quicklib2.asn.rfc3280.CertificateList chCrl = (quicklib2.asn.rfc3280.CertificateList)revoc.crlVals.at(k);
+												CertificateList chCrl = (CertificateList)revoc.crlVals.at(k);
 												if (chCrl != null)
 												{
 													try
@@ -852,8 +850,8 @@ namespace CSPLibNET
 								}
 								for (int j = 0; j < crlosp.ocspResponses.count(); j++)
 								{
-									quicklib2.asn.rfc3852.OcspResponsesID osID =
-										(quicklib2.asn.rfc3852.OcspResponsesID)crlosp.ocspResponses.at(j);
+									OcspResponsesID osID =
+										(OcspResponsesID)crlosp.ocspResponses.at(j);
 									if (osID != null)
 									{
 										try
@@ -869,16 +867,16 @@ namespace CSPLibNET
 										{
 											for (int k = 0; k < revoc.ocspVals.count(); k++)
 											{
-												quicklib2.asn.rfc3852.BasicOCSPResponseCache osPV =
-													(quicklib2.asn.rfc3852.BasicOCSPResponseCache)revoc.ocspVals.at(k);
+												BasicOCSPResponseCache osPV =
+													(BasicOCSPResponseCache)revoc.ocspVals.at(k);
 												if (osPV != null)
 												{
-													quicklib2.asn.rfc3852.OCSPResponse bosp =
-														new quicklib2.asn.rfc3852.OCSPResponse();
+													OCSPResponse bosp =
+														new OCSPResponse();
 													try
 													{
 														bosp.DecodeByteArray(osPV.getEncodedOCSPResponse());
-														quicklib2.asn.rfc3852.BasicOCSPResponse bchOsp = bosp.getBasicOCSPResponse();
+														BasicOCSPResponse bchOsp = bosp.getBasicOCSPResponse();
 														if (bchOsp != null && osID.isOcspID(bchOsp))
 														{
 															found = k + 1;
@@ -922,7 +920,7 @@ namespace CSPLibNET
 		/// <param name="password">пароль на ключ подписывающего сертификата</param>
 		/// <param name="fieldsToWrite">атрибуты подписи</param>
 		/// <param name="storeContent">Хранить ли в подписи сообщение</param>
-		/// <exception cref="CSPLibNET.CryptoLibException">
+		/// <exception cref="CSPLibNET2.CryptoLibException">
 		/// исключительная ситуация в случае недействительного сертификата
 		/// или внутренней ошибки криптопровайдера
 		/// </exception>
@@ -931,13 +929,13 @@ namespace CSPLibNET
 		{
 			try
 			{
-				quicklib2.asn.rfc5280.PrivateKeyInfo pTM = new quicklib2.asn.rfc5280.PrivateKeyInfo();
+				PrivateKeyInfo pTM = new PrivateKeyInfo();
 				pTM.DecodeByteArray(CSP.LoadKeystorage(privateKey, password));
-				quicklib2.asn.rfc5280.Certificate certificate =
-					new quicklib2.asn.rfc5280.Certificate();
+				Certificate certificate =
+					new Certificate();
 				certificate.DecodeByteArray(cert);
-				setObject(new quicklib2.asn.rfc3852.CMSSignedData(
-					new quicklib2.asn.rfc3852.CMSContent(data),
+				setObject(new CMSSignedData(
+					new CMSContent(data),
 					pTM, certificate, storeContent,
 					signedAttributes(fieldsToWrite), null, cert));
 			}
@@ -955,7 +953,7 @@ namespace CSPLibNET
 		/// <param name="privateKey">ключ подписывающего сертификата (задекодированный из ASN)</param>
 		/// <param name="password">пароль на ключ подписывающего сертификата</param>
 		/// <param name="fieldsToWrite">атрибуты подписи</param>
-		/// <exception cref="CSPLibNET.CryptoLibException">
+		/// <exception cref="CSPLibNET2.CryptoLibException">
 		/// исключительная ситуация в случае недействительного сертификата
 		/// или внутренней ошибки криптопровайдера
 		/// </exception>
@@ -964,13 +962,13 @@ namespace CSPLibNET
 		{
 			try
 			{
-				quicklib2.asn.rfc5280.PrivateKeyInfo pTM = new quicklib2.asn.rfc5280.PrivateKeyInfo();
+				PrivateKeyInfo pTM = new PrivateKeyInfo();
 				pTM.DecodeByteArray(CSP.LoadKeystorage(privateKey, password));
-				quicklib2.asn.rfc5280.Certificate certificate =
-					new quicklib2.asn.rfc5280.Certificate();
+				Certificate certificate =
+					new Certificate();
 				certificate.DecodeByteArray(cert);
-				setObject(new quicklib2.asn.rfc3852.CMSSignedData(
-					new quicklib2.asn.rfc3852.CMSContent(),
+				setObject(new CMSSignedData(
+					new CMSContent(),
 					pTM, certificate, false,
 					signedAttributes(fieldsToWrite), hashValue, cert));
 			}
@@ -991,7 +989,7 @@ namespace CSPLibNET
 		/// <param name="password">пароль на ключ подписывающего сертификата</param>
 		/// <param name="fieldsToWrite">параметры подписи</param>
 		/// <param name="data">данные для подписи</param>
-		/// <exception cref="CSPLibNET.CryptoLibException">
+		/// <exception cref="CSPLibNET2.CryptoLibException">
 		/// исключительная ситуация в случае недействительного сертификата
 		/// или внутренней ошибки криптопровайдера
 		/// </exception>
@@ -1000,23 +998,23 @@ namespace CSPLibNET
 		{
 			try
 			{
-				quicklib2.asn.rfc5280.PrivateKeyInfo pTM = new quicklib2.asn.rfc5280.PrivateKeyInfo();
+				PrivateKeyInfo pTM = new PrivateKeyInfo();
 				pTM.DecodeByteArray(CSP.LoadKeystorage(privateKey, password));
-				quicklib2.asn.rfc5280.Certificate certificate =
-					new quicklib2.asn.rfc5280.Certificate();
+				Certificate certificate =
+					new Certificate();
 				certificate.DecodeByteArray(cert);
-				if (hasObject() && getObject() is quicklib2.asn.rfc3852.CMSSignedData)
+				if (hasObject() && getObject() is CMSSignedData)
 				{
-					quicklib2.asn.rfc3852.CMSSignedData cadesInfo =
-						(quicklib2.asn.rfc3852.CMSSignedData) getObject();
+					CMSSignedData cadesInfo =
+						(CMSSignedData) getObject();
 					bool storeContent = false;
 					if (cadesInfo.contentInfo.hasObject() &&
-						cadesInfo.contentInfo.getObject() is quicklib2.asn.rfc3852.CMSContent)
+						cadesInfo.contentInfo.getObject() is CMSContent)
 					{
 						// Content counts as stored only when it is non-empty. Content that is
 						// absent or empty is replaced with data, so the new signer can be computed
 						// over the detached message.
-						storeContent = ((quicklib2.asn.rfc3852.CMSContent) cadesInfo.contentInfo.getObject()).getBytes().Length != 0;
+						storeContent = ((CMSContent) cadesInfo.contentInfo.getObject()).getBytes().Length != 0;
 					}
 					// Supplying data while content is already embedded is rejected, since it is
 					// not clear which content should be signed.
@@ -1026,14 +1024,14 @@ namespace CSPLibNET
 					}
 					if (!storeContent)
 					{
-						cadesInfo.contentInfo.setObject(new quicklib2.asn.rfc3852.CMSContent(data));
+						cadesInfo.contentInfo.setObject(new CMSContent(data));
 					}
 					cadesInfo.includeCert = true;
 					cadesInfo.storeContent = storeContent;
 
 					// For ECDSA certificates the signer is identified by issuer and serial number
 					// instead of the default identifier.
-					if (certificate.GetPublicKeyAlgorithm().getObject() is CSPLibNET.quicklib2.asn.ec.EcdsaSigner)
+					if (certificate.GetPublicKeyAlgorithm().getObject() is EcdsaSigner)
 					{
 						cadesInfo.signerIdent = Interface.IdentificationMode.imBySerialNumber;
 					}
@@ -1054,7 +1052,7 @@ namespace CSPLibNET
 		/// </summary>
 		/// <param name="data">Сообщение для подписывания</param>
 		/// <param name="remoteContext">Удаленный подписывающий агент</param>
-		/// <exception cref="CSPLibNET.CryptoLibException">
+		/// <exception cref="CSPLibNET2.CryptoLibException">
 		/// исключительная ситуация в случае недействительного сертификата
 		/// или внутренней ошибки криптопровайдера
 		/// </exception>
@@ -1062,7 +1060,7 @@ namespace CSPLibNET
 		{
 			try
 			{
-				quicklib2.asn.rfc5280.Certificate certificate = remoteContext.GetCertificate();
+				Certificate certificate = remoteContext.GetCertificate();
 				SignatureRequest sigReq = remoteContext.getKey().createSignatureRequest();
 				// The request is made active before CMSSignedData is built, so that the signing
 				// performed there is tied to this request id.
@@ -1070,8 +1068,8 @@ namespace CSPLibNET
 				sigReq.token = this;
 				// The object is freshly created and has a single signer, so the index is 0.
 				sigReq.signerIndex = 0;
-				setObject(new quicklib2.asn.rfc3852.CMSSignedData(
-					new quicklib2.asn.rfc3852.CMSContent(data),
+				setObject(new CMSSignedData(
+					new CMSContent(data),
 					remoteContext.getKey(), certificate, true,
 					signedAttributes(fieldsToWrite), null, remoteContext.GetEncodedCertificate()));
 				return sigReq.id.getValue();
@@ -1090,7 +1088,7 @@ namespace CSPLibNET
 		/// </summary>
 		/// <param name="remoteContext">Удаленный подписывающий агент</param>
 		/// <param name="fieldsToWrite">параметры подписи</param>
-		/// <exception cref="CSPLibNET.CryptoLibException">
+		/// <exception cref="CSPLibNET2.CryptoLibException">
 		/// исключительная ситуация в случае недействительного сертификата
 		/// или внутренней ошибки криптопровайдера
 		/// </exception>
@@ -1098,20 +1096,20 @@ namespace CSPLibNET
 		{
 			try
 			{
-				quicklib2.asn.rfc5280.Certificate certificate = remoteContext.GetCertificate();
-				if (hasObject() && getObject() is quicklib2.asn.rfc3852.CMSSignedData)
+				Certificate certificate = remoteContext.GetCertificate();
+				if (hasObject() && getObject() is CMSSignedData)
 				{
 					SignatureRequest sigReq = remoteContext.getKey().createSignatureRequest();
 					remoteContext.getKey().setActiveRequestId(sigReq.id.getValue());
 					sigReq.token = this;
 
-					quicklib2.asn.rfc3852.CMSSignedData cadesInfo =
-						(quicklib2.asn.rfc3852.CMSSignedData)getObject();
+					CMSSignedData cadesInfo =
+						(CMSSignedData)getObject();
 					cadesInfo.includeCert = true;
 					// Content is always marked as stored for remote added signatures, whatever the
 					// existing object holds.
 					cadesInfo.storeContent = true;
-					if (certificate.GetPublicKeyAlgorithm().getObject() is CSPLibNET.quicklib2.asn.ec.EcdsaSigner)
+					if (certificate.GetPublicKeyAlgorithm().getObject() is EcdsaSigner)
 					{
 						cadesInfo.signerIdent = Interface.IdentificationMode.imBySerialNumber;
 					}
@@ -1138,15 +1136,15 @@ namespace CSPLibNET
 		/// </summary>
 		/// <param name="signerIndex">индекс удаляемой подписи</param>
 		/// <param name="removeOptions">оставшиеся параметры</param>
-		/// <exception cref="CSPLibNET.CryptoLibException">
+		/// <exception cref="CSPLibNET2.CryptoLibException">
 		/// исключительная ситуация в случае недействительного индекса.
 		/// </exception>
 		public virtual void removeSignature(int signerIndex, int removeOptions)
 		{
-			if (hasObject() && getObject() is quicklib2.asn.rfc3852.CMSSignedData)
+			if (hasObject() && getObject() is CMSSignedData)
 			{
-				quicklib2.asn.rfc3852.CMSSignedData cadesInfo =
-					(quicklib2.asn.rfc3852.CMSSignedData) getObject();
+				CMSSignedData cadesInfo =
+					(CMSSignedData) getObject();
 				if (signerIndex >= cadesInfo.signerInfos.count())
 				{
 					throw new CryptoLibException(2005, "CADES.RemoveSignature wrong signerIndex");
@@ -1156,8 +1154,8 @@ namespace CSPLibNET
 				// found.
 				if ((removeOptions & 1) != 0)
 				{
-					quicklib2.asn.rfc3852.SignerInfo siginfo =
-						(quicklib2.asn.rfc3852.SignerInfo)cadesInfo.signerInfos.at(signerIndex);
+					SignerInfo siginfo =
+						(SignerInfo)cadesInfo.signerInfos.at(signerIndex);
 					Certificate signedByCertificate = null;
 					int del;
 					for (del = 0; del < cadesInfo.certificates.count(); del++)
@@ -1166,7 +1164,7 @@ namespace CSPLibNET
 						{
 							Certificate cert =
 								(Certificate)cadesInfo.certificates.at(del);
-							if (quicklib2.asn.rfc3852.CMSContent.Same(siginfo.sid, cert))
+							if (CMSContent.Same(siginfo.sid, cert))
 							{
 								signedByCertificate = cert;
 								break;
@@ -1192,13 +1190,13 @@ namespace CSPLibNET
 		/// <param name="signerIndex">номер подписи</param>
 		/// <param name="cert">сертификат, использованный при формировании штампа</param>
 		/// <returns>блоб с запросом</returns>
-		/// <exception cref="CSPLibNET.CryptoLibException">исключение в случае ошибки кодирования</exception>
+		/// <exception cref="CSPLibNET2.CryptoLibException">исключение в случае ошибки кодирования</exception>
 		public virtual byte[] createSignatureTSRequest(int signerIndex, byte[] cert)
 		{
-			if (hasObject() && getObject() is quicklib2.asn.rfc3852.CMSSignedData)
+			if (hasObject() && getObject() is CMSSignedData)
 			{
-				quicklib2.asn.rfc3852.CMSSignedData cadesInfo =
-					(quicklib2.asn.rfc3852.CMSSignedData)getObject();
+				CMSSignedData cadesInfo =
+					(CMSSignedData)getObject();
 				if (signerIndex >= cadesInfo.signerInfos.count())
 				{
 					throw new CryptoLibException(2005, "CADES.getInfo wrong signerIndex");
@@ -1207,7 +1205,7 @@ namespace CSPLibNET
 				// The time stamp request is built from the raw signature value of the chosen
 				// signer.
 				return CSP.CreateDataTSRequest(
-					((quicklib2.asn.rfc3852.SignerInfo)cadesInfo.signerInfos.at(signerIndex)).signature.value,
+					((SignerInfo)cadesInfo.signerInfos.at(signerIndex)).signature.value,
 					cert);
 			}
 			else
@@ -1220,22 +1218,22 @@ namespace CSPLibNET
 		/// <param name="storeObjects">необходимо ли сохранить информацию о сертификатах,
 		/// или можно только путь к ней</param>
 		/// <param name="signerIndex">индекс подписавшего</param>
-		/// <exception cref="CSPLibNET.CryptoLibException">
+		/// <exception cref="CSPLibNET2.CryptoLibException">
 		/// исключительная ситуация в случае недействительного сертификата
 		/// или внутренней ошибки криптопровайдера
 		/// </exception>
 		public virtual void setCompleteInfo(UACADESCompleteCertInfo[] certInfos, bool storeObjects, int signerIndex)
 		{
-			if (hasObject() && getObject() is quicklib2.asn.rfc3852.CMSSignedData)
+			if (hasObject() && getObject() is CMSSignedData)
 			{
-				quicklib2.asn.rfc3852.CMSSignedData cadesInfo =
-					(quicklib2.asn.rfc3852.CMSSignedData) getObject();
+				CMSSignedData cadesInfo =
+					(CMSSignedData) getObject();
 				if (signerIndex >= cadesInfo.signerInfos.count())
 				{
 					throw new CryptoLibException(2005, "CADES.SetCompleteInfo wrong signerIndex");
 				}
-				quicklib2.asn.rfc3852.SignerInfo siginfo =
-					(quicklib2.asn.rfc3852.SignerInfo) cadesInfo.signerInfos.at(signerIndex);
+				SignerInfo siginfo =
+					(SignerInfo) cadesInfo.signerInfos.at(signerIndex);
 				ObjectTokenList chainContent = new ObjectTokenList();
 				ObjectTokenList crlContent = new ObjectTokenList();
 				ObjectTokenList ospContent = new ObjectTokenList();
@@ -1260,7 +1258,7 @@ namespace CSPLibNET
 						{
 							throw new CryptoLibException("CADES.SetCompleteInfo Certificate #" + chCtr);
 						}
-						quicklib2.asn.rfc3852.OtherCertID cRef = new quicklib2.asn.rfc3852.OtherCertID();
+						OtherCertID cRef = new OtherCertID();
 						try
 						{
 							cRef.setCertID(cert);
@@ -1278,7 +1276,7 @@ namespace CSPLibNET
 				// reference i keeps its position in line with certInfos[i].
 				for (int refSs = 0; refSs < chCount; refSs++)
 				{
-					quicklib2.asn.rfc3852.CrlOcspRef crlOspRef = new quicklib2.asn.rfc3852.CrlOcspRef();
+					CrlOcspRef crlOspRef = new CrlOcspRef();
 					if (certInfos[refSs].crls != null)
 					{
 						for (int i = 0; i < certInfos[refSs].crls.Length; i++)
@@ -1286,7 +1284,7 @@ namespace CSPLibNET
 							byte[] crl = certInfos[refSs].crls[i];
 							if (crl != null)
 							{
-								quicklib2.asn.rfc3280.CertificateList cerList = new quicklib2.asn.rfc3280.CertificateList();
+								CertificateList cerList = new CertificateList();
 								try
 								{
 									cerList.DecodeByteArray(crl);
@@ -1295,8 +1293,8 @@ namespace CSPLibNET
 								{
 									throw new CryptoLibException("CADES.SetCompleteInfo CertificateList #" + i);
 								}
-								quicklib2.asn.rfc3852.CrlValidatedID crlId =
-									new quicklib2.asn.rfc3852.CrlValidatedID();
+								CrlValidatedID crlId =
+									new CrlValidatedID();
 								try
 								{
 									crlId.setCrlID(cerList);
@@ -1318,7 +1316,7 @@ namespace CSPLibNET
 							byte[] ocsp = certInfos[refSs].ocsps[i];
 							if (ocsp != null)
 							{
-								quicklib2.asn.rfc3852.OCSPResponse oRxd = new quicklib2.asn.rfc3852.OCSPResponse();
+								OCSPResponse oRxd = new OCSPResponse();
 								try
 								{
 									oRxd.DecodeByteArray(ocsp);
@@ -1327,12 +1325,12 @@ namespace CSPLibNET
 								{
 									throw new CryptoLibException("CADES.SetCompleteInfo OCSPResponse #" + i);
 								}
-								quicklib2.asn.rfc3852.BasicOCSPResponse basicXD =
+								BasicOCSPResponse basicXD =
 									oRxd.getBasicOCSPResponse();
 								if (basicXD != null)
 								{
-									quicklib2.asn.rfc3852.OcspResponsesID bosp =
-										new quicklib2.asn.rfc3852.OcspResponsesID();
+									OcspResponsesID bosp =
+										new OcspResponsesID();
 									try
 									{
 										bosp.setOcspID(basicXD);
@@ -1366,15 +1364,15 @@ namespace CSPLibNET
 				{
 					// put creates the attribute or returns the existing one. moveto transfers the
 					// collected items into it.
-					quicklib2.asn.rfc3852.CompleteCertificateRefs refs = (quicklib2.asn.rfc3852.CompleteCertificateRefs)
-						siginfo.unsignedAttrs.put(quicklib2.asn.rfc3852.CompleteCertificateRefs.getoid());
+					CompleteCertificateRefs refs = (CompleteCertificateRefs)
+						siginfo.unsignedAttrs.put(CompleteCertificateRefs.getoid());
 					if (refs != null)
 						chainRefs.moveto(refs.s1);
 				}
 				if (revocRefs.count() > 0)
 				{
-					CSPLibNET.quicklib2.asn.rfc3852.CompleteRevocationRefs refs = (quicklib2.asn.rfc3852.CompleteRevocationRefs)
-						siginfo.unsignedAttrs.put(quicklib2.asn.rfc3852.CompleteRevocationRefs.getoid());
+					CompleteRevocationRefs refs = (CompleteRevocationRefs)
+						siginfo.unsignedAttrs.put(CompleteRevocationRefs.getoid());
 					if (refs != null)
 						revocRefs.moveto(refs.s1);
 				}
@@ -1382,15 +1380,15 @@ namespace CSPLibNET
 				{
 					if (chainContent.count() > 0)
 					{
-						quicklib2.asn.rfc3852.CertificateValues vals = (quicklib2.asn.rfc3852.CertificateValues)
-							siginfo.unsignedAttrs.put(quicklib2.asn.rfc3852.CertificateValues.getoid());
+						CertificateValues vals = (CertificateValues)
+							siginfo.unsignedAttrs.put(CertificateValues.getoid());
 						if (vals != null)
 							chainContent.moveto(vals.s1);
 					}
 					if (crlContent.count() > 0 || ospContent.count() > 0)
 					{
-						quicklib2.asn.rfc3852.RevocationValues vals = (quicklib2.asn.rfc3852.RevocationValues)
-							siginfo.unsignedAttrs.put(quicklib2.asn.rfc3852.RevocationValues.getoid());
+						RevocationValues vals = (RevocationValues)
+							siginfo.unsignedAttrs.put(RevocationValues.getoid());
 						if (vals != null)
 						{
 							if (crlContent.count() > 0)
@@ -1417,7 +1415,7 @@ namespace CSPLibNET
 			try
 			{
 				UACADESReference rv = new UACADESReference();
-				quicklib2.asn.rfc3852.OtherCertID cref = new quicklib2.asn.rfc3852.OtherCertID();
+				OtherCertID cref = new OtherCertID();
 				cref.DecodeByteArray(cades_certref);
 				rv.hash = Codec.toHexString(cref.certHash.getValue());
 				// The serial number and issuer are read only when issuerSerial is present.
@@ -1425,7 +1423,7 @@ namespace CSPLibNET
 				if (cref.issuerSerial.present())
 				{
 					rv.serialNumber = Codec.toHexString(cref.serialNumber.value);
-					quicklib2.asn.rfc3280.RDNSequence issuer = cref.issuer;
+					RDNSequence issuer = cref.issuer;
 					if (issuer != null)
 					{
 						rv.issuerName = Certificate.ExportSubjectInfo(issuer, null);
@@ -1451,7 +1449,7 @@ namespace CSPLibNET
 			try
 			{
 				UACADESReference rv = new UACADESReference();
-				quicklib2.asn.rfc3852.CrlValidatedID cref = new quicklib2.asn.rfc3852.CrlValidatedID();
+				CrlValidatedID cref = new CrlValidatedID();
 				cref.DecodeByteArray(cades_crlref);
 				rv.hash = Codec.toHexString(cref.crlHash.getValue());
 				if (cref.crlIdentifier.present())
@@ -1480,7 +1478,7 @@ namespace CSPLibNET
 			try
 			{
 				UACADESReference rv = new UACADESReference();
-				quicklib2.asn.rfc3852.OcspResponsesID cref = new quicklib2.asn.rfc3852.OcspResponsesID();
+				OcspResponsesID cref = new OcspResponsesID();
 				cref.DecodeByteArray(cades_ocspref);
 				if (cref.ocspRepHash.present())
 				{
@@ -1516,20 +1514,20 @@ namespace CSPLibNET
 		/// </summary>
 		/// <param name="signerIndex">индекс подписи, для которой подтверждается время</param>
 		/// <param name="signts"></param>
-		/// <exception cref="CSPLibNET.CryptoLibException">исключение в случае ошибки декодирования</exception>
+		/// <exception cref="CSPLibNET2.CryptoLibException">исключение в случае ошибки декодирования</exception>
 		public virtual void addSignatureTS(int signerIndex, byte[] signts)
 		{
-			if (hasObject() && getObject() is quicklib2.asn.rfc3852.CMSSignedData)
+			if (hasObject() && getObject() is CMSSignedData)
 			{
-				quicklib2.asn.rfc3852.CMSSignedData cadesInfo =
-					(quicklib2.asn.rfc3852.CMSSignedData) getObject();
+				CMSSignedData cadesInfo =
+					(CMSSignedData) getObject();
 				if (signerIndex >= cadesInfo.signerInfos.count())
 				{
 					throw new CryptoLibException(2005, "CADES.getInfo wrong signerIndex");
 				}
-				quicklib2.asn.rfc3852.SignerInfo siginfo =
-					(quicklib2.asn.rfc3852.SignerInfo) cadesInfo.signerInfos.at(signerIndex);
-				quicklib2.asn.rfc3161.TimeStampResp tsr = new quicklib2.asn.rfc3161.TimeStampResp();
+				SignerInfo siginfo =
+					(SignerInfo) cadesInfo.signerInfos.at(signerIndex);
+				TimeStampResp tsr = new TimeStampResp();
 
 				try
 				{
@@ -1543,9 +1541,9 @@ namespace CSPLibNET
 				// The TS response is decoded first only to reject bad input. Only its
 				// TimeStampToken is stored as the unsigned attribute, and an existing one is not
 				// replaced.
-				siginfo.unsignedAttrs.add(new ObjectToken(quicklib2.asn.rfc3852.TimeStamp.SignatureTSOid,
-				                                                 new quicklib2.asn.rfc3852.TimeStamp(
-				                                                    quicklib2.asn.rfc3852.TimeStamp.SignatureTSOid,
+				siginfo.unsignedAttrs.add(new ObjectToken(TimeStamp.SignatureTSOid,
+				                                                 new TimeStamp(
+				                                                    TimeStamp.SignatureTSOid,
 				                                                    getTimeStampToken(signts))));
 			}
 			else
@@ -1555,15 +1553,15 @@ namespace CSPLibNET
 		/// <summary>
 		/// Удалить содержимое из CADES
 		/// </summary>
-		/// <exception cref="CSPLibNET.CryptoLibException">
+		/// <exception cref="CSPLibNET2.CryptoLibException">
 		/// исключительная ситуация в случае ошибки кодирования, или если данные не заполнены
 		/// </exception>
 		public virtual void removeContent()
 		{
-			if (hasObject() && getObject() is quicklib2.asn.rfc3852.CMSSignedData)
+			if (hasObject() && getObject() is CMSSignedData)
 			{
-				quicklib2.asn.rfc3852.CMSSignedData cadesInfo =
-					(quicklib2.asn.rfc3852.CMSSignedData) getObject();
+				CMSSignedData cadesInfo =
+					(CMSSignedData) getObject();
 				// After this the signature is detached, and verification then needs extdata or
 				// hashes.
 				cadesInfo.contentInfo.FreeObject();
@@ -1577,17 +1575,17 @@ namespace CSPLibNET
 		/// <returns>
 		/// содержимое из CADES (может быть NULL, если содержимое хранится отдельно)
 		/// </returns>
-		/// <exception cref="CSPLibNET.CryptoLibException">
+		/// <exception cref="CSPLibNET2.CryptoLibException">
 		/// исключительная ситуация в случае ошибки декодирования, или если данные не заполнены
 		/// </exception>
 		public virtual byte[] getContent()
 		{
-			if (hasObject() && getObject() is quicklib2.asn.rfc3852.CMSSignedData)
+			if (hasObject() && getObject() is CMSSignedData)
 			{
-				quicklib2.asn.rfc3852.CMSSignedData cadesInfo =
-					(quicklib2.asn.rfc3852.CMSSignedData) getObject();
-				if (cadesInfo.contentInfo.hasObject() && cadesInfo.contentInfo.getObject() is quicklib2.asn.rfc3852.CMSContent)
-					return ((quicklib2.asn.rfc3852.CMSContent) cadesInfo.contentInfo.getObject()).getBytes();
+				CMSSignedData cadesInfo =
+					(CMSSignedData) getObject();
+				if (cadesInfo.contentInfo.hasObject() && cadesInfo.contentInfo.getObject() is CMSContent)
+					return ((CMSContent) cadesInfo.contentInfo.getObject()).getBytes();
 				else 
 					return null;
 			}
@@ -1598,15 +1596,15 @@ namespace CSPLibNET
 		/// Положить содержимое в CADES
 		/// </summary>
 		/// <param name="message">Положить содержимое в CADES</param>
-		/// <exception cref="CSPLibNET.CryptoLibException">
+		/// <exception cref="CSPLibNET2.CryptoLibException">
 		/// исключительная ситуация в случае ошибки кодирования, или если данные уже существуют
 		/// </exception>
 		public virtual void addContent(byte[] message)
 		{
-			if (hasObject() && getObject() is quicklib2.asn.rfc3852.CMSSignedData)
+			if (hasObject() && getObject() is CMSSignedData)
 			{
-				quicklib2.asn.rfc3852.CMSSignedData cadesInfo =
-					(quicklib2.asn.rfc3852.CMSSignedData) getObject();
+				CMSSignedData cadesInfo =
+					(CMSSignedData) getObject();
 				// Content may be added only when the content slot is empty, so signed content
 				// cannot be silently replaced.
 				if (cadesInfo.contentInfo.hasObject())
@@ -1614,8 +1612,8 @@ namespace CSPLibNET
 					throw new CryptoLibException(
 						vrSignatureTSError, "CADES.AddContent already exists. ");
 				}
-				cadesInfo.contentInfo.setObject(quicklib2.asn.rfc3852.CMSContent.getoid(),
-				                                new quicklib2.asn.rfc3852.CMSContent(message));
+				cadesInfo.contentInfo.setObject(CMSContent.getoid(),
+				                                new CMSContent(message));
 			}
 			else
 				throw new CryptoLibException("CADES.AddContent not initialized");
@@ -1625,7 +1623,7 @@ namespace CSPLibNET
 		/// </summary>
 		/// <param name="extdata">внеполосные данные</param>
 		/// <returns>результаты проверки (не проверяется содержимое!) </returns>
-		/// <exception cref="CSPLibNET.CryptoLibException">исключение в случае ошибки декодирования</exception>
+		/// <exception cref="CSPLibNET2.CryptoLibException">исключение в случае ошибки декодирования</exception>
 		public virtual int[] verifyExternal(byte[] extdata)
 		{
 			return verifyExternalWithHashes(extdata,null);
@@ -1637,19 +1635,19 @@ namespace CSPLibNET
 		/// <param name="extdata">внеполосные данные (могут быть нулевыми, если в хранимой подписи есть content)</param>
 		/// <param name="hashes">ассоциированный массив: ключ - base64 от асн-1 хэш-идентификатора, значения - посчитанный от data хэш</param>
 		/// <returns>результаты проверки (не проверяется содержимое!) </returns>
-		/// <exception cref="CSPLibNET.CryptoLibException">исключение в случае ошибки декодирования</exception>
+		/// <exception cref="CSPLibNET2.CryptoLibException">исключение в случае ошибки декодирования</exception>
 		public virtual int[] verifyExternalWithHashes(byte[] extdata, System.Collections.Generic.Dictionary<string,byte[]> hashes)
 		{
-			if (hasObject() && getObject() is quicklib2.asn.rfc3852.CMSSignedData)
+			if (hasObject() && getObject() is CMSSignedData)
 			{
-				quicklib2.asn.rfc3852.CMSSignedData cadesInfo =
-					(quicklib2.asn.rfc3852.CMSSignedData) getObject();
+				CMSSignedData cadesInfo =
+					(CMSSignedData) getObject();
 				byte[] sample = null;
 				bool bSample = false;
 				if (cadesInfo.contentInfo.hasObject() &&
-					cadesInfo.contentInfo.getObject() is quicklib2.asn.rfc3852.CMSContent)
+					cadesInfo.contentInfo.getObject() is CMSContent)
 				{
-					sample = ((quicklib2.asn.rfc3852.CMSContent) cadesInfo.contentInfo.getObject()).getBytes();
+					sample = ((CMSContent) cadesInfo.contentInfo.getObject()).getBytes();
 					if (sample != null)
 					{
 						// Embedded content takes precedence over extdata, which is then ignored.
@@ -1674,8 +1672,8 @@ namespace CSPLibNET
 				for (int ind = 0; ind < cadesInfo.signerInfos.count(); ind++)
 				{
 					int res = 0;
-					quicklib2.asn.rfc3852.SignerInfo siginfo =
-						(quicklib2.asn.rfc3852.SignerInfo) cadesInfo.signerInfos.at(ind);
+					SignerInfo siginfo =
+						(SignerInfo) cadesInfo.signerInfos.at(ind);
 					Certificate signedByCertificate = null;
 					for (int i = 0; i < cadesInfo.certificates.count(); i++)
 					{
@@ -1683,7 +1681,7 @@ namespace CSPLibNET
 						{
 							Certificate cert =
 								(Certificate) cadesInfo.certificates.at(i);
-							if (quicklib2.asn.rfc3852.CMSContent.Same(siginfo.sid, cert))
+							if (CMSContent.Same(siginfo.sid, cert))
 							{
 								signedByCertificate = cert;
 								break;
@@ -1704,12 +1702,12 @@ namespace CSPLibNET
 							ObjectToken baseHasher = new ObjectToken();
 							baseHasher.CopyFrom(siginfo.digest);
 							Interface.Hasher signerHash = (Interface.Hasher) baseHasher.getObjectAnyway();
-							if (!(siginfo.signedAttrs.get(quicklib2.asn.rfc3852.MessageDigestEx.getoid()) is quicklib2.asn.rfc3852.MessageDigestEx))
+							if (!(siginfo.signedAttrs.get(MessageDigestEx.getoid()) is MessageDigestEx))
 							{
 								throw new CryptoLibException(2007, "CADES.Verify: MessageDigest signed attribute expected");
 							}
-							quicklib2.asn.rfc3852.MessageDigestEx digest =
-							(quicklib2.asn.rfc3852.MessageDigestEx)siginfo.signedAttrs.get(quicklib2.asn.rfc3852.MessageDigestEx.getoid());
+							MessageDigestEx digest =
+							(MessageDigestEx)siginfo.signedAttrs.get(MessageDigestEx.getoid());
 							string dgs = B64.atos(baseHasher.getEncoded());
 							
 							// Hashes are cached by the Base64 of the encoded digest algorithm, so
@@ -1743,22 +1741,22 @@ namespace CSPLibNET
 										res |= vrContentSignatureFail;
 									}
 								}
-								if (!(siginfo.signedAttrs.get(quicklib2.asn.rfc3852.ContentType.getoid()) is quicklib2.asn.rfc3852.ContentType))
+								if (!(siginfo.signedAttrs.get(ContentType.getoid()) is ContentType))
 								{
 									throw new CryptoLibException(2007, "CADES.Verify: ContentType signed attribute expected");
 								}
 								if (!Utils.Equals(
-									(((quicklib2.asn.rfc3852.ContentType) siginfo.signedAttrs.get(quicklib2.asn.rfc3852.ContentType.getoid())).type.value),
+									(((ContentType) siginfo.signedAttrs.get(ContentType.getoid())).type.value),
 									cadesInfo.contentInfo.getoid()))
 								{
 									throw new CryptoLibException(2007, "CADES.Verify: ContentType and ContentInfo have different oids");
 								}
-								quicklib2.asn.rfc3852.SigningCertificateV2 sCertV2 =
-									(quicklib2.asn.rfc3852.SigningCertificateV2)siginfo.signedAttrs.get(quicklib2.asn.rfc3852.SigningCertificateV2.getoid());
+								SigningCertificateV2 sCertV2 =
+									(SigningCertificateV2)siginfo.signedAttrs.get(SigningCertificateV2.getoid());
 								if (signedByCertificate != null && sCertV2 != null 
 									&& sCertV2.certs.count()>0
 									&& sCertV2.getCertId(0).issuerSerial.present()
-									&&!quicklib2.asn.rfc3852.CMSContent.Same(sCertV2.getCertId(0).serialNumber, signedByCertificate.serialNumber))
+									&&!CMSContent.Same(sCertV2.getCertId(0).serialNumber, signedByCertificate.serialNumber))
 								{
 									throw new CryptoLibException(2049, "SigningCertificateV2 and certificate have different serial numbers");
 								}
@@ -1829,8 +1827,8 @@ namespace CSPLibNET
 								}
 							}
 						}
-						quicklib2.asn.rfc3852.TimeStamp tstm = (quicklib2.asn.rfc3852.TimeStamp)
-						                          siginfo.signedAttrs.get(quicklib2.asn.rfc3852.TimeStamp.ContentTSOid);
+						TimeStamp tstm = (TimeStamp)
+						                          siginfo.signedAttrs.get(TimeStamp.ContentTSOid);
 						
 						byte[] bcert = null;
 						if (signedByCertificate != null)
@@ -1857,7 +1855,7 @@ namespace CSPLibNET
 									                : CSP.CheckTSHash(tsData, hash);
 								if (isSigned)
 								{
-									quicklib2.asn.rfc3161.TimeStampResp tsr = new quicklib2.asn.rfc3161.TimeStampResp();
+									TimeStampResp tsr = new TimeStampResp();
 									tsr.DecodeByteArray(tsData);
 									isSigned = tsr.VerifySignature(null);
 								}
@@ -1875,8 +1873,8 @@ namespace CSPLibNET
 								res |= vrContentTSUnknown;
 							}
 						}
-						tstm = (quicklib2.asn.rfc3852.TimeStamp)
-						       siginfo.unsignedAttrs.get(quicklib2.asn.rfc3852.TimeStamp.SignatureTSOid);
+						tstm = (TimeStamp)
+						       siginfo.unsignedAttrs.get(TimeStamp.SignatureTSOid);
 						if (tstm != null)
 						{
 							try
@@ -1887,7 +1885,7 @@ namespace CSPLibNET
 								bool isSigned = CSP.CheckTSData(tsData, siginfo.signature.value, bcert);
 								if (isSigned)
 								{
-									quicklib2.asn.rfc3161.TimeStampResp tsr = new quicklib2.asn.rfc3161.TimeStampResp();
+									TimeStampResp tsr = new TimeStampResp();
 									tsr.DecodeByteArray(tsData);
 									isSigned = tsr.VerifySignature(null);
 								}
@@ -1922,7 +1920,7 @@ namespace CSPLibNET
 		/// проверить подпись под суммой содержимого и внешних данных
 		/// </summary>
 		/// <returns>результаты проверки (не проверяется содержимое!) </returns>
-		/// <exception cref="CSPLibNET.CryptoLibException">исключение в случае ошибки декодирования</exception>
+		/// <exception cref="CSPLibNET2.CryptoLibException">исключение в случае ошибки декодирования</exception>
 		public virtual int[] verify()
 		{
 			return verifyExternal(null); 
@@ -1934,11 +1932,11 @@ namespace CSPLibNET
 		/// </summary>
 		/// <param name="fieldsToWrite">Параметры подписи, заполняемые при создании</param>
 		/// <returns>лист атрибутов</returns>
-		/// <exception cref="CSPLibNET.CryptoLibException"></exception>
-		protected internal virtual quicklib2.asn.rfc3852.ObjectTokenList
+		/// <exception cref="CSPLibNET2.CryptoLibException"></exception>
+		protected internal virtual ObjectTokenList
 			signedAttributes(UACADESInfo fieldsToWrite)
 		{
-			quicklib2.asn.rfc3852.ObjectTokenList sAttrs = new quicklib2.asn.rfc3852.ObjectTokenList();
+			ObjectTokenList sAttrs = new ObjectTokenList();
 			// A null fieldsToWrite gives an empty attribute list, not an error.
 			if (fieldsToWrite == null)
 			{
@@ -1946,15 +1944,15 @@ namespace CSPLibNET
 			}
 			if (fieldsToWrite.signingTime != null)
 			{
-				sAttrs.add(new ObjectToken(quicklib2.asn.rfc3852.SigningTime.getoid(),
-				                                  new quicklib2.asn.rfc3852.SigningTime(fieldsToWrite.signingTime)));
+				sAttrs.add(new ObjectToken(SigningTime.getoid(),
+				                                  new SigningTime(fieldsToWrite.signingTime)));
 			}
 			if (fieldsToWrite.sigPolicy != null ||
 				fieldsToWrite.spURI != null ||
 				fieldsToWrite.spUserNotice != null)
 			{
-				quicklib2.asn.rfc3852.SignaturePolicyIdentifier policy =
-					new quicklib2.asn.rfc3852.SignaturePolicyIdentifier();
+				SignaturePolicyIdentifier policy =
+					new SignaturePolicyIdentifier();
 				if (fieldsToWrite.sigPolicy != null)
 				{
 					policy.sigPolicyId.value = fieldsToWrite.sigPolicy;
@@ -1967,25 +1965,25 @@ namespace CSPLibNET
 				}
 				if (fieldsToWrite.spURI != null)
 				{
-					policy.sigPolicyQualifiers.add(new ObjectToken(quicklib2.asn.rfc3852.SPuri.getoid(),
-					                                                      new quicklib2.asn.rfc3852.SPuri(
+					policy.sigPolicyQualifiers.add(new ObjectToken(SPuri.getoid(),
+					                                                      new SPuri(
 					                                                      	fieldsToWrite.spURI)));
 				}
 				if (fieldsToWrite.spUserNotice != null)
 				{
-					policy.sigPolicyQualifiers.add(new ObjectToken(quicklib2.asn.rfc3852.SPUserNotice.getoid(),
-					                                                      new quicklib2.asn.rfc3852.
+					policy.sigPolicyQualifiers.add(new ObjectToken(SPUserNotice.getoid(),
+					                                                      new 
 					                                                      	SPUserNotice(
 					                                                      	fieldsToWrite.spUserNotice)));
 				}
 				sAttrs.add(new ObjectToken(
-					quicklib2.asn.rfc3852.SignaturePolicyIdentifier.getoid(),
+					SignaturePolicyIdentifier.getoid(),
 					policy));
 			}
 			if (fieldsToWrite.contentTS != null)
 			{
-				quicklib2.asn.rfc3161.TimeStampResp tsq =
-					new quicklib2.asn.rfc3161.TimeStampResp();
+				TimeStampResp tsq =
+					new TimeStampResp();
 				try
 				{
 					// The content time stamp is decoded first to reject bad input. Only its token
@@ -1998,7 +1996,7 @@ namespace CSPLibNET
 						2006, "Can't decode TS response");
 				}
 				sAttrs.add(new ObjectToken().setObject(
-					new quicklib2.asn.rfc3852.TimeStamp(quicklib2.asn.rfc3852.TimeStamp.ContentTSOid,
+					new TimeStamp(TimeStamp.ContentTSOid,
 					                                   getTimeStampToken(fieldsToWrite.contentTS))));
 			}
 			return sAttrs;
@@ -2010,7 +2008,7 @@ namespace CSPLibNET
 		/// <param name="signature1">КЭП</param>
 		/// <param name="signature2">КЭП</param>
 		/// <returns>Один объект КЭП</returns>
-		/// <exception cref="CSPLibNET.CryptoLibException">
+		/// <exception cref="CSPLibNET2.CryptoLibException">
 		/// исключительная ситуация в случае недействительных данных
 		/// или внутренней ошибки криптопровайдера
 		/// </exception>
@@ -2022,8 +2020,8 @@ namespace CSPLibNET
 			// content.
 			if (cades1.getContent()!=null || cades2.getContent()!=null)
 				throw new CryptoLibException("CSP.ConcatSignatures signatures should not contain data");
-			quicklib2.asn.rfc3852.CMSSignedData obj1 = (quicklib2.asn.rfc3852.CMSSignedData)cades1.getObject();
-			quicklib2.asn.rfc3852.CMSSignedData obj2 = (quicklib2.asn.rfc3852.CMSSignedData)cades2.getObject();
+			CMSSignedData obj1 = (CMSSignedData)cades1.getObject();
+			CMSSignedData obj2 = (CMSSignedData)cades2.getObject();
 			// The digest algorithms and certificates are merged into cades1, while the signer
 			// infos are moved over. The result is cades1, and cades2 is used only as a source.
 			obj2.digestAlgorithms.mergeto(obj1.digestAlgorithms);

@@ -1,14 +1,14 @@
 using System;
 using System.Text;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
 
     /// <summary>
     /// Content info wrapper: an OID plus content under the explicit content tag; content holds a
     /// structured body when loaded, otherwise contenttoken holds raw bytes.
     /// </summary>
-    public class CMSContent : Codec, CSPLibNET.Interface.StoreOid, CSPLibNET.Interface.ByteStorage
+    public class CMSContent : Codec, CSPLibNET2.Interface.StoreOid, CSPLibNET2.Interface.ByteStorage
 {
 	internal const String CMS = "1.2.840.113549.1.7.";
 	public static	readonly	String	dataOID = CMS+CSPLib.DataContentCMS;
@@ -225,7 +225,7 @@ namespace CSPLibNET
   // from certificate. If values are encoded as ASN.1 CHOICE after decoding
   //  only one value is set as not null in SignerIdentifier.
 
-  public static bool Same( OctetString keyid, CSPLibNET.Interface.PrivateKeyInfo sk )
+  public static bool Same( OctetString keyid, CSPLibNET2.Interface.PrivateKeyInfo sk )
   {
       return Codec.Equals(keyid.value, sk.getPublicKeyId(0));
   }

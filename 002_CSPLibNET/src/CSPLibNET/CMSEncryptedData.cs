@@ -1,6 +1,6 @@
-using CSPLibNET;
+using CSPLibNET2;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Encrypted data content: version, encrypted content info, and optional unprotected

@@ -1,7 +1,6 @@
-using Interface;
 using System;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     public class CMSEnvelopedData : CMSContent
     {

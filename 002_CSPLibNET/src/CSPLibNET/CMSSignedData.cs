@@ -1,6 +1,6 @@
 using System;
 
-namespace CSPLibNET {
+namespace CSPLibNET2 {
 
 /// <summary>
 /// Signed-data content: the field order in the constructor below is the encoding order of the

@@ -1,9 +1,9 @@
 using System;
 using System.Text;
 using System.Collections.Generic;
-using CSPLibNET;
+using CSPLibNET2;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Holds alternative tokens; index says which one is active, with -1 meaning none.

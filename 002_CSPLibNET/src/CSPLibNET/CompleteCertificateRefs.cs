@@ -1,4 +1,4 @@
-namespace CSPLibNET {
+namespace CSPLibNET2 {
 
 public class CompleteCertificateRefs : AttributeValues {
     public Sequence s1 = new Sequence();

@@ -2,9 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-using CSPLibNET.Interface;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     public class Constructed: Token
     {

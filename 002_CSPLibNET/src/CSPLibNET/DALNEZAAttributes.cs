@@ -1,6 +1,6 @@
 using System;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
 	/// <summary>
 	/// Private key container: version, algorithm, key bytes and an optional [0]-tagged list of

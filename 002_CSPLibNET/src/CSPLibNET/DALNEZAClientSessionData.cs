@@ -1,6 +1,6 @@
-using CSPLibNET;
+using CSPLibNET2;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
 
     public class DALNEZAClientSessionData

@@ -1,6 +1,6 @@
 using System;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Layout: SEQUENCE { SEQUENCE { OID, SEQUENCE { imito, lastblock } }, data }; the nested adds

@@ -1,6 +1,6 @@
 using System;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// dke2 is added inside the signer parameters, so it is encoded within that structure.

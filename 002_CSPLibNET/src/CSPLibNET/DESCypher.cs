@@ -1,7 +1,6 @@
 using System;
-using CSPLibNET.Interface;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     public class DESCypher : OctetString, Interface.Cypher, StreamCypher, SymmetricKeyGenerator
     {

@@ -1,7 +1,6 @@
-using CSPLibNET.Interface;
 
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     internal class DHKeyDeriver : Null, KeyDeriviationFunction
     {

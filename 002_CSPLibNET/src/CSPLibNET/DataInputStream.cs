@@ -1,7 +1,7 @@
 using System.IO;
 using System.Text;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
 	/// <summary>
 	/// DataInputStream

@@ -1,7 +1,7 @@
 using System;
-using static CSPLibNET.Dstu4145Signer;
+using static CSPLibNET2.Dstu4145Signer;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Signer for the binary-field curve scheme; its fields double as the ASN.1 parameter structure

@@ -1,4 +1,4 @@
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Digest of 32 bytes under the 256-bit OID.
@@ -7,7 +7,7 @@ namespace CSPLibNET
     {
         public static string getoid()
         {
-            return CSPLibNET.Dstu7564Hasher.DSTU7564_HASH256_OID;
+            return CSPLibNET2.Dstu7564Hasher.DSTU7564_HASH256_OID;
         }
 
         public Dstu7564Hash256() : base(256, getoid())

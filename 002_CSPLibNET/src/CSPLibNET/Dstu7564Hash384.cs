@@ -1,6 +1,6 @@
 using System;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Digest of 48 bytes under the 384-bit OID.
@@ -9,7 +9,7 @@ namespace CSPLibNET
     {
         public static String getoid()
         {
-            return CSPLibNET.Dstu7564Hasher.DSTU7564_HASH384_OID;
+            return CSPLibNET2.Dstu7564Hasher.DSTU7564_HASH384_OID;
         }
 
         public Dstu7564Hash384() : base(384, getoid())

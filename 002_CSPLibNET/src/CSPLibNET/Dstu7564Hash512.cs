@@ -1,6 +1,6 @@
 using System;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Digest of 64 bytes under the 512-bit OID.
@@ -9,7 +9,7 @@ namespace CSPLibNET
     {
         public static String getoid()
         {
-            return CSPLibNET.Dstu7564Hasher.DSTU7564_HASH512_OID;
+            return CSPLibNET2.Dstu7564Hasher.DSTU7564_HASH512_OID;
         }
 
         public Dstu7564Hash512() : base(512, getoid())

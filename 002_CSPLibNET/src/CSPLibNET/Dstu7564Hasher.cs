@@ -1,6 +1,6 @@
 using System;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Hasher with no encoded parameters; the base is marked optional so it adds nothing to an

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Block cipher with a 256-bit block and a 256-bit key. Mode codes are 0 ECB, 1 CBC, 2 OFB, 3

@@ -1,4 +1,4 @@
-namespace CSPLibNET
+namespace CSPLibNET2
 {
 	/// <summary>
 	/// Base for chaining modes: keeps direction, init flag and a block-sized state, and runs data

@@ -1,4 +1,4 @@
-namespace CSPLibNET
+namespace CSPLibNET2
 {
 	/// <summary>
 	/// Each block is enciphered alone, with no use of the state.

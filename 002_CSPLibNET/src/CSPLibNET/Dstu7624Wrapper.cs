@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Key wrap: append a CMAC to the data, CFB-encrypt it under a random IV and prepend that IV,

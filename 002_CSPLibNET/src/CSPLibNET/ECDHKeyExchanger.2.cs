@@ -1,5 +1,5 @@
 using System;
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     
 

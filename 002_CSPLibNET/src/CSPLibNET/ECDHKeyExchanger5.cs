@@ -1,6 +1,6 @@
 using System;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     
 
@@ -69,7 +69,7 @@ namespace CSPLibNET
             parB.@in(2);
 		}
 
-        internal class PublicKey : CSPLibNET.OctetString
+        internal class PublicKey : CSPLibNET2.OctetString
         {
             public PublicKey(ECDHKeyExchanger5 enclosingInstance)
                 : this(enclosingInstance, enclosingInstance.dstuformat)

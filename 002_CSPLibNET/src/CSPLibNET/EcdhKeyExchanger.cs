@@ -1,6 +1,6 @@
 using System;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
 	
 	/// <summary>
@@ -45,9 +45,9 @@ namespace CSPLibNET
 			// OIDs under "1.2." pick a national wrapper: the two DSTU 7564 variants use DSTU 7624
 			// wrapping and every other one uses GOST 28147. All remaining OIDs fall back to TDEA
 			// wrapping.
-			if (CSPLibNET.Codec.StartsWith(dh_oid, "1.2."))
+			if (CSPLibNET2.Codec.StartsWith(dh_oid, "1.2."))
 			{
-				if (CSPLibNET.Utils.Equals(dh_oid, ECDHSP_COF_DSTU7564) || CSPLibNET.Utils.Equals(dh_oid, ECDHSP_STD_DSTU7564))
+				if (CSPLibNET2.Utils.Equals(dh_oid, ECDHSP_COF_DSTU7564) || CSPLibNET2.Utils.Equals(dh_oid, ECDHSP_STD_DSTU7564))
 				{
 					setObject(Dstu7624Wrapper.getoid(), new Dstu7624Wrapper());
 					return ;
@@ -95,7 +95,7 @@ namespace CSPLibNET
 		{
 			return m_kdf.getHasher();
 		}
-		internal virtual CSPLibNET.Codec getParams()
+		internal virtual CSPLibNET2.Codec getParams()
 		{
 			return m_kdf.getParams();
 		}
@@ -116,7 +116,7 @@ namespace CSPLibNET
 		/// Adopts the given curve parameters when none are set yet, otherwise compares them. An
 		/// exchanger argument is unwrapped to its own parameters before the check.
 		/// </summary>
-		public virtual bool ValidateParameters(CSPLibNET.Codec @params)
+		public virtual bool ValidateParameters(CSPLibNET2.Codec @params)
 		{
 			if (@params is EcdhKeyExchanger)
 			{

@@ -1,4 +1,4 @@
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     public class ElipticCurve : GFPolynomial
     {

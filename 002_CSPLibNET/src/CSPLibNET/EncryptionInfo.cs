@@ -1,8 +1,8 @@
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     using System;
 
-    using CSPLibNET;
+    using CSPLibNET2;
 	
     /// <summary>Контейнер для передачи информации используемой при шифрации</summary>
     public class EncryptionInfo : JsonPrinter.Printable

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Wraps one inner token in a constructed context tag; optional and updated state is delegated

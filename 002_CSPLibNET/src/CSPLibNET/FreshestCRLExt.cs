@@ -1,6 +1,6 @@
 using System;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Uses the same structure as CRL distribution points and differs only in its OID.

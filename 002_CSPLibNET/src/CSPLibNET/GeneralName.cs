@@ -1,6 +1,6 @@
 using System;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// The CHOICE alternative is kept in the low five bits of the context tag, and the encoded

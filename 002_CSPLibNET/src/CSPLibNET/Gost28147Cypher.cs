@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Block cipher with 8-byte blocks and 32-byte keys, in ECB (0), OFB (2) or CFB (3) mode; the

@@ -1,6 +1,6 @@
 using System;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Wraps a key into key+12 bytes: an 8-byte IV, the key and a 4-byte MAC, encrypted twice in

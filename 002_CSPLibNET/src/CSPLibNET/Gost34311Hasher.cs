@@ -1,6 +1,6 @@
 using System;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Hasher with a 32-byte output. The DKE is kept in the octet string value, and a null value

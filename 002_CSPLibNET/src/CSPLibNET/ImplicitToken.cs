@@ -1,4 +1,4 @@
-namespace CSPLibNET
+namespace CSPLibNET2
 {
 	/// <summary>
 	/// Implicitly tagged wrapper: the tag given here replaces the inner token's own tag, and the

@@ -1,6 +1,6 @@
 using System.Text;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
 	using System;
 	using System.Globalization;

@@ -1,6 +1,6 @@
 using System;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
 	public class KeyTransRecipientInfo : Sequence
 	{

@@ -2,7 +2,7 @@ using System;
 
 using Org.BouncyCastle.Math;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
 	/// <summary>
 	/// Stores the integer little-endian, reversing the big-endian DER body on decode and on encode.

@@ -1,9 +1,9 @@
 using System;
 using System.IO;
 using System.Text;
-using CSPLibNET;
+using CSPLibNET2;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
 
 	/// <summary>

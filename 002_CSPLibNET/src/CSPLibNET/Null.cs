@@ -1,4 +1,4 @@
-namespace CSPLibNET
+namespace CSPLibNET2
 {
 	/// <summary>
 	/// Token in ASN.1 for NULL.

@@ -1,6 +1,6 @@
 using System;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
 	/// <summary>
 	/// A class mirroring ObjectIdentifier within ASN tree.

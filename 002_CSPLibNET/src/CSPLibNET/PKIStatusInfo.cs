@@ -1,7 +1,6 @@
 using System.Text;
-using Interface;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Структура отображает состояние запроса, было ли исполнено и по каким причинам не было исполнено

@@ -1,6 +1,5 @@
-using Interface;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Elliptic curve over prime field parameters

@@ -1,6 +1,5 @@
-using Interface;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Encoded with tag 19; the first base argument is passed as given.

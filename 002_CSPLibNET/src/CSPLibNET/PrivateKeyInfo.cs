@@ -1,8 +1,7 @@
 using System;
-using Interface;
 using Org.BouncyCastle.Security;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
 	/// <summary>
 	/// This class combaines all Private key prams together: key accelertors, format, version etc.

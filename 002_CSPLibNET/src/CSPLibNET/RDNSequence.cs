@@ -1,7 +1,7 @@
 using System;
-using Helper=CSPLibNET;
+using Helper=CSPLibNET2;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Relative Distinguished Name

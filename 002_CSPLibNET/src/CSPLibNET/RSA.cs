@@ -1,6 +1,6 @@
 using Org.BouncyCastle.Math;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Raw modular exponentiation with no padding, on little-endian byte arrays.

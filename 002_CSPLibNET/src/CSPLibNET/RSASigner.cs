@@ -1,8 +1,7 @@
 using System;
-using Helpers=CSPLibNET;
-using CSPLibNET.Interface;
+using Helpers=CSPLibNET2;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// RSA encryption implementation

@@ -1,7 +1,6 @@
 using System;
-using CSPLibNET.Interface;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// signed and enveloped data recipient information

@@ -1,6 +1,6 @@
-using CSPLibNET;
+using CSPLibNET2;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
 	using remote = CSPLibNET.quicklib2.asn.remote;
 	using KeyExchangeRequest = CSPLibNET.quicklib2.asn.remote.KeyExchangeRequest;

@@ -1,4 +1,4 @@
-namespace CSPLibNET
+namespace CSPLibNET2
 {
 	/// <summary>
 	/// Incremental SHA-512. Feed bytes with update, then call digest, which pads, finishes and

@@ -1,8 +1,7 @@
 using System;
 using System.Text;
-using CSPLibNET.Interface;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// supports safe transfer of certificates and keys

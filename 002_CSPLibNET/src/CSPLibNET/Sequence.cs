@@ -1,4 +1,4 @@
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Sequence is an ASN1 stracture with alternativey coded children

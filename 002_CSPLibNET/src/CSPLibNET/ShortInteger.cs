@@ -1,8 +1,8 @@
 using System;
 using System.Text;
-using Helpers = CSPLibNET;
+using Helpers = CSPLibNET2;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// Container for short integer (value.compareTo(Integer.MAX_VALUE))

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Linq;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
 public class SingleResponse : Sequence  {
 

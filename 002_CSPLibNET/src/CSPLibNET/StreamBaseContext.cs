@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using CSPLibNET;
+using CSPLibNET2;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
 	using HashRequest = CSPLibNET.quicklib2.asn.stream.HashRequest;
 	using HashResponse = CSPLibNET.quicklib2.asn.stream.HashResponse;
@@ -270,7 +270,7 @@ namespace CSPLibNET
 				m_encodedOriginatorCert = originatorCert;
 
 				m_originatorCert.DecodeByteArray(originatorCert);
-				string cipherOid = CSPLibNET.CSP.getEncryptionOidByPKOidAndScheme(m_originatorCert.GetPublicKeyOID(), encryptionScheme);
+				string cipherOid = CSPLibNET2.CSP.getEncryptionOidByPKOidAndScheme(m_originatorCert.GetPublicKeyOID(), encryptionScheme);
 				// This creates the content key and the empty envelope that recipients are added
 				// to.
 				m_key = CMSEnvelopedData.EncryptorCreate(m_envelope, cipherOid, m_dke);
@@ -306,7 +306,7 @@ namespace CSPLibNET
 			PrivateKeyInfo key = new PrivateKeyInfo();
 			try
 			{
-				key.DecodeByteArray(CSPLibNET.CSP.LoadKeystorage(originatorPrivateKey, originatorPassword));
+				key.DecodeByteArray(CSPLibNET2.CSP.LoadKeystorage(originatorPrivateKey, originatorPassword));
 			}
 			catch (EDecode e)
 			{
@@ -375,7 +375,7 @@ namespace CSPLibNET
 					recipCert.DecodeByteArray(recipientCert);
 				}
 				PrivateKeyInfo key = new PrivateKeyInfo();
-				key.DecodeByteArray(CSPLibNET.CSP.LoadKeystorage(privateKey, password));
+				key.DecodeByteArray(CSPLibNET2.CSP.LoadKeystorage(privateKey, password));
 
 				ObjectToken envel = new ObjectToken();
 				envel.DecodeByteArray(envelope);

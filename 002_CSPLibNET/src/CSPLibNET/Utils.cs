@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     public class Utils
     {

@@ -1,6 +1,6 @@
 using System;
 
-namespace CSPLibNET
+namespace CSPLibNET2
 {
     /// <summary>
     /// 1.3.6.1.5.5.7.48.1.2 OcspNonce
@@ -66,7 +66,7 @@ namespace CSPLibNET
             // requests, and [2] extensions.
             this.tbsRequest.add(Token.EXPLICIT(128, version.optional()).optional())
             .add(Token.IMPLICIT(161, this.requestorName.optional()))
-            .add(this.requestList.of((CSPLibNET.Request)CSPLibNET.Request.factory))
+            .add(this.requestList.of((CSPLibNET2.Request)CSPLibNET2.Request.factory))
             .add(Token.EXPLICIT(130, extensions.of(Certificate.ExtensionToken).optional()))
             ;
 

@@ -1,4 +1,4 @@
-namespace CSPLibNET1 {
+namespace CSPLibNET2 {
     public class Extension : Codec, StoreOid {
         private string oid;
         // may have Token content if Token decoding is requested

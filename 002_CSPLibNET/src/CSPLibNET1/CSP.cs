@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-namespace CSPLibNET1
+namespace CSPLibNET2
 {
 	/// <summary>
 	/// CSP - class of Cryptographic Service Provider. This provides a set of

@@ -1,6 +1,6 @@
 using System;
 
-namespace CSPLibNET1 {
+namespace CSPLibNET2 {
 
 public class Gost28147SimpleReplace : Gost28147
 {

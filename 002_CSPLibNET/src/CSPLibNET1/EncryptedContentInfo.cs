@@ -1,4 +1,4 @@
-namespace CSPLibNET1 {
+namespace CSPLibNET2 {
 	public class EncryptedContentInfo : Sequence {
 		// EncryptedContentInfo
 		public ObjectIdentifier type = new ObjectIdentifier(); // OBJECT IDENTIFIER

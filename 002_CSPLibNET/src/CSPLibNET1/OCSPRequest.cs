@@ -1,4 +1,4 @@
-namespace CSPLibNET1
+namespace CSPLibNET2
 {
 using System;
 
@@ -106,7 +106,7 @@ public class OCSPRequest : Sequence
 					// получаем идентификатор подписчика
 					try
 					{
-						RequestInfo.signerKeyIdentifier = CSPLibNET1.Codec.toHexString(c.getSubjectKeyId());
+						RequestInfo.signerKeyIdentifier = CSPLibNET2.Codec.toHexString(c.getSubjectKeyId());
 					}
 					catch (System.Exception)
 					{
@@ -120,9 +120,9 @@ public class OCSPRequest : Sequence
 			if (requestList.at(0) is Request)
 			{
 				Request r = (Request)requestList.at(0);
-                RequestInfo.issuerNameHash = CSPLibNET1.Codec.toHexString(r.reqCert.issuerNameHash.value);
-                RequestInfo.issuerKeyHash = CSPLibNET1.Codec.toHexString(r.reqCert.issuerKeyHash.value);
-                RequestInfo.certID = CSPLibNET1.Codec.toHexString(r.reqCert.serialNumber.value);
+                RequestInfo.issuerNameHash = CSPLibNET2.Codec.toHexString(r.reqCert.issuerNameHash.value);
+                RequestInfo.issuerKeyHash = CSPLibNET2.Codec.toHexString(r.reqCert.issuerKeyHash.value);
+                RequestInfo.certID = CSPLibNET2.Codec.toHexString(r.reqCert.serialNumber.value);
 			}
 		}
 		return RequestInfo;

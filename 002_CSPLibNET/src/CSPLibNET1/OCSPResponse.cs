@@ -1,4 +1,4 @@
-namespace CSPLibNET1
+namespace CSPLibNET2
 {
 /// <summary> OCSP Response object.
 /// 
@@ -63,7 +63,7 @@ public class OCSPResponse : Sequence
 		{
 			BasicOCSPResponse bor = (BasicOCSPResponse)responseBytes.getObject();
 			if (bor.byKey.isupdated())
-				ri.signerKeyIdentifier = CSPLibNET1.Codec.toHexString(bor.byKey.value);
+				ri.signerKeyIdentifier = CSPLibNET2.Codec.toHexString(bor.byKey.value);
 			else
 				ri.signerKeyIdentifier = "";
 			ri.producedAt = bor.producedAt.value;
@@ -72,9 +72,9 @@ public class OCSPResponse : Sequence
 			SingleResponse sr = (SingleResponse)bor.responses.at(0);
 			if (sr != null)
 			{
-                ri.certID = CSPLibNET1.Codec.toHexString(sr.certID.serialNumber.value);
-                ri.issuerNameHash = CSPLibNET1.Codec.toHexString(sr.certID.issuerNameHash.value);
-                ri.issuerKeyHash = CSPLibNET1.Codec.toHexString(sr.certID.issuerKeyHash.value);
+                ri.certID = CSPLibNET2.Codec.toHexString(sr.certID.serialNumber.value);
+                ri.issuerNameHash = CSPLibNET2.Codec.toHexString(sr.certID.issuerNameHash.value);
+                ri.issuerKeyHash = CSPLibNET2.Codec.toHexString(sr.certID.issuerKeyHash.value);
 				ri.certStatus = sr.certStatus.index;
 				if (sr.certStatus.index == CertStatus.certRevoked)
 				{

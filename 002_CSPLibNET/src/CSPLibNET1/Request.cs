@@ -1,4 +1,4 @@
-namespace CSPLibNET1
+namespace CSPLibNET2
 {
 using System;
 

@@ -1,6 +1,5 @@
 using System;
-using CSPLibNET1;
-namespace CSPLibNET1
+namespace CSPLibNET2
 {
     /// <summary>
     /// CRL layout. Optional fields may be missing from the encoding, and the signature covers

@@ -1,6 +1,6 @@
 using System;
 
-namespace CSPLibNET1
+namespace CSPLibNET2
 {
     /// <summary>
     /// A revoked entry: serial number, date, and optional per-entry extensions.

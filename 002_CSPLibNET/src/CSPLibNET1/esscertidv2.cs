@@ -1,6 +1,6 @@
 using System;
 
-namespace CSPLibNET1
+namespace CSPLibNET2
 {
     public class ESSCertIDv2 : Sequence
     {

@@ -1,6 +1,6 @@
 using System.Security.Cryptography;
 
-namespace CSPLibNET1 {
+namespace CSPLibNET2 {
 	/// <summary>
 	/// Identifies the signer either by issuer name and serial number (alternative 0) or by the
 	/// [0]-tagged key identifier (alternative 1).

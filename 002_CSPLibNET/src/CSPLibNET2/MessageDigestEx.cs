@@ -1,5 +1,4 @@
 using System;
-using ASN1;
 
 namespace CSPLibNET2
 {

@@ -1,6 +1,5 @@
 using System;
 using CSPLibNET.quicklib2.asn.remote;
-using CSPLibNET.quicklib2.Interface;
 
 namespace CSPLibNET.quicklib2.asn
 {

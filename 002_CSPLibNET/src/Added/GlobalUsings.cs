@@ -1,0 +1,2 @@
+global using CSPLibNET2;
+global using static CSPLibNET2.Interface;
