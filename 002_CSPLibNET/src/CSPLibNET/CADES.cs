@@ -243,7 +243,7 @@ namespace CSPLibNET2
 				// Entries that are not plain certificates, such as other certificate choices, are
 				// skipped, and the array is trimmed to the number actually found.
 				if (found < count)
-					rv = Org.BouncyCastle.Utilities.Arrays.CopyOf(rv, found);
+					Array.Resize(ref rv, found);
 				return rv;
 			}
 			return null;
@@ -303,7 +303,7 @@ namespace CSPLibNET2
 				SigningTime signTime =
 					(SigningTime) siginfo.signedAttrs.get(SigningTime.getoid());
 				if (signTime != null)
-					info.signingTime = signTime.time.getTime();
+					info.signingTime = signTime.getTime();
 
 				SignaturePolicyIdentifier policy =
 					(SignaturePolicyIdentifier)
@@ -642,7 +642,7 @@ namespace CSPLibNET2
 					SigningTime signTime =
 						(SigningTime)siginfo.signedAttrs.get(SigningTime.getoid());
 					if (signTime != null)
-						info.signingTime = signTime.time.getTime();
+						info.signingTime = signTime.getTime();
 
 					SignaturePolicyIdentifier policy =
 						(SignaturePolicyIdentifier)
@@ -1426,10 +1426,10 @@ namespace CSPLibNET2
 					RDNSequence issuer = cref.issuer;
 					if (issuer != null)
 					{
-						rv.issuerName = Certificate.ExportSubjectInfo(issuer, null);
+						rv.issuerName = Certificate.getUASubjectInfo(issuer);
 					}
 				}
-				rv.refType = UACADESReference.CadesRefType.cadesCertRef;
+				rv.refType = CadesRefType.cadesCertRef;
 				return rv;
 			}
 			catch (Exception e)
@@ -1455,10 +1455,10 @@ namespace CSPLibNET2
 				if (cref.crlIdentifier.present())
 				{
 					rv.serialNumber = Codec.toHexString(cref.crlNumber.value);
-					rv.issuerName = Certificate.ExportSubjectInfo(cref.crlIssuer, null);
+					rv.issuerName = Certificate.getUASubjectInfo(cref.crlIssuer);
 					rv.producedAt = cref.crlIssuedTime.getTime();
 				}
-				rv.refType = UACADESReference.CadesRefType.cadesCrlRef;
+				rv.refType = CadesRefType.cadesCrlRef;
 				return rv;
 			}
 			catch (Exception e)
@@ -1489,7 +1489,7 @@ namespace CSPLibNET2
 				switch (cref.ocspResponderID.index)
 				{
 					case 0:
-						rv.issuerName = Certificate.ExportSubjectInfo(cref.byName,null);
+						rv.issuerName = Certificate.getUASubjectInfo(cref.byName);
 						break;
 					case 1:
 						rv.keyId = Codec.toHexString(cref.byKey.value);
@@ -1499,7 +1499,7 @@ namespace CSPLibNET2
 				{
 					rv.producedAt = cref.producedAt.getTime();
 				}
-				rv.refType = UACADESReference.CadesRefType.cadesOcspRef;
+				rv.refType = CadesRefType.cadesOcspRef;
 				return rv;
 			}
 			catch (Exception e)

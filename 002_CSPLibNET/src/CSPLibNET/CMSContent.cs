@@ -52,7 +52,7 @@ namespace CSPLibNET2
 
 	public virtual CMSContent getObject()
     {
-		      throw new CryptoLibException(CryptoLibException.CryptoLibError.WRONG_INCAPSULATED_TYPE, "Can't get incapsulated CMSContent from CMS "+getName());
+		      throw new CryptoLibException(CryptoLibErrors.WRONG_PARAMETERS, "Can't get incapsulated CMSContent from CMS "+getName());
 	   }
 
   
@@ -210,8 +210,8 @@ namespace CSPLibNET2
   public static bool Same(RDNSequence issuer, byte[] sn, Certificate cert)
   {
       // Issuer match compares only the common name, then the serial number.
-      return Codec.Equals(issuer.getvalue(Codec.NameOID(NameAttribute.commonName)),
-          cert.issuer.getvalue(Codec.NameOID(NameAttribute.commonName)))
+      return Codec.Equals(issuer.getvalue(Codec.NameOID(Constants.IDcommonName)),
+          cert.issuer.getvalue(Codec.NameOID(Constants.IDcommonName)))
           && SameNumber(sn, cert.serialNumber.value);
   }
 

@@ -1,5 +1,6 @@
 namespace CSPLibNET2
 {
+#if CSPLIB_DUPLICATE
     public class Certificate : Sequence
     {
         /// <summary>
@@ -695,6 +696,7 @@ namespace CSPLibNET2
         public static ObjectToken ExtensionToken = new ObjectToken(Extension.factory);
         public static Certificate factory = new Certificate();
     }
+#endif
 
     internal class CertificateAttributeP12 : Explicit
     {
@@ -783,6 +785,7 @@ namespace CSPLibNET2
         }
     }
 
+#if CSPLIB_DUPLICATE
     public class CertificateId : Sequence
     {
         public ObjectToken hashAlgorithm = new ObjectToken();
@@ -803,4 +806,5 @@ namespace CSPLibNET2
             return new CertificateId();
         }
     }
+#endif
 }

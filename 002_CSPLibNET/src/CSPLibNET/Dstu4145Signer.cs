@@ -256,6 +256,11 @@ namespace CSPLibNET2
             return signerOid_;
         }
 
+        public static string getoid()
+        {
+            return DSTU4145OID;
+        }
+
         public virtual string getPKOID()
         {
             return DSTU4145OID;
@@ -379,10 +384,10 @@ namespace CSPLibNET2
         /// Builds a signer by OID, gives it a named curve and the DKE table, and returns the
         /// encoding of the whole object.
         /// </summary>
-        public static byte[] encodeStdAlgorithm(int paramsid, byte[] dke, string dstuOid)
+        public static byte[] encodeStdAlgorithm(int paramsid, byte[] dke, string dstuOid = null)
         {
             ObjectToken o = new ObjectToken();
-            Codec created = o.CreateObject(dstuOid);
+            Codec created = o.CreateObject(dstuOid ?? factory.getOID());
             if (created is Dstu4145Signer)
             {
                 Dstu4145Signer algo = (Dstu4145Signer)created;

@@ -79,7 +79,7 @@ namespace CSPLibNET2
 				// coordinates before the agreement.
 				byte[] V_x = new Dstu4145Signer.PublicKey(this).decode(publicKey);
                 BinaryBuffer k_i = new BinaryBuffer(privateKey);
-                BinaryBuffer V_xy = cryptocontext.decompressPoint(new BinaryBuffer(V_x));
+                ECPointBB V_xy = cryptocontext.decompressPoint(new BinaryBuffer(V_x));
                 return cryptocontext.ECDHKeyAgreement(getDKE(), null, k_i, V_xy, ukm);
 			}
 			catch (System.Exception e)

@@ -330,7 +330,7 @@ namespace CSPLibNET2
                 // default DKE. Encryption and decryption must choose it the same way.
                 byte[] k_sbox = Gost28147Cypher.dke2sbox(hasher.isupdated()?hasher.getDKE():Gost28147Cypher.defaultdke);
                 BinaryBuffer k_i = new BinaryBuffer(privateKey);
-                BinaryBuffer V_xy = cryptocontext.decompressPoint(new BinaryBuffer(V_x));
+                ECPointBB V_xy = cryptocontext.decompressPoint(new BinaryBuffer(V_x));
                 return cryptocontext.ECDHCalculateKEK(k_sbox, null, k_i, V_xy, ukm);
 			}
 			catch (System.Exception e)

@@ -2,12 +2,12 @@ namespace CSPLibNET2
 {
     public class ElipticCurve : GFPolynomial
     {
-        internal int A;
+        internal uint A;
         internal BinaryBuffer B = new BinaryBuffer();
         internal BinaryBuffer C = new BinaryBuffer();
         internal ECPointBB infinity = new ECPointBB();
 
-        public ElipticCurve(int n, int k1, int k2, int k3, int _A, BinaryBuffer _B) : base(n, k1, k2, k3)
+        public ElipticCurve(int n, int k1, int k2, int k3, int _A, BinaryBuffer _B) : base((uint)n, (ushort)k1, (ushort)k2, (ushort)k3)
         {
             // A must be 0 or 1; any other bit set is rejected.
             if ((_A & ~1) != 0)
@@ -20,7 +20,7 @@ namespace CSPLibNET2
 
         protected internal void setAB(int _A, BinaryBuffer _B)
         {
-            A = _A;
+            A = (uint)_A;
             copy(_B, B);
             // C = B^(2^(m-2)); since squaring m times is the identity, this is the square root of
             // the square root of B.
@@ -154,7 +154,7 @@ namespace CSPLibNET2
         /// </summary>
         protected internal void ecMul(ECPointBB p, BinaryBuffer n, ECPointBB res)
         {
-            int i = bits(n) - 1;
+            int i = (int)bits(n) - 1;
 
             if (i < 0)
             {
@@ -179,7 +179,7 @@ namespace CSPLibNET2
             // slot, so the sequence of work is independent of the bits of n.
             for (int j = i - 1; j >= 0; j--)
             {
-                int h = (n.data[j / 32] >>> (j % 32)) & 1;
+                int h = (int)(n.data[j / 32] >>> (j % 32)) & 1;
 
                 gfMul(k2[0], k[1], t);
                 gfMul(k2[1], k[0], t1);
@@ -262,7 +262,7 @@ namespace CSPLibNET2
                 return;
             }
 
-            int _r = getRBit(e);
+            uint _r = getRBit(e);
 
             // p.x takes the buffer e itself, so changes to p.x also change e. Bit 0 is rebuilt
             // from the rule that a point's x has trace equal to A.

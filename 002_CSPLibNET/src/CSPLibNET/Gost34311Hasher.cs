@@ -53,7 +53,7 @@ namespace CSPLibNET2
             hasher = new Gost34311(Gost28147Cypher.dke2sbox((value != null ? value : defaultdke)), iv);
             if (data != null)
             {
-                hasher.Update(data, 0, data.Length);
+                hasher.Update(data, 0, (uint)data.Length);
             }
             return hasher.Final();
         }
@@ -119,7 +119,7 @@ namespace CSPLibNET2
             }
             if (data != null)
             {
-                hasher.Update(data, 0, data.Length);
+                hasher.Update(data, 0, (uint)data.Length);
             }
         }
 

@@ -13,7 +13,7 @@ namespace CSPLibNET2
 
 		public LongInteger()
 		{
-			@in(BERTag.INTEGER);
+			@in(Constants.INTEGER);
 			pseudoNegative = false;
 		}
 
@@ -68,12 +68,12 @@ namespace CSPLibNET2
 			buf.Append(Codec.toHexString(value));
 		}
 
-		public BigInteger getBigInteger()
+		public Org.BouncyCastle.Math.BigInteger getBigInteger()
 		{
-			return new BigInteger(value);
+			return new Org.BouncyCastle.Math.BigInteger(value);
 		}
 
-		public void setBigInteger(BigInteger bi)
+		public void setBigInteger(Org.BouncyCastle.Math.BigInteger bi)
 		{
 			// ToByteArray gives big-endian bytes, but value is read as little-endian elsewhere,
 			// and getBigInteger passes value straight through as well.

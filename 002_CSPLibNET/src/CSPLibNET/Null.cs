@@ -8,7 +8,7 @@ namespace CSPLibNET2
 		//------------------------------------------
 		public Null()
 		{
-			@in(BERTag.NULL);
+			@in(Constants.NULL);
 		}
 
 		//------------------------------------------

@@ -17,13 +17,13 @@ namespace CSPLibNET2
 		//------------------------------------------
 		public ObjectIdentifier()
 		{
-			@in(BERTag.OBJECT_IDENTIFIER);
+			@in(Constants.OBJECT_IDENTIFIER);
 		}
 
 		//------------------------------------------
 		public ObjectIdentifier(string _value)
 		{
-			@in(BERTag.OBJECT_IDENTIFIER);
+			@in(Constants.OBJECT_IDENTIFIER);
 			value = _value;
 		}
 

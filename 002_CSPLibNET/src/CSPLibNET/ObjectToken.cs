@@ -402,7 +402,7 @@ namespace CSPLibNET2
         public Codec getObject()
         {
             if (@object == null)
-                throw new CryptoLibException(ErrorStatus.noinfo, "ObjectToken.getObject: no object created on " + @oid?.ToString());
+                throw new CryptoLibException(CryptoLibErrors.NO_INFO, "ObjectToken.getObject: no object created on " + @oid?.ToString());
             return @object;
         }
         /// <summary>
@@ -414,7 +414,7 @@ namespace CSPLibNET2
             if (@object == null)
             {
                 if (oid.value == null)
-                    throw new CryptoLibException(ErrorStatus.noinfo, "ObjectToken.getObjectAnyway: null oid");
+                    throw new CryptoLibException(CryptoLibErrors.NO_INFO, "ObjectToken.getObjectAnyway: null oid");
                 return CreateObject(oid.value);
             }
             return @object;
@@ -455,7 +455,7 @@ namespace CSPLibNET2
             }
             catch (Exception)
             {
-                throw new CryptoLibException(ErrorStatus.nohasheroid, "PublicKeyInfo: no Hasher in object: " + getoid());
+                throw new CryptoLibException(CryptoLibErrors.WRONG_PARAMETERS, "PublicKeyInfo: no Hasher in object: " + getoid());
             }
         }
         /// <summary>
@@ -472,7 +472,7 @@ namespace CSPLibNET2
             }
             catch (Exception)
             {
-                throw new CryptoLibException(ErrorStatus.nosigneroid, "PublicKeyInfo: no Signer in object: " + getoid());
+                throw new CryptoLibException(CryptoLibErrors.WRONG_PARAMETERS, "PublicKeyInfo: no Signer in object: " + getoid());
             }
         }
         public string getObjectOID()

@@ -16,18 +16,18 @@ namespace CSPLibNET2
         /// <summary>
         /// Reversed to big-endian with sign 1, so every input is read as non-negative.
         /// </summary>
-        private static BigInteger toBI(byte[] a)
+        private static Org.BouncyCastle.Math.BigInteger toBI(byte[] a)
         {
-            return new BigInteger(1, Utils.reverse(a));
+            return new Org.BouncyCastle.Math.BigInteger(1, Utils.reverse(a));
         }
 
-        private static byte[] fromBI(BigInteger n)
+        private static byte[] fromBI(Org.BouncyCastle.Math.BigInteger n)
         {
             // Leading zeros are dropped, so the result may be shorter than the modulus.
             return Utils.reverse(n.ToByteArrayUnsigned());
         }
 
-        private static BigInteger Function(BigInteger m, BigInteger e, BigInteger n)
+        private static Org.BouncyCastle.Math.BigInteger Function(Org.BouncyCastle.Math.BigInteger m, Org.BouncyCastle.Math.BigInteger e, Org.BouncyCastle.Math.BigInteger n)
         {
             return m.ModPow(e, n);
         }

@@ -8,6 +8,7 @@ namespace CSPLibNET2
     /// </summary>
     public class SafeBag : Codec
     {
+        public enum SafeBagType { certType = 3 }
         public int bagId;
         public byte[] value;
 

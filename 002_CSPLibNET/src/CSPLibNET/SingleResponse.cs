@@ -4,6 +4,7 @@ using System.Linq;
 
 namespace CSPLibNET2
 {
+#if CSPLIB_DUPLICATE
 public class SingleResponse : Sequence  {
 
 		public CertificateId	certID=new CertificateId();
@@ -151,6 +152,7 @@ public class SingleResponse : Sequence  {
 
 		public static new SubjectKeyIdentifierExt factory=new SubjectKeyIdentifierExt();
 	}
+#endif
 
 	/// <summary>
 	/// Implementation of RFC 3217 Triple-DES key wrap
@@ -207,7 +209,7 @@ public class SingleResponse : Sequence  {
 			v1=Utils.subarray(v1,0,8);
 			// A check-value mismatch means a wrong key or a damaged cryptogram; the content key is
 			// never returned in that case.
-			if (!Utils.Equals(cmsha1,v1)) throw new CryptoLibException(CryptoLibException.ErrorID.TDEAKeyWrapper_Invalid,"TDEAKeyWrapper wrapped key invalid");
+			if (!Utils.Equals(cmsha1,v1)) throw new CryptoLibException(CryptoLibErrors.WRONG_MAC,"TDEAKeyWrapper wrapped key invalid");
 			return cm;
 			
 		}
@@ -231,6 +233,7 @@ public class SingleResponse : Sequence  {
 		}
 	}
 
+#if CSPLIB_DUPLICATE
 	public class Time : AnyString {
 
 		/// <summary>
@@ -545,6 +548,7 @@ public class SingleResponse : Sequence  {
         public static TimeStampResp factory = new TimeStampResp();
 
 	}
+#endif
 public class Token : Codec {
 
 		public const byte fOptional = 1;
@@ -587,7 +591,7 @@ public class Token : Codec {
 			if (len<0) throw new EDecode(bt,"indefinite length - conflict with DER !");
 			// For BIT STRING the first content byte is the unused-bit count, so it is read apart
 			// from the body and the length shrinks by one; putBody adds it back.
-			if (hastag==(int)UniversalTag.BITSTRING) {
+			if (hastag==Constants.BIT_STRING) {
 				unused=bt.@get();
 				len--;
 			}
@@ -601,7 +605,7 @@ public class Token : Codec {
 		/// <param name="body"></param>
 		public void putBody(bytesink buf, bytesink body) {
 			buf.append(hastag);
-			if (hastag==(int)UniversalTag.BITSTRING) {
+			if (hastag==Constants.BIT_STRING) {
 				encodeLength(buf, body.length()+1);
 				buf.append(unused);
 			}else {
@@ -792,6 +796,12 @@ public class Token : Codec {
 			return this;
 		}
 		/// <summary>
+		/// Name of @in used by the L1/L2 classes
+		/// </summary>
+		public Token IN(int tagfilter) {
+			return @in(tagfilter);
+		}
+		/// <summary>
 		/// Retrives a 2 byte tag filter
 		/// </summary>
 		/// <returns></returns>
@@ -841,6 +851,7 @@ public class Token : Codec {
 			return isupdated();
 		}
 	}
+#if CSPLIB_DUPLICATE
 	/// <summary>
 	/// Models the RFC 3161 TSTInfo content
 	/// </summary>
@@ -892,6 +903,7 @@ public class Token : Codec {
 
 		public static new TSTInfo factory=new TSTInfo();
 }
+#endif
 	/// <summary>
 	/// Some TSAs insert unnecessary leading zero to prevent negative value
 	/// </summary>
@@ -950,6 +962,7 @@ public class Token : Codec {
 		}
 }
 
+#if CSPLIB_DUPLICATE
 	public class UnknownObject : Codec, Interface.StoreOid {
 
 		internal string oid;
@@ -989,4 +1002,5 @@ public class Token : Codec {
 
 		public static UnknownObject factory = new UnknownObject();
 }
+#endif
 }

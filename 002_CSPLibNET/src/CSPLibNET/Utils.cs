@@ -879,5 +879,18 @@ namespace CSPLibNET2
             System.Text.Encoding cp1251 = new System.Text.Encoding1251();
             return System.Text.Encoding.Convert(cp1251, utf8, aa);
         }
+        // Names the consumers and the L1/L2 files call.
+        public static bool equals(byte[] a1, byte[] a2)
+        {
+            return Equals(a1, a2);
+        }
+        public static bool equals(byte[] a1, uint offset1, byte[] a2, int offset2, int length)
+        {
+            return Equals(a1, (int)offset1, a2, offset2, length);
+        }
+        public static byte[] cp1251ToUtf8(byte[] cp1251)
+        {
+            return cp1251_utf8(cp1251);
+        }
     }
 }

@@ -27,14 +27,15 @@ namespace CSPLibNET2
         /// </summary>
         public byte[] getNonce()
         {
-            return @params.value;
+            return pars.value;
         }
         public void setNonce(byte[] nonce)
         {
-            @params.value = nonce;
-            @params.updated();
+            pars.value = nonce;
+            pars.updated();
         }
     }
+#if CSPLIB_DUPLICATE
     /// <summary>
     /// OCSP request: a tbsRequest, followed by an optional [0] signature block made of the
     /// algorithm, the signature bits and optional [0] certificates.
@@ -344,5 +345,6 @@ namespace CSPLibNET2
                 throw new Interface.ENoSignature("OCSPRequest.VerifySignature:");
         }
     }
+#endif
 
 }

@@ -572,7 +572,7 @@ namespace CSPLibNET2 {
         /// </summary>
         public SPuri(string _uri)
             : base() {
-            hastag = (int)TAG.IA5String;
+            hastag = Constants.IA5_STRING;
             value = _uri;
             updated();
         }
@@ -610,7 +610,7 @@ namespace CSPLibNET2 {
         /// this so calls can be chained.
         /// </summary>
         private SPUserNotice settext(string text) {
-            explicitText.hastag = (int)TAG.IA5String;
+            explicitText.hastag = Constants.IA5_STRING;
             explicitText.value = text;
             explicitText.updated();
             return this;

@@ -2,6 +2,7 @@ using System;
 
 namespace CSPLibNET2 {
 
+#if CSPLIB_DUPLICATE
 public class Gost28147SimpleReplace : Gost28147
 {
 
@@ -21,6 +22,7 @@ Gost28147SimpleReplace
 }
 
 } // class Gost28147SimpleReplace
+#endif
 
 //////////////////////////////////////////////
 
@@ -212,7 +214,7 @@ Gost34311
 
     // A null iv leaves H as eight zero words.
     if (iv != null)
-        H = Utils.toIntArray(iv);
+        H = Utils.toUIntArray(iv);
 
     bytesM = 0;
 }
@@ -504,6 +506,7 @@ void compress
 
 //////////////////////////////////////////////
 
+#if CSPLIB_DUPLICATE
 public class ENoSignature : CryptoLibException
 {
 /// <summary>
@@ -557,6 +560,7 @@ public ContRequestBlock (byte[] cont, byte[] request)
     this.request = request;
     }
 } // class ContRequestBlock
+#endif
 
 //////////////////////////////////////////////
 public class MD5 : ItBaseHasher

@@ -144,7 +144,7 @@ public class OCSPRequest : Sequence
             requestorName.putvalue(GeneralName.rfc822Name, " ");
 			certs.clear();
 			if (signer != null)
-				certs.@add(Codec.copy(signer));
+				certs.@add((Token)Codec.copy(signer));
 			signatureAlg.CreateObject(signer.publicKeyOID.getoid());
             signature.value = sk.EvalDataSign(tbsRequest.EncodeByteArray(), signer.publicKeyOID, null);
 			optSignature.updated();

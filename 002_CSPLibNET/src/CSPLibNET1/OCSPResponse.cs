@@ -30,6 +30,11 @@ public class OCSPResponse : Sequence
 		@add(Token.EXPLICIT(128, responseBytes.optional()).optional());
 	}
 
+	public BasicOCSPResponse getBasicOCSPResponse()
+	{
+		return responseBytes.getObject() as BasicOCSPResponse;
+	}
+
 	public void setUAOCSPResponseInfo(UAOCSPResponseInfo ri)
 	{
 		status.value = ri.status;

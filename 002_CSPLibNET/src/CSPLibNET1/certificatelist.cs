@@ -65,7 +65,7 @@ namespace CSPLibNET2
                       CrlNumberExt.getoid());
             if (cn!=null) res.serialNumber = Codec.toHexString(cn.par.value);
 
-            res.issuer = issuer.getvalue(Codec.NameOID(3));
+            res.issuer = Certificate.getUASubjectInfo(issuer);
             
             res.thisUpdate = thisUpdate.value;
             // nextUpdate is optional, so this may hold an unset value.

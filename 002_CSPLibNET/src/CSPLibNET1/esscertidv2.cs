@@ -50,5 +50,22 @@ namespace CSPLibNET2
             return this;
         }
 
+        /// <summary>
+        /// Hash (with the certificate key's hasher) over encodedCertificate when given, else over
+        /// the certificate's encoding; issuer as a directoryName.
+        /// </summary>
+        public ESSCertIDv2 SetCertificate(Certificate s, byte[] encodedCertificate)
+        {
+            try {
+            Hasher hasher = s.pkinfo.getHasher();
+            hashAlgorithm.CreateObject(hasher.getHasherOID());
+            certHash.value = hasher.EvalHash(encodedCertificate != null ? encodedCertificate : s.EncodeByteArray());
+            issuer.putDirectoryName(s.issuer);
+            serialNumber.value = s.serialNumber.value;
+            }
+			catch (Exception e) { throw new CryptoLibException("Can't set ESSCertIDv2 Certificate: " + e); }
+            return this;
+        }
+
     }
     }

@@ -238,6 +238,14 @@ public class TimeStamp: AttributeValues, StoreOid
   }
 
  /// <summary>
+ /// Holds an encoded TimeStampToken as it is (CADES).
+ /// </summary>
+ public TimeStamp(String oidvalue,byte[] encodedToken)
+  {add(new EncodedToken(encodedToken));
+   oid=oidvalue;
+  }
+
+ /// <summary>
  /// Only the token is carried over. The status keeps its default value.
  /// </summary>
  public TimeStampResp getTSresponse()

@@ -49,7 +49,7 @@ namespace CSPLibNET2
 			certs.clear();
 			if (signer != null)
 			{
-				certs.add(copy(signer));
+				certs.add((Token)copy(signer));
 			}
 			if (signerIdent == IdentificationMode.imBySerialNumber && signer != null)
 			{

@@ -27,7 +27,7 @@ namespace CSPLibNET2 {
     public BigInteger(string val) {
       try {
 	// Any parse failure from the loader is rethrown as NumberFormatException.
-	m_data = Utils.toIntArray(Utils.load(val));
+	m_data = Utils.toUIntArray(Utils.load(val));
       } catch (CryptoLibException x) {
 	throw new NumberFormatException(x.Message);
       }

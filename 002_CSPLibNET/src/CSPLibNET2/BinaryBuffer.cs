@@ -37,7 +37,7 @@ namespace CSPLibNET2 {
       for (uint k = 0, j = offset; k < data.Length; k++) {
 	data[k] = 0;
 	// Packs bytes little-endian into each word.
-	for (int n = 0; n<4 && j < lim; j++,n++) data[k] += Utils.byteToInt(src[j])<<(8*n);
+	for (int n = 0; n<4 && j < lim; j++,n++) data[k] += Utils.byteToUInt(src[j])<<(8*n);
       }
     }
     public byte[] toByteArray() {

@@ -69,7 +69,7 @@ namespace CSPLibNET2
 			return publicKeyOID.getoid();
 		}
 
-		private ObjectToken GetPublicKeyAlgorithm()
+		public ObjectToken GetPublicKeyAlgorithm()
 		{
 			return publicKeyOID;
 		}

@@ -27,6 +27,10 @@ namespace CSPLibNET2
         {
             return c.ToString();
         }
+        public static string LongToString(long c)
+        {
+            return c.ToString();
+        }
         // Robust comparison of reference types
         public static bool equals(byte[] a, byte[] b)
         {

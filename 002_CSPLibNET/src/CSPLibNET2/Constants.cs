@@ -26,6 +26,8 @@ namespace CSPLibNET2 {
     public const int UNIVERSAL_STRING =  0x1c;  // UTF-32
     public const int BMP_STRING       =  0x1e;  // ISO 10646 Basic Plane subset
     public const int UTF8_STRING      =  0x0c;  // UTF-8 t.61 (ISO IEC 10646-1)
+    public const int TAG_UTCTime      =  UTC_TIME;          // names used by Time
+    public const int TAG_GeneralizedTime = GENERALIZED_TIME;
 
     // Tag functions
     public const int CONSTRUCTED      =  0x20;

@@ -4,7 +4,6 @@ namespace CSPLibNET2
 
 	public class EncodedToken : AnyToken 
 	{
-		public byte[] value;
 		public EncodedToken()
 		{
 		}

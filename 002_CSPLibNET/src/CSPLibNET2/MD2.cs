@@ -74,7 +74,7 @@ namespace CSPLibNET2
 				int gap = (len < (16 - m_length)) ? len : (16 - m_length);
 
 				for (int i = 0; i < gap; i++)
-					m_digest[m_length + 16 + i] = Utils.byteToInt(input[offset + i]);
+					m_digest[m_length + 16 + i] = (uint)Utils.byteToInt(input[offset + i]);
 
 				offset += gap;
 				len -= gap;

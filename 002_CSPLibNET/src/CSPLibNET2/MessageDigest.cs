@@ -8,6 +8,14 @@ namespace CSPLibNET2
 	///
 	public abstract class MessageDigest
 	{
+		///<summary>Names of DigestType as MessageDigest.DigestType.X</summary>
+		public static class DigestType
+		{
+			public const CSPLibNET2.DigestType SHA1 = CSPLibNET2.DigestType.SHA1, SHA256 = CSPLibNET2.DigestType.SHA256,
+				SHA512 = CSPLibNET2.DigestType.SHA512, SHA384 = CSPLibNET2.DigestType.SHA384, MD5 = CSPLibNET2.DigestType.MD5,
+				MD4 = CSPLibNET2.DigestType.MD4, MD2 = CSPLibNET2.DigestType.MD2;
+		}
+
 		////
 		///<summary>Resets the Hasher to initial state</summary>
 		///
@@ -48,7 +56,7 @@ namespace CSPLibNET2
 		///<param name="type">message digest algorithm to use</param>
 		///<returns> new MessageDigest instance of hasher according.</returns>
 		///<exception>NoSuchAlgorithmException if hasher with type digest is not available</exception>
-		public static MessageDigest getInstance(DigestType type)
+		public static MessageDigest getInstance(CSPLibNET2.DigestType type)
 		{
 			switch (type)
 			{

@@ -324,7 +324,7 @@ namespace CSPLibNET2
 					{
 						ri.currencyCode = limitv.currency.value;
 						ri.amount = limitv.amount.value;
-						ri.exponent = (uint)limitv.exponent.value;
+						ri.exponent = limitv.exponent.value;
 						ri.hasLimitValue = true;
 					}
 				}

@@ -11,7 +11,7 @@ namespace CSPLibNET2 {
         public RevocationValues() {
             add(s1);
             s1.add(Token.IMPLICIT(160, crlVals.of(new CertificateList()).optional()))
-                .add(Token.IMPLICIT(161, ocspVals.of(new OCSPResponse()).optional()))
+                .add(Token.IMPLICIT(161, ocspVals.of(new BasicOCSPResponseCache()).optional()))
                 .add(Token.IMPLICIT(162, otherRevVals.optional()));
         }
         public static string getoid() {

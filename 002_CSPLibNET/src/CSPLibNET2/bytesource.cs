@@ -43,6 +43,15 @@ namespace CSPLibNET2
 			end = pos + len;
 			if (end > src.end) end = src.end;
 		}
+		/// <summary>
+		/// Takes over the window of src (rewinds to a saved copy).
+		/// </summary>
+		public void assign(bytesource src)
+		{
+			data = src.data;
+			pos = src.pos;
+			end = src.end;
+		}
 		public bytesource substr(int _start, int _len)
 		{
 			return new bytesource(this, _start, _len);

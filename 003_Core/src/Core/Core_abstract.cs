@@ -11,7 +11,11 @@ namespace Core
     {
         Yes,
         No,
-        Cancel
+        Cancel,
+        Error,
+        OK = Yes,
+        D_YES = Yes,
+        D_NO = No
     }
 
     public enum DialogType
@@ -30,7 +34,8 @@ namespace Core
         InputNumber, // Ввод числового значения
         Question, // Вопрос с ответом "Да" или "Нет"
         QuestionWithCancel, // Вопрос с ответом "Да", "Нет" или "Отменить"
-        TaxiPersonalData // Диалог с таксистом
+        TaxiPersonalData, // Диалог с таксистом
+        SecurityQuestionWithOk
     }
 
     public enum LogLevel
@@ -47,7 +52,8 @@ namespace Core
     {
         Adnroid,
         iOS,
-        WinPhone
+        WinPhone,
+        Android = Adnroid
     }
 
     public enum StoreDocumentType
@@ -73,7 +79,8 @@ namespace Core
         AviaClientInfo = 33,
         AviaRules = 34,
         BankPayRedirect = 40, //Результат платежа
-        Bank3DSRedirect = 41 //Редирект авторизации платежа
+        Bank3DSRedirect = 41, //Редирект авторизации платежа
+        DOCX = 4
     }
 
     public struct GeoLocation

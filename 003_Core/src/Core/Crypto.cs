@@ -4,9 +4,8 @@ using System.Linq;
 using System.Text;
 using System.IO;
 using CryptoIO;
-using StreamCipher;
 using CSPLibNET2;
-using Core.Events;
+using static Core.Events;
 using Newtonsoft.Json;
 
 namespace Core

@@ -12,6 +12,10 @@ namespace CryptoIO
             ERROR_DATA,
             WRONG_PASS,
             ERROR_OVER,
+            OK = SUCCESS, Accept = SUCCESS,
+            NeedPassword = WRONG_PASS, KeyMismatch = WRONG_PASS,
+            BadType = ERROR_DATA, CertMismatch = ERROR_DATA,
+            WrongPassword = ERROR_OVER, NoCert = ERROR_OVER,
         }
 
         #region Параметры сертификата ключа

@@ -1,7 +1,7 @@
 using Core;
-using Core.Common.JSON;
+using static Core.Common.JSON;
 using Core.DataIO;
-using Core.Events;
+using static Core.Events;
 using Core.ServerIO;
 using System;
 using System.Collections.Generic;
@@ -31,7 +31,7 @@ namespace Logic.Dictionaries
 		public delegate void GetTemplateDelegate(bool error, Byte[] doc);
         public static void GetTemplate(StoreDocumentType doctype, GetTemplateDelegate success)
         {            
-            ServerExchange.DoCmd(ServerCmd.docGetTemplate, (ServerResponce result) =>
+            ServerExchange.DoCmd(ServerCmd.gettemplate, (ServerResponce result) =>
             {
                 if(!result.isError)
                 {
@@ -82,7 +82,7 @@ namespace Logic.Dictionaries
             if (!String.IsNullOrEmpty(attachFileName))
                 para.Add("fname", attachFileName);
 
-            ServerExchange.DoCmd(ServerCmd.docSendDoc, (ServerResponce result) => { success(result); }, para);
+            ServerExchange.DoCmd(ServerCmd.sendmail, (ServerResponce result) => { success(result); }, para);
         }
     }
 }

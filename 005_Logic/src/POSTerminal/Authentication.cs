@@ -5,10 +5,7 @@ using System.Text;
 using System.Globalization;
 using Core;
 using Core.DataIO;
-using Core.Check;
 using Core.Common;
-using Core.TaxTools;
-using Core.TaxTools.C14n.Canon;
 
 using Core.ServerIO;
 using CryptoIO;
@@ -109,7 +106,7 @@ namespace Logic.POSTerminal
 
                     // Session guid and key are stored only after the server accepts, so a failed
                     // request keeps the previous session values.
-                    ServerExchange.DoCmd(ServerCmd.USER_AUTH_POST, EncryptRequestType.ASync, (res) =>
+                    ServerExchange.DoCmd(ServerCmd.cert, EncryptRequestType.zcrypt, (res) =>
                     {
                         if (!res.isError)
                         {

@@ -1,7 +1,7 @@
 using Core;
 using Core.Common;
 using Core.DataIO;
-using Core.Events;
+using static Core.Events;
 using CSPLibNET2;
 using Language;
 using Newtonsoft.Json;
@@ -35,8 +35,10 @@ namespace Logic.POSTerminal
         public static List<ZFORM> HistoryZFORM { get; set; }
         public static List<ROW> NomenclatureWares { get; set; }
 
-        public static string SiteUrlDoc = "http://203.0.113.10/er/doc";
-        public static string SiteUrlCmd = "http://203.0.113.10/er/cmd";
+        public static string SiteUrlDoc { get { return FiscalServerURL + "doc"; } }
+        public static string SiteUrlCmd { get { return FiscalServerURL + "cmd"; } }
+        // Config setting FiscalServerURL (base address ending in "/er/"), read on each request.
+        private static string FiscalServerURL { get { var url = Config.Values["FiscalServerURL"] as string; return String.IsNullOrEmpty(url) ? "http://203.0.113.10/er/" : url; } }
 
         public static Encoding Encoding1251 = Encoding.GetEncoding("windows-1251");
         private class Win1251StringWriter : StringWriter
@@ -1050,8 +1052,8 @@ namespace Logic.POSTerminal
                 DateTime zFormDateMax = DateTime.MinValue;
                 foreach (var item in HistoryChecks.OrderBy(arg => arg.CHECKHEAD.dtCreate))
                 {
-                    if ((item.CHECKHEAD.DOCTYPE == (int)POSCheckDoctype.ZReport1 && item.CHECKHEAD.dtCreate > zFormDateMax) ||
-                        (item.CHECKHEAD.DOCTYPE == (int)POSCheckDoctype.ZReport2 && item.CHECKHEAD.dtCreate > zFormDateMax))
+                    if ((item.CHECKHEAD.DOCTYPE == (int)POSCheckDoctype.CloseShift && item.CHECKHEAD.dtCreate > zFormDateMax) ||
+                        (item.CHECKHEAD.DOCTYPE == (int)POSCheckDoctype.OpenShift && item.CHECKHEAD.dtCreate > zFormDateMax))
                     {
                         zFormDateMax = item.CHECKHEAD.dtCreate;
                     }
@@ -1525,20 +1527,20 @@ namespace Logic.POSTerminal
                         items.ROWNUM = i;
                         totalCost += items._COST; //total cost                       
 
-                        CHECKEXCISE cHECKHEAD = new CHECKEXCISE();
-                        cHECKHEAD.ROWNUM = i;
-                        cHECKHEAD.EXCISECODE = items.LETTEREXCISE;
-                        cHECKHEAD._EXCISEPRC = items.LETTEREXCISE_PRC;
+                        CHECKEXCISE cHECKEXCISE = new CHECKEXCISE();
+                        cHECKEXCISE.ROWNUM = i;
+                        cHECKEXCISE.EXCISECODE = items.LETTEREXCISE;
+                        cHECKEXCISE._EXCISEPRC = items.LETTEREXCISE_PRC;
 
-                        cHECKHEAD._EXCISESUM = Math.Round(items._COST * (cHECKHEAD._EXCISEPRC / (100 + cHECKHEAD._EXCISEPRC)), 2, MidpointRounding.AwayFromZero);
-                        cHECKEXCISEAll[i - 1] = cHECKHEAD;
+                        cHECKEXCISE._EXCISESUM = Math.Round(items._COST * (cHECKEXCISE._EXCISEPRC / (100 + cHECKEXCISE._EXCISEPRC)), 2, MidpointRounding.AwayFromZero);
+                        cHECKEXCISEAll[i - 1] = cHECKEXCISE;
 
                         CHECKTAX check22 = new CHECKTAX();
                         check22.ROWNUM = i;
                         check22.TAXCODE = items.LETTER;
                         check22._TAXPRC = items.LETTER_PRC;
 
-                        check22._TAXSUM = Math.Round((items._COST - cHECKHEAD._EXCISESUM) * (check22._TAXPRC / (100 + check22._TAXPRC)), 2, MidpointRounding.AwayFromZero);
+                        check22._TAXSUM = Math.Round((items._COST - cHECKEXCISE._EXCISESUM) * (check22._TAXPRC / (100 + check22._TAXPRC)), 2, MidpointRounding.AwayFromZero);
                         cHECKTAXAll[i - 1] = check22;
 
                         i++;

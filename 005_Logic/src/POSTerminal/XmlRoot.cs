@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Xml.Serialization;
 using Core;
-using Core.Common.JSON;
+using static Core.Common.JSON;
 using Core.DataIO;
 using CSPLibNET2;
 

@@ -1,13 +1,7 @@
 using Core;
-using Core.Check;
 using Core.Common;
 using Core.DataIO;
-using Core.Documents;
 using Core.ServerIO;
-using Core.TaxTools;
-using Core.TaxTools.C14n.Canon;
-using Core.TaxTools.Xades;
-using Core.WorkPlace;
 using CryptoIO;
 using Language.Desktop;
 using Newtonsoft.Json;

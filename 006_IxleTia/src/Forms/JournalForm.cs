@@ -10,7 +10,6 @@ using IxleTia.Model;
 using Logic.POSTerminal;
 using IxleTia.Forms.POSTerminal;
 using Logic;
-using IxleTia.Services;
 using IxleTia.Helpers;
 
 namespace IxleTia.Forms

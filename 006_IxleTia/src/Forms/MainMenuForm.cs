@@ -7,7 +7,7 @@ using IxleTia.Model;
 using IxleTia.Helpers;
 using IxleTia.Views;
 using Language;
-using Core.Events;
+using static Core.Events;
 using Core.DataIO;
 using Logic.POSTerminal;
 

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 using Core;
 using Core.Common;
-using Core.Events;
+using static Core.Events;
 using IxleTia.Views;
 using IxleTia.Views.POSTerminal;
 using Xamarin.Forms;

@@ -14,7 +14,7 @@ namespace IxleTia.Helpers
         /// Wraps a row in a white, 55-high cell with a thin divider under it. The row and divider
         /// are stacked vertically with 3 units of spacing.
         /// </summary>
-        public static ViewCell GetViewCell(StackLayout stackViewCell)
+        public static ViewCell GetViewCell(this StackLayout stackViewCell)
         {
             var viewCell = new ViewCell();
             viewCell.Height = 55;

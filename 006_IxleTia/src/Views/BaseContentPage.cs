@@ -2,7 +2,7 @@ namespace IxleTia.Views
 {
     using System;
     using Core;
-    using Core.Events;
+    using static Core.Events;
     using Logic.POSTerminal;
     using Xamarin.Forms;
 

@@ -12,7 +12,7 @@ namespace Core.Common
 	/// <summary>
 	/// Demo is -1, so an unset AuthType defaults to Cert (0), not Demo.
 	/// </summary>
-	public enum AuthType { Cert = 0, Login = 1, Demo = -1 }
+	public enum AuthType { Cert = 0, Login = 1, Demo = -1, CERT = Cert, LOGIN = Login, DEFAULT = Demo }
 }
 
 namespace Core
@@ -298,6 +298,12 @@ namespace Core
 		POSTerminalMyCheck = 12101,
 		POSTerminalZFORM = 12102,
 		POSTerminalNomenclature = 12103,
+		POSTerminalZForm = POSTerminalZFORM,
+		POSTerminalWares = POSTerminalNomenclature,
+		TaxServiceCheck = POSTerminalCheck,
+		TaxServiceCheckRow = POSTerminalNomenclature,
+		TaxServiceZform = POSTerminalZFORM,
+		SETTINGS = PERSSettings,
 		#endregion
 	}
 
@@ -400,12 +406,13 @@ namespace Core.ServerIO
 	}
 
 	/// <summary>
-	/// Only test has an explicit value. Every later member is the previous one plus one, so
+	/// Only none and test have explicit values. Every later member is the previous one plus one, so
 	/// inserting, removing or reordering a member shifts the number of every member after it. A
 	/// stored or sent number would then name a different command, while the names stay the same.
 	/// </summary>
 	public enum ServerCmd
 	{
+		none = -1,
 		test = 0,
 
 		// Get Server Org Info
@@ -676,6 +683,8 @@ namespace Core.ServerIO
 		/// Declared after the last region, it takes the number following mrkfindbynm.
 		/// </summary>
 		mrkfindbybarcode,
+		postbritezo,
+		PCMsg,
 	}
 	#endregion
 }
@@ -714,7 +723,9 @@ namespace CryptoIO
 		pkQLB = 0,
 		pkBZ = 1,
 		pkASN = 2,
-		pkUnknown = 3
+		pkUnknown = 3,
+		pkZS2 = pkQLB,
+		pkJKS = 4
 	};
 
 	#endregion

@@ -88,9 +88,9 @@ namespace Core.Common
             {
                 switch (authType)
                 {
-                    case Core.AuthType.Demo:
+                    case AuthType.Demo:
                         return "1";
-                    case Core.AuthType.Login:
+                    case AuthType.Login:
                         return "1";
                     default:
                         return "0";

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Core.DataIO;
-using Core.Reports;
 using Core;
 using System.Threading.Tasks;
 using Newtonsoft.Json;

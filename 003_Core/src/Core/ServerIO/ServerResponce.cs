@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Core.Common;
 using Newtonsoft.Json;
-using Core.Common.DataStore;
 using System.Threading.Tasks;
 using Core.DataIO;
 

@@ -1,4 +1,4 @@
-using Core.Common.JSON;
+using static Core.Common.JSON;
 
 namespace Logic.Dictionaries.Structs
 {

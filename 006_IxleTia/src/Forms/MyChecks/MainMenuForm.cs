@@ -6,7 +6,8 @@ using Xamarin.Forms.Xaml;
 
 using Core;
 using Core.DataIO;
-using Core.Events;
+using HttpList = System.Net;
+using static Core.Events;
 
 using Logic.POSTerminal;
 

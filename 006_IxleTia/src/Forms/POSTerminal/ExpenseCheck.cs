@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using IxleTia.Helpers;
 using Logic.POSTerminal;
-using Core.Logger;
-using Core.Events;
+using static Core.Events;
+using HTTP_status = System.Net.HttpStatusCode;
 using IxleTia.Views;
 
 namespace IxleTia.Forms.POSTerminal

@@ -1,7 +1,6 @@
 using IxleTia.Views;
 using Xamarin.Forms;
-using IxleTia.Forms.MoveItem;
-using Core.Events;
+using static Core.Events;
 using Logic;
 using Logic.POSTerminal;
 using Language;
@@ -393,7 +392,7 @@ namespace IxleTia.Forms.POSTerminal
 				HeightRequest = 50,
 				HorizontalOptions = LayoutOptions.Start,
 				VerticalOptions = LayoutOptions.EndAndExpand,
-                Source = ImageSource.FromResource("IxleTia.Images.scan.png", null),
+                Source = ImageSource.FromResource("IxleTia.Images.scan.png"),
 			};
             // The scan screen receives this form so it can write the scanned value back, for
             // example into the public codeField.
@@ -407,7 +406,7 @@ namespace IxleTia.Forms.POSTerminal
 				HeightRequest = 50,
 				HorizontalOptions = LayoutOptions.EndAndExpand,
 				VerticalOptions = LayoutOptions.EndAndExpand,
-                Source = ImageSource.FromResource("IxleTia.Images.totrash.png", null),
+                Source = ImageSource.FromResource("IxleTia.Images.totrash.png"),
                 IsVisible = !IsNewWares,
 			};
 			deleteItem.GestureRecognizers.Add(new TapGestureRecognizer()

@@ -4,14 +4,12 @@ using Xamarin.Forms;
 using IxleTia.Helpers;
 using IxleTia.Components;
 using Logic.POSTerminal;
-using Logic.Printer;
 using IxleTia.Model;
 using System.Collections.ObjectModel;
-using Core.Logger;
-using Core.Events;
-using Logic.POSTerminal.Models;
+using static Core.Events;
 using IxleTia.Views;
 using Language.POSTerminal;
+using Menu = Language.POSTerminal.Menu;
 
 namespace IxleTia.Forms.POSTerminal
 {

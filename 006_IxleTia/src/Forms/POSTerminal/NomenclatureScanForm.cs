@@ -1,6 +1,6 @@
 using System;
 using Core;
-using Core.Events;
+using static Core.Events;
 using Logic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

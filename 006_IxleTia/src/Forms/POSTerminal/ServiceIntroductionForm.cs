@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 
 using Core;
-using Core.Events;
+using static Core.Events;
 
 using IxleTia.Views;
 

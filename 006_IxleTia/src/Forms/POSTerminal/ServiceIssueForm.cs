@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using IxleTia.Helpers;
 using Logic.POSTerminal;
-using Core.Logger;
-using Core.Events;
+using Core;
+using static Core.Events;
+using HTTP_status = System.Net.HttpStatusCode;
+using Menu = Language.POSTerminal.Menu;
 using IxleTia.Views;
 using Language.POSTerminal;
 

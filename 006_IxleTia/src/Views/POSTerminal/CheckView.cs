@@ -27,6 +27,14 @@ namespace IxleTia.Views.POSTerminal
             browser = new WebView { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand };
             Content = browser;
         }
+
+        /// <summary>
+        /// Представление заданного чека (для страницы, которая не является формой нового чека).
+        /// </summary>
+        public CheckView(BaseContentPage page, CHECK check) : this(page as NewCheckForm)
+        {
+            browser.Source = MyHelpers.GetHtmlWebViewSourceCheck(page, check);
+        }
         /// <summary>
         /// Установить данные.
         /// </summary>

@@ -1,8 +1,7 @@
 using System;
 using System.Globalization;
 using Core;
-using Core.Events;
-using Logic.Helpers;
+using static Core.Events;
 using IxleTia.Components;
 using IxleTia.Forms;
 using IxleTia.Helpers;

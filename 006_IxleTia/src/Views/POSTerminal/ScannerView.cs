@@ -264,9 +264,9 @@ namespace IxleTia.Views.POSTerminal
 						PageForm.IsDissabledForm = false;
 						PageForm.CurentWare = ware;
 						PageForm.CurentWare._AMOUNT = 1;
-						// None means the receipt has no goods yet, so the first product opens
+						// ScanStart means the receipt has no goods yet, so the first product opens
 						// AddWares. Any later product uses AddWaresToList.
-						if (PageForm.viewMode == NewCheckForm.TypeView.None) {
+						if (PageForm.viewMode == NewCheckForm.TypeView.ScanStart) {
 							PageForm.viewMode = NewCheckForm.TypeView.AddWares;
 						} else {
 							PageForm.viewMode = NewCheckForm.TypeView.AddWaresToList;
@@ -463,7 +463,7 @@ namespace IxleTia.Views.POSTerminal
 				zxing.IsAnalyzing = false;
 				PageForm.IsDissabledForm = false;
 				PageForm.CurentWare._AMOUNT = 1;
-				if (PageForm.viewMode == NewCheckForm.TypeView.None) {
+				if (PageForm.viewMode == NewCheckForm.TypeView.ScanStart) {
 					PageForm.viewMode = NewCheckForm.TypeView.AddWares;
 				} else {
 					PageForm.viewMode = NewCheckForm.TypeView.AddWaresToList;

@@ -1,5 +1,5 @@
 using Core;
-using Core.Events;
+using static Core.Events;
 using Logic.POSTerminal;
 using IxleTia.Forms;
 using IxleTia.Helpers;
