@@ -650,7 +650,7 @@ namespace CSPLibNET2
                     PrivateKeyInfo pk = new PrivateKeyInfo();
                     pk.DecodeByteArray(CSP.loadKeystorage(privateKey, password));
                     return CMSEnvelopedData.EncryptData(new CMSContent(data), (Certificate)null, pk, certificate, dke,
-                        schemeoid, keyExchangeOid).EncodeByteArray();
+                        schemeoid, keyExchangeOid, 0).EncodeByteArray();
                 }  
 			    else if(oid.Equals(RSASigner.getoid()))
 			    {
@@ -808,7 +808,7 @@ namespace CSPLibNET2
                             "Error encryptData: decrypted privateKey " + ex);
                         }
                         CMSEnvelopedData.EncryptKey(ed, encryptedData, (Certificate)null, pk, certificate, dke,
-                            keyExchangeOid);
+                            keyExchangeOid, 0);
                     }
 					else if(oid.Equals(RSASigner.getoid()))
                         CMSEnvelopedData.EncryptKey(ed, encryptedData, certificate, dke, RSASigner.getoid());
@@ -1280,11 +1280,498 @@ namespace CSPLibNET2
 				throw new CryptoLibException(("GetUARequestInfo error:"+ex3));
 			}
 		}
+		#region Members the newer library code and Core call
+		/// <summary>
+		/// Name of loadKeystorage used by the newer library code.
+		/// </summary>
+		static public byte[] LoadKeystorage(byte[] container, byte[] password)
+		{
+			return loadKeystorage(container, password);
+		}
+
+		/// <summary>
+		/// Name of checkKeyPair used by the newer library code.
+		/// </summary>
+		static public bool CheckKeyPair(byte[] cert, byte[] privateKey, byte[] password)
+		{
+			return checkKeyPair(cert, privateKey, password);
+		}
+
+		/// <summary>
+		/// \brief Random bytes from the library's DSTU 4145 generator.
+		/// </summary>
+		static public byte[] GenerateRandom(int length)
+		{
+			return new Dstu4145Rng().NextBytes(length);
+		}
+
+		/// <summary>
+		/// \brief Encodes a 64-byte DKE (packed S-box) as the OCTET STRING that carries it in
+		/// algorithm parameters.
+		/// </summary>
+		static public byte[] EncodeIITDKE(byte[] dke)
+		{
+			return new OctetString(dke).EncodeByteArray();
+		}
+
+		/// <summary>
+		/// \brief Re-encrypts a key container under a new password.
+		/// \returns the new container, or null if oldPassword does not open the container.
+		/// </summary>
+		static public byte[] changeKeystoragePassword(byte[] container, byte[] oldPassword, byte[] newPassword)
+		{
+			byte[] keyInfoBlock;
+			try
+			{
+				keyInfoBlock = loadKeystorage(container, oldPassword);
+			}
+			catch (CryptoLibException e)
+			{
+				if (e.getErrorCode() == CryptoLibErrors.BAD_PASSWORD)
+					return null;
+				throw;
+			}
+			return CreateContainer(keyInfoBlock, newPassword);
+		}
+
+		/// <summary>
+		/// \brief Converts a container holding a key in the old key format into one holding it
+		/// as PKCS#8.
+		///		@param[in] newPassword password of the new container; null keeps password.
+		///		@param[in] cert certificate of the key; its key id is written when the key has none.
+		/// </summary>
+		static public byte[] ConvertOldContainer(byte[] container, byte[] password, byte[] newPassword, byte[] cert)
+		{
+			try
+			{
+				PrivateKeyInfo pk = new PrivateKeyInfo();
+				pk.DecodeByteArray(loadKeystorage(container, password));
+				pk.setFormat(PrivateKeyInfo.FormatP8);
+				if (pk.getPublicKeyId() == null && cert != null)
+				{
+					Certificate certificate = new Certificate();
+					certificate.DecodeByteArray(cert);
+					pk.setPublicKeyId(certificate.pkinfo.getKeyId());
+				}
+				return CreateContainer(pk.EncodeByteArray(), newPassword != null ? newPassword : password);
+			}
+			catch (Codec.EDecode e)
+			{
+				throw new CryptoLibException(CryptoLibErrors.BAD_KEYSTORAGE, "ConvertOldContainer: " + e);
+			}
+		}
+
+		/// <summary>
+		/// \brief Number of items of one kind in a PKCS#12 file: 1 certificates, 2 private keys.
+		/// </summary>
+		static public int PfxGetFileCount(byte[] pfx, byte[] password, int kind)
+		{
+			PfxContainer pfxc = OpenPfx(pfx, password);
+			try
+			{
+				if (kind == 1)
+					pfxc.GetCertificate(int.MaxValue);
+				else if (kind == 2)
+				{
+					byte[] pkId;
+					pfxc.GetShroudedKey(int.MaxValue, out pkId);
+				}
+				else
+					throw new CryptoLibException(CryptoLibErrors.WRONG_PARAMETERS, "PfxGetFileCount: unknown kind " + kind);
+			}
+			catch (EWrongIndex e)
+			{
+				return e.getCount();
+			}
+			return 0;
+		}
+
+		/// <summary>
+		/// \brief Item index of one kind from a PKCS#12 file: a certificate (kind 1) as it is, a
+		/// private key (kind 2) as a key container under the same password.
+		/// </summary>
+		static public byte[] PfxGetFile(byte[] pfx, byte[] password, int kind, int index)
+		{
+			string publicKeyId;
+			return PfxGetFile(pfx, password, kind, index, out publicKeyId);
+		}
+
+		/// <summary>
+		/// \brief As PfxGetFile; publicKeyId is the hex key id of a private key (null for certificates).
+		/// </summary>
+		static public byte[] PfxGetFile(byte[] pfx, byte[] password, int kind, int index, out string publicKeyId)
+		{
+			publicKeyId = null;
+			PfxContainer pfxc = OpenPfx(pfx, password);
+			if (kind == 1)
+				return pfxc.GetCertificate(index);
+			if (kind != 2)
+				throw new CryptoLibException(CryptoLibErrors.WRONG_PARAMETERS, "PfxGetFile: unknown kind " + kind);
+			byte[] pkId;
+			byte[] shrouded = pfxc.GetShroudedKey(index, out pkId);
+			try
+			{
+				// EncryptedPrivateKeyInfo ::= SEQUENCE { encryptionAlgorithm, encryptedData OCTET STRING }
+				Sequence epki = new Sequence();
+				ObjectToken encAlg = new ObjectToken();
+				OctetString encData = new OctetString();
+				epki.add(encAlg).add(encData);
+				epki.DecodeByteArray(shrouded);
+				byte[] pk8;
+				if (encAlg.getObject() is PBES2)
+					pk8 = ((PBES2)encAlg.getObject()).Decrypt(encData.value, Utils.cp1251ToUtf8(password));
+				else if (encAlg.getObject() is PBESha3DESCBC)
+					pk8 = ((PBESha3DESCBC)encAlg.getObject()).Decrypt(encData.value, PfxContainer.Pkcs12PasswordFormat(password));
+				else
+					throw new CryptoLibException(CryptoLibErrors.WRONG_PARAMETERS, "PfxGetFile: unknown key encryption " + encAlg.getoid());
+				PrivateKeyInfo pk = new PrivateKeyInfo();
+				pk.DecodeByteArray(pk8);
+				if (pkId == null)
+					pkId = pk.getPublicKeyId();
+				publicKeyId = pkId != null ? Codec.toHexString(pkId) : null;
+				return CreateContainer(pk.EncodeByteArray(), password);
+			}
+			catch (Codec.EDecode e)
+			{
+				throw new CryptoLibException(CryptoLibErrors.BAD_PASSWORD, "PfxGetFile: " + e);
+			}
+		}
+
+		private static PfxContainer OpenPfx(byte[] pfx, byte[] password)
+		{
+			PfxContainer pfxc = new PfxContainer(password);
+			try
+			{
+				pfxc.DecodeByteArray(pfx);
+			}
+			catch (Codec.EDecode e)
+			{
+				throw new CryptoLibException(CryptoLibErrors.BAD_KEYSTORAGE, "PFX format: " + e);
+			}
+			return pfxc;
+		}
+
+		/// <summary>
+		/// \brief Opens a DALNEZA key file (SEQUENCE { SEQUENCE { OID, SEQUENCE { imito, lastblock } },
+		/// data }): the key is GOST 34.311 of the password hashed again 9999 times, data||lastblock
+		/// is decrypted by GOST 28147 simple replacement, cut to the length of data and checked
+		/// against the 4-byte imito (GOST 28147 MAC).
+		/// </summary>
+		private static DALNEZAPrivateKeyInfo OpenDALNEZA(byte[] data, byte[] password)
+		{
+			DALNEZAPrivateKey file = new DALNEZAPrivateKey();
+			try
+			{
+				file.setToken(data);
+			}
+			catch (Codec.EDecode e)
+			{
+				throw new CryptoLibException(CryptoLibErrors.BAD_KEYSTORAGE, "DALNEZA key format: " + e);
+			}
+			Gost34311 h = new Gost34311(null, null);
+			h.Update(password, 0, (uint)password.Length);
+			byte[] key = h.Final();
+			for (int i = 1; i < 10000; i++)
+			{
+				h = new Gost34311(null, null);
+				h.Update(key, 0, (uint)key.Length);
+				key = h.Final();
+			}
+			byte[] enc = file.getdata();
+			byte[] last = file.getlastblock() != null ? file.getlastblock() : new byte[0];
+			byte[] buf = Utils.arrayconcat(enc, last);
+			if (buf.Length % 8 != 0)
+				throw new CryptoLibException(CryptoLibErrors.BAD_KEYSTORAGE, "DALNEZA key: data is not whole blocks");
+			new Gost28147SimpleReplace(null, key, false).processBuffer(buf, 0, buf.Length);
+			byte[] plain = Utils.subarray(buf, 0, enc.Length);
+			Gost28147MAC m = new Gost28147MAC(null, key);
+			m.processBuffer(plain, 0, plain.Length);
+			if (!Utils.equals(Utils.toByteArray(m.getMAC()), 0, file.getimito(), 0, file.getimito().Length))
+				throw new CryptoLibException(CryptoLibErrors.BAD_PASSWORD);
+			DALNEZAPrivateKeyInfo info = new DALNEZAPrivateKeyInfo();
+			try
+			{
+				info.setToken(plain);
+			}
+			catch (Codec.EDecode e)
+			{
+				throw new CryptoLibException(CryptoLibErrors.BAD_KEYSTORAGE, "DALNEZA key info: " + e);
+			}
+			return info;
+		}
+
+		/// <summary>
+		/// \brief Key container (under the same password) of the DALNEZA file's first key.
+		/// \returns [0] key container, [1] public key id.
+		/// </summary>
+		static public byte[][] ConvertDALNEZAContainerToQL(byte[] data, byte[] password)
+		{
+			DALNEZAPrivateKeyInfo info = OpenDALNEZA(data, password);
+			PrivateKeyInfo pk = new PrivateKeyInfo();
+			pk.ver.value = 0;
+			pk.alg.CopyFrom(info.alg);
+			pk.setBytes(info.getBytes());
+			pk.setPublicKeyId(info.getPublicKeyId());
+			return new byte[][] { CreateContainer(pk.EncodeByteArray(), password), info.getPublicKeyId() };
+		}
+
+		/// <summary>
+		/// \brief Key container (under the same password) of the DALNEZA file's key that belongs to
+		/// cert: the first key, or the second (encryption) key.
+		/// \returns [0] key container, [1] public key id.
+		/// </summary>
+		static public byte[][] ConvertDALNEZAContainerToUC(byte[] data, byte[] password, byte[] cert)
+		{
+			DALNEZAPrivateKeyInfo info = OpenDALNEZA(data, password);
+			Certificate certificate = new Certificate();
+			try
+			{
+				certificate.DecodeByteArray(cert);
+			}
+			catch (Codec.EDecode e)
+			{
+				throw new CryptoLibException(CryptoLibErrors.WRONG_PARAMETERS, "ConvertDALNEZAContainerToUC: certificate " + e);
+			}
+			PrivateKeyInfo pk = new PrivateKeyInfo();
+			pk.ver.value = 0;
+			byte[] keyId;
+			if (info.getPrivateKey2() != null && certificate.pkinfo.VerifyKeyPair(info.getPrivateKey2()))
+			{
+				Dstu4145Signer p2 = info.getPrivateKey2Params();
+				pk.alg.setObject(p2.getOID(), p2);
+				pk.setBytes(info.getPrivateKey2());
+				keyId = info.getPublicKey2Id();
+			}
+			else if (certificate.pkinfo.VerifyKeyPair(info.getBytes()))
+			{
+				pk.alg.CopyFrom(info.alg);
+				pk.setBytes(info.getBytes());
+				keyId = info.getPublicKeyId();
+			}
+			else
+				throw new CryptoLibException(CryptoLibErrors.WRONG_PARAMETERS, "ConvertDALNEZAContainerToUC: no key of the certificate");
+			if (keyId == null)
+				keyId = certificate.pkinfo.getKeyId();
+			pk.setPublicKeyId(keyId);
+			return new byte[][] { CreateContainer(pk.EncodeByteArray(), password), keyId };
+		}
+
+		/// <summary>
+		/// \brief Certificate index of a CMS SignedData.
+		/// \returns the certificate, or null past the last one.
+		/// </summary>
+		static public byte[] getSignedDataCertificate(byte[] signeddata, int index)
+		{
+			ObjectToken obj = new ObjectToken();
+			try
+			{
+				obj.DecodeByteArray(signeddata);
+			}
+			catch (Codec.EDecode ex)
+			{
+				throw new CryptoLibException("getSignedDataCertificate: Decode error:" + ex, -1);
+			}
+			if (!(obj.getObject() is CMSSignedData))
+				throw new CryptoLibException("Envelope is not a CMSSignedData", -1);
+			CMSSignedData sd = (CMSSignedData)obj.getObject();
+			if (index < 0 || index >= sd.certificates.count())
+				return null;
+			return sd.certificates.at(index).getEncoded();
+		}
+
+		/// <summary>
+		/// \brief Checks that a TS response stamps data, hashed as CreateDataTSRequest hashes it.
+		/// </summary>
+		static public bool CheckTSData(byte[] ts, byte[] data, byte[] cert)
+		{
+			Certificate c = new Certificate();
+			try
+			{
+				c.DecodeByteArray(cert);
+			}
+			catch (Codec.EDecode ex3)
+			{
+				throw new CryptoLibException("CheckTSData.DecodeCertificate error: " + ex3);
+			}
+			ObjectToken ot = new ObjectToken(c.publicKeyOID);
+			ot.getObjectAnyway();
+			if (!(ot.getObject() is Signer))
+				throw new CryptoLibException(10104, "CheckTSData. No certificate signer available");
+			Signer s = (Signer)ot.getObject();
+			if (!s.ValidateParameters(c.pkinfo.alg.getObject()))
+				throw new CryptoLibException(10101, "CheckTSData. Unacceptable signer parameters");
+			return CheckTSHash(ts, s.getHasher().EvalHash(data));
+		}
+
+		/// <summary>
+		/// \brief Decrypts data for one recipient certificate (MultiCrypt).
+		///		@param[in] certRecipient recipient certificate, can be null.
+		/// </summary>
+		static public byte[] DecryptData(byte[] envelope, byte[] privateKey, byte[] password,
+			byte[] certOriginator, byte[] certRecipient, byte[] dke)
+		{
+			try
+			{
+				Certificate originator = null;
+				if (certOriginator != null)
+				{
+					originator = new Certificate();
+					originator.DecodeByteArray(certOriginator);
+				}
+				Certificate recipient = null;
+				if (certRecipient != null)
+				{
+					recipient = new Certificate();
+					recipient.DecodeByteArray(certRecipient);
+				}
+				PrivateKeyInfo privateKeyInfo = new PrivateKeyInfo();
+				privateKeyInfo.DecodeByteArray(CSP.loadKeystorage(privateKey, password));
+				ObjectToken tkn = new ObjectToken();
+				tkn.DecodeByteArray(envelope);
+				return CMSEnvelopedData.DecryptData(tkn, originator, privateKeyInfo, recipient, dke).getBytes();
+			}
+			catch (Codec.EDecode ex3)
+			{
+				throw new CryptoLibException(("Decode error:" + ex3), -1);
+			}
+		}
+
+		/// <summary>
+		/// \brief Content encryption OID of an encryption scheme (CSP::ECDH_GOST_* for DSTU 4145
+		/// keys, CSP::RSA_* for RSA keys, CSP::DEFAULT), as encryptData chooses it.
+		/// </summary>
+		static public string getEncryptionOidByPKOidAndScheme(string pkOid, int encryptionScheme)
+		{
+			if (Dstu4145Signer.isDstu(pkOid))
+			{
+				if (encryptionScheme == ECDH_GOST_ECB) return Gost28147Cypher.ECBOID;
+				if (encryptionScheme == ECDH_GOST_OFB) return Gost28147Cypher.OFBOID;
+				if (encryptionScheme == ECDH_GOST_CFB || encryptionScheme == DEFAULT) return Gost28147Cypher.CFBOID;
+			}
+			else if (RSASigner.isRsa(pkOid))
+			{
+				// RSA_AES128_ECB..RSA_AES256_CTR: three key sizes per mode; then DES and TDEA, one per mode.
+				if (encryptionScheme >= RSA_AES128_ECB && encryptionScheme <= RSA_AES256_CTR)
+				{
+					int mode = (encryptionScheme - RSA_AES128_ECB) / 3;
+					switch ((encryptionScheme - RSA_AES128_ECB) % 3)
+					{
+						case 0: return AESCypher.OID128[mode];
+						case 1: return AESCypher.OID192[mode];
+						default: return AESCypher.OID256[mode];
+					}
+				}
+				if (encryptionScheme >= RSA_DES_ECB && encryptionScheme <= RSA_DES_CTR) return DESCypher.OID[encryptionScheme - RSA_DES_ECB];
+				if (encryptionScheme >= RSA_TDEA_ECB && encryptionScheme <= RSA_TDEA_CTR) return DESCypher.TDEAOID[encryptionScheme - RSA_TDEA_ECB];
+				if (encryptionScheme == DEFAULT) return DESCypher.OID[0];
+			}
+			else
+				throw new CryptoLibException(11002, "Unknown public key algorithm");
+			throw new CryptoLibException(11001, "Can't apply encryption scheme");
+		}
+
+		/// <summary>
+		/// \brief Queues a signed OCSP request for the remote key of remoteContext.
+		/// \returns the request id (RemoteContext.GetOCSPRequest gives the request once the
+		/// response is loaded).
+		/// </summary>
+		static public byte[] CreateOCSPRequestRemote(RemoteContext remoteContext, byte[][] targetCerts)
+		{
+			try
+			{
+				OCSPRequest r = new OCSPRequest();
+				for (int i = 0; i < targetCerts.Length; i++)
+				{
+					Certificate target = new Certificate();
+					target.DecodeByteArray(targetCerts[i]);
+					OCSPRequest single = i == 0 ? r : new OCSPRequest();
+					single.Import(target);
+					if (i > 0)
+						r.requestList.add(single.requestList.at(0));
+				}
+				CSPLibNET.quicklib2.asn.remote.SignatureRequest sigReq = remoteContext.getKey().createSignatureRequest();
+				remoteContext.getKey().setActiveRequestId(sigReq.id.getValue());
+				sigReq.token = new ObjectToken().setObject("1.3.6.1.5.5.7.48.1", r);
+				r.SetSignature(remoteContext.GetCertificate(), remoteContext.getKey());
+				return sigReq.id.getValue();
+			}
+			catch (Codec.EDecode e)
+			{
+				throw new CryptoLibException(2006, "CreateOCSPRequestRemote: " + e);
+			}
+		}
+
+		/// <summary>
+		/// \brief Encrypts data for recipients, agreeing the keys with the remote key of
+		/// remoteContext (spOptions: CMSEnvelopedData.EncryptKey options).
+		/// \returns the id of the first key request (RemoteContext.GetEncrypted gives the envelope).
+		/// </summary>
+		static public byte[] EncryptDataRemote(byte[] data, RemoteContext remoteContext, byte[][] recipientCerts,
+			byte[] dke, int encryptionScheme, int spOptions)
+		{
+			try
+			{
+				Certificate originator = remoteContext.GetCertificate();
+				string schemeoid = getEncryptionOidByPKOidAndScheme(originator.GetPublicKeyOID(), encryptionScheme);
+				string keyExchangeOid = CryptoLibDefines.USE_ECDH5 ? ECDHKeyExchanger5.getoid() : ECDHKeyExchanger.getoid();
+				ObjectToken env = new ObjectToken();
+				byte[] key = CMSEnvelopedData.SymmetricEncryptData(env, new CMSContent(data), dke, schemeoid);
+				byte[] firstId = null;
+				for (int i = 0; i < recipientCerts.Length; i++)
+				{
+					Certificate recipient = new Certificate();
+					recipient.DecodeByteArray(recipientCerts[i]);
+					CSPLibNET.quicklib2.asn.remote.KeyExchangeRequest kr = remoteContext.getKey().createKeyExchangeRequest();
+					remoteContext.getKey().setActiveRequestId(kr.id.getValue());
+					kr.token = env;
+					kr.recipientIndex = ((CMSEnvelopedData)env.getObject()).recipientInfos.count();
+					CMSEnvelopedData.EncryptKey(env, key, originator, remoteContext.getKey(), recipient, dke, keyExchangeOid, spOptions);
+					if (firstId == null)
+						firstId = kr.id.getValue();
+				}
+				return firstId;
+			}
+			catch (Codec.EDecode e)
+			{
+				throw new CryptoLibException(2006, "EncryptDataRemote: " + e);
+			}
+		}
+
+		/// <summary>
+		/// \brief Queues the key agreement that opens envelope with the remote key of remoteContext.
+		/// \returns the request id (RemoteContext.GetDecrypted gives the data).
+		/// </summary>
+		static public byte[] DecryptDataRemote(byte[] envelope, RemoteContext remoteContext, byte[] certOriginator, byte[] dke)
+		{
+			try
+			{
+				Certificate originator = null;
+				if (certOriginator != null)
+				{
+					originator = new Certificate();
+					originator.DecodeByteArray(certOriginator);
+				}
+				ObjectToken env = new ObjectToken();
+				env.DecodeByteArray(envelope);
+				CSPLibNET.quicklib2.asn.remote.KeyExchangeRequest kr = remoteContext.getKey().createKeyExchangeRequest();
+				remoteContext.getKey().setActiveRequestId(kr.id.getValue());
+				kr.token = env;
+				kr.decryptionDKE = dke;
+				CMSEnvelopedData.DecryptKey(env, originator, remoteContext.getKey(), remoteContext.GetCertificate(), dke);
+				return kr.id.getValue();
+			}
+			catch (Codec.EDecode e)
+			{
+				throw new CryptoLibException(2006, "DecryptDataRemote: " + e);
+			}
+		}
+		#endregion
+
 		#region CADES 
 		/// <summary>
 		/// The CADES class represents CMS Advance Electronic Signatures.
 		/// </summary>
-		public class CADES: ObjectToken, ByteStorage
+		public class CADES: CSPLibNET2.CADES, ByteStorage
 		{
 			#region Result of Verify flags
 			public static bool HasContentSignature(int vr)
@@ -1536,7 +2023,7 @@ namespace CSPLibNET2
 
 					if (this.hasObject() && (this.getObject() is CMSSignedData))
 						((CMSSignedData)this.getObject()).SetSignature(prKeyInfo,MyCert,
-							true,this.SignedAttributes(fieldsToWrite));
+							this.SignedAttributes(fieldsToWrite));
 					else
 						throw new CryptoLibException("CADES.AddSignature not initialized");
 				}catch(Codec.EDecode ex1)
@@ -1679,14 +2166,14 @@ namespace CSPLibNET2
 								MessageDigestEx dg= (MessageDigestEx)si.signedAttrs.get(
 									MessageDigestEx.getoid());
 								hash=hasher.EvalHash(extdata);
-								if(!Utils.equals(dg.value,hash)) flags|=vrContentSignatureFail;
+								if(!Utils.equals(dg.digest.value,hash)) flags|=vrContentSignatureFail;
 								
 								if(!(si.signedAttrs.get(ContentType.getoid()) is ContentType)) 
 									throw new CryptoLibException(10110,
                                        "CADES.Verify: ContentType signed attribute expected");
                                 
 								ContentType ct=(ContentType)si.signedAttrs.get(ContentType.getoid());
-                                if(!ct.value.Equals(csd.contentInfo.getoid()))
+                                if(!ct.type.value.Equals(csd.contentInfo.getoid()))
 									throw new CryptoLibException(10110,
 									"CADES.Verify: ContentType and ContentInfo have different oids");
                                 SigningCertificateV2 sc = (SigningCertificateV2)si.signedAttrs.get(SigningCertificateV2.getoid());

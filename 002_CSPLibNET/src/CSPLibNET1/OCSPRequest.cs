@@ -137,7 +137,7 @@ public class OCSPRequest : Sequence
 	/// </param>
     /// <exception> CryptoLibException if an error reported by CSP.
 	/// </exception>
-	public void SetSignature(Certificate signer, PrivateKeyInfo sk)
+	public void SetSignature(Certificate signer, Interface.PrivateKeyInfo sk)
 	{
 		try
 		{

@@ -31,6 +31,7 @@ namespace CSPLibNET2
         {
             return c.ToString();
         }
+        public static bool StartsWith(string s, string subs) { return s.StartsWith(subs); }
         // Robust comparison of reference types
         public static bool equals(byte[] a, byte[] b)
         {

@@ -28,6 +28,7 @@ namespace CSPLibNET2 {
     public const int UTF8_STRING      =  0x0c;  // UTF-8 t.61 (ISO IEC 10646-1)
     public const int TAG_UTCTime      =  UTC_TIME;          // names used by Time
     public const int TAG_GeneralizedTime = GENERALIZED_TIME;
+    public static readonly string[] cypherModesName = new string[]{"ECB","CBC","OFB","CFB","CTR"};
 
     // Tag functions
     public const int CONSTRUCTED      =  0x20;
