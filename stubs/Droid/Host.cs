@@ -12,10 +12,9 @@ namespace Droid
 {
     public sealed class Host : IDisposable
     {
-        public FormsPlatform Platform { get; private set; }
-        public PlatformInfo PlatformInfo { get; private set; }
-        public Core.DataIO.SQLiteConnection Connection { get; private set; }
-        public App App { get; private set; }
+        private FormsPlatform platform;
+        private Core.DataIO.SQLiteConnection connection;
+
         public Screen Screen { get; private set; }
 
         /// <summary>
@@ -29,26 +28,26 @@ namespace Droid
             Directory.CreateDirectory(dataFolder);
 
             Host host = new Host();
-            host.Platform = new FormsPlatform();
-            Device.PlatformServices = host.Platform;
+            host.platform = new FormsPlatform();
+            Device.PlatformServices = host.platform;
             DependencyService.RegisterSingleton<ISystemResourcesProvider>(new SystemResources());
-            host.PlatformInfo = new PlatformInfo(dataFolder);
-            DependencyService.RegisterSingleton<Core.IPlatformInfo>(host.PlatformInfo);
-            host.Connection = new Core.DataIO.SQLiteConnection();
-            DependencyService.RegisterSingleton(host.Connection);
+            DependencyService.RegisterSingleton<Core.IPlatformInfo>(new PlatformInfo(dataFolder));
+            host.connection = new Core.DataIO.SQLiteConnection();
+            DependencyService.RegisterSingleton(host.connection);
 
             // A new process starts logged out.
             App.IsAutorization = false;
-            host.Platform.RunOnMain(() => host.App = new App());
-            host.Screen = new Screen(host.App, host.Platform);
+            App app = null;
+            host.platform.RunOnMain(() => app = new App());
+            host.Screen = new Screen(app, host.platform);
             return host;
         }
 
         public void Dispose()
         {
             Screen?.Dispose();
-            Platform.StopTimers();
-            Connection.Close();
+            platform.StopTimers();
+            connection.Close();
         }
     }
 }

@@ -36,7 +36,7 @@ namespace Droid
         /// <summary>
         /// How long Run waits at most for the app to settle (the page's busy mask to go).
         /// </summary>
-        public int TimeoutMs { get; set; } = 60000;
+        private const int TimeoutMs = 60000;
 
         public Screen(Application app, FormsPlatform platform)
         {

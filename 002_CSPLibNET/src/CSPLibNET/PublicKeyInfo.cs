@@ -290,10 +290,10 @@ namespace CSPLibNET2
         */
         public void GenerateNewKeys(Interface.PrivateKeyInfo prvKI, int keysize)
         {
-            // Key generation uses a null entropy argument, unlike GenerateNewKey.
+            // The generator is seeded with fresh random bytes, so every call gives a new key pair.
             if (alg.hasObject() && alg.getObject() is Interface.AsymmetricKeyGenerator)
             {
-                Interface.KeyPair keyPair = ((Interface.AsymmetricKeyGenerator)alg.getObject()).GenerateKeyPair(null);
+                Interface.KeyPair keyPair = ((Interface.AsymmetricKeyGenerator)alg.getObject()).GenerateKeyPair(new Dstu4145Rng().NextBytes(32));
                 setBytes(keyPair.publicKey);
 
                 if (alg.hasObject() && alg.getObject() is Interface.Signer)

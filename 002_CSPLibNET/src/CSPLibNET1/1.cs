@@ -299,7 +299,9 @@ namespace CSPLibNET2 {
      * SET OF DirectoryString { PrintableString } (SIZE (1..MAX))
      */
     public class AttributeValues : Set {
-        public AttributeValues() { of(AnyString.factory); }
+        // Subclasses (MessageDigestEx, ContentType, ...) decode into the values their constructors add;
+        // only a plain AttributeValues reads its values by the AnyString pattern.
+        public AttributeValues() { if (GetType() == typeof(AttributeValues)) of(AnyString.factory); }
         public override object Clone() { return new AttributeValues(); }
         /// <summary>
         /// Requires at least one value, as SIZE (1..MAX) demands. The last value is written after

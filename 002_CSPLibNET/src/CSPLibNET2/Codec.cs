@@ -32,6 +32,9 @@ namespace CSPLibNET2
             return c.ToString();
         }
         public static bool StartsWith(string s, string subs) { return s.StartsWith(subs); }
+        // The L0 names: without them Codec.Equals(byte[], byte[]) would bind to object.Equals (reference equality).
+        public static bool Equals(byte[] a, byte[] b) { return Utils.Equals(a, b); }
+        public static bool Equals(string a, string b) { return a.Equals(b); }
         // Robust comparison of reference types
         public static bool equals(byte[] a, byte[] b)
         {
