@@ -26,6 +26,10 @@ namespace Droid
             // windows-1251 is a platform encoding on Android.
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             Directory.CreateDirectory(dataFolder);
+            // Runs on this machine talk to the fiscal server stand-in on 127.0.0.1, never to the address the code names.
+            string config = Path.Combine(dataFolder, "Config.xml");
+            if (!File.Exists(config))
+                File.WriteAllText(config, "<data><FiscalServerURL>" + (Environment.GetEnvironmentVariable("SECURITY_FISCAL_URL") ?? "http://127.0.0.1:8800/er/") + "</FiscalServerURL></data>");
 
             Host host = new Host();
             host.platform = new FormsPlatform();
