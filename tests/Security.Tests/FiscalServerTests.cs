@@ -84,6 +84,7 @@ namespace Security.Tests
                 Assert.Equal(Xml(check), Xml((CHECK)fetched.Response));
                 Assert.Single(fetched.CertList);
             }
+            Directory.Delete(data, true);
         }
     }
 }
