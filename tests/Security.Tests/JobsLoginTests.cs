@@ -1,5 +1,9 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
+using Logic.POSTerminal;
 using Xunit;
 
 namespace Security.Tests
@@ -69,6 +73,65 @@ namespace Security.Tests
                 .Select(File.ReadAllText).Single();
             Assert.Contains("<DOCTYPE>1</DOCTYPE>", opened);
             Assert.Contains("<CASHREGISTERNUM>" + JobSession.RegisterNum + "</CASHREGISTERNUM>", opened);
+        }
+    }
+}
+
+namespace Security.Tests
+{
+    /// <summary>
+    /// J16–J17: the "Е-Чек" page as its own root page; the receipt it looks up is sold on the
+    /// server beforehand by the client's service with the cashier's key.
+    /// </summary>
+    [Collection("Core")]
+    public class JobsMyChecksTests : IClassFixture<JobSession>
+    {
+        private readonly JobSession session;
+
+        public JobsMyChecksTests(JobSession session)
+        {
+            this.session = session;
+        }
+
+        private long SoldReceipt()
+        {
+            session.GoToOpenShift();
+            List<ROW> rows = new List<ROW> { new ROW { CODE = "4820000000001", NAME = "Хліб житній", UNITCODE = "2009", UNITNAME = "шт",
+                _AMOUNT = 2, _PRICE = 12.5, _COST = 25, LETTER = "А", LETTER_PRC = 20, LETTEREXCISE = "" } };
+            Dictionary<string, double> pay = new Dictionary<string, double> { { "ГОТІВКА", 25 }, { "КАРТКА", 0 } };
+            TaskCompletionSource<POSTerminalResponseObjects> done = new TaskCompletionSource<POSTerminalResponseObjects>();
+            POSTerminalService.Instance().SendFiscalCheck(r => done.TrySetResult(r), POSTerminalService.NextLocalNum, rows, pay);
+            Assert.True(done.Task.Wait(TimeSpan.FromMinutes(1)));
+            return long.Parse(((TICKET)done.Task.Result.Response).ORDERTAXNUM);
+        }
+
+        private string AddByFiscalNumber(long fiscalNum)
+        {
+            Assert.Contains("[row] Архів", session.StartMyChecks());
+            session.Tap("Додати чек");
+            return session.Run("scan " + fiscalNum);
+        }
+
+        [Fact]
+        public void J16AReceiptScannedByItsFiscalNumberIsShown()
+        {
+            long fiscalNum = SoldReceipt();
+            string screen = AddByFiscalNumber(fiscalNum);
+            Assert.DoesNotContain("[alert]", screen);
+            Assert.Contains(fiscalNum.ToString(), screen);
+            Assert.Contains("Хліб житній", screen);
+        }
+
+        [Fact]
+        public void J17TheArchiveOpensAnAddedReceipt()
+        {
+            long fiscalNum = SoldReceipt();
+            AddByFiscalNumber(fiscalNum);
+            session.StartMyChecks();
+            Assert.Contains("[row] Сума", session.Tap("Архів"));
+            string screen = session.Tap("№ " + fiscalNum);
+            Assert.Contains(fiscalNum.ToString(), screen);
+            Assert.Contains("Хліб житній", screen);
         }
     }
 }
