@@ -28,6 +28,7 @@ namespace Security.Tests
         {
             string folder = Path.Combine(Path.GetTempPath(), "security-jobkeys-" + Guid.NewGuid().ToString("N"));
             TestKeys.Write(folder, Password);
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(folder, true);
             return folder;
         });
 

@@ -128,7 +128,7 @@ namespace IxleTia.Forms
                 if (Journal.OrderByDescending(o => o.Date).First().Item is CHECK && ((CHECK)Journal.OrderByDescending(o => o.Date).First().Item).CHECKHEAD.DOCTYPE != (long)DocTypeOrder.ORDERCLOSESHIFT || !(Journal.OrderByDescending(o => o.Date).First().Item is CHECK))
                 {
                     //Заголовок на первую смена первый как обработан и это не закрытие смены
-                    NewJournal.Add(new MyJournaltem() { Title = "Зміна " + Journal.First().Date.ToString("dd.MM.yyyy"), IsTitle = true });
+                    NewJournal.Add(new MyJournaltem() { Title = "Зміна " + Journal.OrderByDescending(o => o.Date).First().Date.ToString("dd.MM.yyyy"), IsTitle = true });
                 }
 
                 // This is the running net total of the current shift. Because items run newest

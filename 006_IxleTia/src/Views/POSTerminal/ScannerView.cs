@@ -235,10 +235,10 @@ namespace IxleTia.Views.POSTerminal
 					ROW ware = null;
 					if (POSTerminalService.NomenclatureWares != null) {
 						foreach (ROW w in POSTerminalService.NomenclatureWares) {
-							// A product matches only when its CODE, upper-cased, equals the
-							// scanned text exactly. The first match in catalogue order wins, and
-							// products with an empty CODE are skipped.
-							if (!string.IsNullOrEmpty (w.CODE) && w.CODE.ToUpper () == code) {
+							// A product matches when its CODE equals the scanned text, letters in
+							// either case. The first match in catalogue order wins, and products
+							// with an empty CODE are skipped.
+							if (!string.IsNullOrEmpty (w.CODE) && w.CODE.ToUpper () == code.ToUpper ()) {
 								ware = w;
 								break;
 							}
