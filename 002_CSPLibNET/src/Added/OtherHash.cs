@@ -44,10 +44,7 @@ namespace CSPLibNET2
 		{
 			byte[] hash;
 			if (index == 0)
-			{
-				using (System.Security.Cryptography.SHA1 sha1 = System.Security.Cryptography.SHA1.Create())
-					hash = sha1.ComputeHash(data);
-			}
+				hash = new BaseHasher(MessageDigest.DigestType.SHA1).EvalHash(data);
 			else if (index == 1)
 				hash = ((Hasher)hashAlgorithm.getObjectAnyway()).EvalHash(data);
 			else

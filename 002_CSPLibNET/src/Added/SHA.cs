@@ -1,77 +1,30 @@
 namespace CSPLibNET2
 {
 	/// <summary>
-	/// SHA-1 over 64-byte blocks, giving a 20-byte digest. It also does the input buffering and
-	/// the bit counting that SHA256 builds on: m_data holds the block with bytes in memory
+	/// SHA-1 over 64-byte blocks, giving a 20-byte digest; SHA256 builds on it. The input
+	/// buffering and bit counting are ItBaseHasher's: m_data holds the block with bytes in memory
 	/// order, and ProcessBlock gets it as big-endian words.
 	/// </summary>
-	public class SHA : MessageDigest
+	public class SHA : ItBaseHasher
 	{
-		protected uint[] m_digest = new uint[5];
-		protected uint[] m_data = new uint[16];
-		// message length in bits
-		protected uint m_countLo, m_countHi;
-		protected int m_blockSize = 64;
+		// message length in bits, as the low and high words of m_counter
+		protected uint m_countLo { get { return (uint)m_counter; } set { m_counter = (m_counter & 0xFFFFFFFF00000000UL) | value; } }
+		protected uint m_countHi { get { return (uint)(m_counter >> 32); } set { m_counter = (m_counter & 0xFFFFFFFFUL) | ((ulong)value << 32); } }
 
-		public SHA()
+		public SHA() : base(64, 20)
 		{
-			reset();
-		}
-
-		public override int getDigestLength()
-		{
-			return 20;
-		}
-
-		public override int getBlockSize()
-		{
-			return m_blockSize;
 		}
 
 		public override void reset()
 		{
-			m_countLo = m_countHi = 0;
+			base.reset();
 			m_digest = new uint[] { 0x67452301, 0xefcdab89, 0x98badcfe, 0x10325476, 0xc3d2e1f0 };
 		}
 
-		public override void update(byte[] input, int offset, int len)
+		public override void TransformBlock()
 		{
-			int part = (int)(m_countLo >> 3) & (m_blockSize - 1);
-			uint lo = m_countLo;
-			m_countLo += (uint)len << 3;
-			if (m_countLo < lo)
-				m_countHi++;
-			m_countHi += (uint)len >> 29;
-			while (part + len >= m_blockSize)
-			{
-				Utils.bytearraycopy(input, offset, m_data, part, m_blockSize - part);
-				Utils.byteReverse(m_data, m_data, m_blockSize);
-				ProcessBlock(m_data);
-				offset += m_blockSize - part;
-				len -= m_blockSize - part;
-				part = 0;
-			}
-			Utils.bytearraycopy(input, offset, m_data, part, len);
-		}
-
-		/// <summary>
-		/// Appends padFirst and zeros up to lastBlockSize bytes; a block that has no room left is
-		/// hashed first and a zero block started.
-		/// </summary>
-		protected void PadLastBlock(int lastBlockSize, byte padFirst)
-		{
-			int i = (int)(m_countLo >> 3) & (m_blockSize - 1);
-			Utils.setByte(m_data, i, padFirst);
-			++i;
-			if (i <= lastBlockSize)
-				Utils.bytearrayset(m_data, i, (byte)0, lastBlockSize - i);
-			else
-			{
-				Utils.bytearrayset(m_data, i, (byte)0, m_blockSize - i);
-				Utils.byteReverse(m_data, m_data, m_blockSize);
-				ProcessBlock(m_data);
-				Utils.bytearrayset(m_data, 0, (byte)0, lastBlockSize);
-			}
+			Utils.byteReverse(m_data, m_data, m_blockSize);
+			ProcessBlock(m_data);
 		}
 
 		protected virtual void ProcessBlock(uint[] data)

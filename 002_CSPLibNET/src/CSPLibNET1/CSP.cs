@@ -1468,15 +1468,7 @@ namespace CSPLibNET2
 			{
 				throw new CryptoLibException(CryptoLibErrors.BAD_KEYSTORAGE, "DALNEZA key format: " + e);
 			}
-			Gost34311 h = new Gost34311(null, null);
-			h.Update(password, 0, (uint)password.Length);
-			byte[] key = h.Final();
-			for (int i = 1; i < 10000; i++)
-			{
-				h = new Gost34311(null, null);
-				h.Update(key, 0, (uint)key.Length);
-				key = h.Final();
-			}
+			byte[] key = PfxContainer.RepHash(new Gost34311Hasher(), 10000, password);
 			byte[] enc = file.getdata();
 			byte[] last = file.getlastblock() != null ? file.getlastblock() : new byte[0];
 			byte[] buf = Utils.arrayconcat(enc, last);
