@@ -126,6 +126,8 @@ namespace Core
             // code.
             Add("Servers", defSrv, false, false, false);
             Add("ServerURL", defSrv[0], true, true, false);
+            // The fiscal server (POSTerminalService), base address ending in "/er/".
+            Add("FiscalServerURL", "http://203.0.113.10/er/", true, true, false);
 
             Add("DefaultTimeOut", 45000, true, true, false);
             Add("LongTimeOut", 120000, true, true, false);

@@ -37,8 +37,8 @@ namespace Logic.POSTerminal
 
         public static string SiteUrlDoc { get { return FiscalServerURL + "doc"; } }
         public static string SiteUrlCmd { get { return FiscalServerURL + "cmd"; } }
-        // Config setting FiscalServerURL (base address ending in "/er/"), read on each request.
-        private static string FiscalServerURL { get { var url = Config.Values["FiscalServerURL"] as string; return String.IsNullOrEmpty(url) ? "http://203.0.113.10/er/" : url; } }
+        // Config setting FiscalServerURL, read on each request.
+        private static string FiscalServerURL { get { return (string)Config.Values["FiscalServerURL"]; } }
 
         public static Encoding Encoding1251 = Encoding.GetEncoding("windows-1251");
         private class Win1251StringWriter : StringWriter

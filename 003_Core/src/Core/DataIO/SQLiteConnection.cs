@@ -14,19 +14,20 @@ namespace Core.DataIO
     {
         private readonly object sync = new object();
         private SQLite.SQLiteConnection con;
-        private bool trace;
-        private bool timeExecution;
 
+        /// <summary>
+        /// Set on the open connection (LocalStore sets both after Open).
+        /// </summary>
         public bool Trace
         {
-            get { return trace; }
-            set { trace = value; if (con != null) con.Trace = value; }
+            get { return con.Trace; }
+            set { con.Trace = value; }
         }
 
         public bool TimeExecution
         {
-            get { return timeExecution; }
-            set { timeExecution = value; if (con != null) con.TimeExecution = value; }
+            get { return con.TimeExecution; }
+            set { con.TimeExecution = value; }
         }
 
         public void Open(string path)
@@ -37,8 +38,6 @@ namespace Core.DataIO
                     return;
                 Close();
                 con = new SQLite.SQLiteConnection(path, SQLite.SQLiteOpenFlags.ReadWrite | SQLite.SQLiteOpenFlags.Create | SQLite.SQLiteOpenFlags.FullMutex);
-                con.Trace = trace;
-                con.TimeExecution = timeExecution;
             }
         }
 
