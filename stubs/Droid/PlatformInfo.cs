@@ -198,7 +198,7 @@ namespace Droid
         /// <summary>
         /// As Activity.RunOnUiThread: at once on the main thread, queued from any other.
         /// </summary>
-        public void InvokeOnMainThread(Action proc, bool immediately = false)
+        public virtual void InvokeOnMainThread(Action proc, bool immediately = false)
         {
             if (Device.IsInvokeRequired)
                 Device.BeginInvokeOnMainThread(proc);

@@ -328,7 +328,7 @@ namespace Droid
             return string.Join("\n", html.Split('\n').Select(line => Regex.Replace(line, @"\s+", " ").Trim()));
         }
 
-        private static T Find<T>(Element element) where T : Element
+        public static T Find<T>(Element element) where T : Element
         {
             if (element is VisualElement visual && !visual.IsVisible)
                 return null;

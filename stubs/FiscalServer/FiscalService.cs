@@ -40,14 +40,7 @@ namespace FiscalServer
             Encoding1251 = Encoding.GetEncoding("windows-1251");
         }
 
-        private class Win1251StringWriter : StringWriter
-        {
-            public override Encoding Encoding
-            {
-                get { return Encoding1251; }
-            }
-        }
-
+        private readonly POSTerminalService xmlTools = new POSTerminalService();
         private readonly HttpListener listener = new HttpListener();
         private readonly FiscalState state;
         private readonly byte[] caCert;
@@ -215,15 +208,6 @@ namespace FiscalServer
         private byte[] Sign(string xml)
         {
             return CSP.signData(Encoding1251.GetBytes(xml), serverKey, password, serverCert);
-        }
-
-        private static string SerializeXml<T>(T obj)
-        {
-            using (Win1251StringWriter writer = new Win1251StringWriter())
-            {
-                new XmlSerializer(typeof(T)).Serialize(writer, obj);
-                return writer.ToString();
-            }
         }
 
         #endregion
@@ -451,7 +435,7 @@ namespace FiscalServer
                 ERRORTEXT = text
             };
             if (code != POSCheckErrorCode.OK)
-                return Sign(SerializeXml(ticket));
+                return Sign(xmlTools.SerializeXML<TICKET>(ticket));
 
             long fiscalNum = state.State.NextFiscalNum++;
             ticket.ORDERTAXNUM = fiscalNum.ToString();
@@ -481,13 +465,8 @@ namespace FiscalServer
 
             // the stored document carries its fiscal number after ORDERNUM
             doc.Root.Elements().First().Element("ORDERNUM").AddAfterSelf(new XElement("ORDERTAXNUM", ticket.ORDERTAXNUM));
-            string stored;
-            using (Win1251StringWriter writer = new Win1251StringWriter())
-            {
-                doc.Save(writer);
-                stored = writer.ToString();
-            }
-            byte[] answer = Sign(SerializeXml(ticket));
+            string stored = xmlTools.GetXmlFromXdocument(doc);
+            byte[] answer = Sign(xmlTools.SerializeXML<TICKET>(ticket));
             state.SaveDocument(new DocumentState
             {
                 FiscalNum = fiscalNum,

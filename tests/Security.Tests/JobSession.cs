@@ -19,18 +19,10 @@ namespace Security.Tests
     /// </summary>
     public sealed class JobSession : IDisposable
     {
-        public const string Password = "job-password";
+        public const string Password = FiscalTestKeys.Password;
         public const long RegisterNum = 4000012345;
         public const long OtherRegisterNum = 4000012346;
         public const string OtherCashier = "Петренко Петро Петрович";
-
-        private static readonly Lazy<string> keys = new Lazy<string>(() =>
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "security-jobkeys-" + Guid.NewGuid().ToString("N"));
-            TestKeys.Write(folder, Password);
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(folder, true);
-            return folder;
-        });
 
         public string Root { get; } = Path.Combine(Path.GetTempPath(), "security-job-" + Guid.NewGuid().ToString("N"));
         public string ServerData { get { return Path.Combine(Root, "srv"); } }
@@ -54,12 +46,10 @@ namespace Security.Tests
             probe.Start();
             Port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            Server = new FiscalService(Port, ServerData, keys.Value, Password);
+            Server = new FiscalService(Port, ServerData, FiscalTestKeys.Keys, Password);
             Server.Start();
 
-            Directory.CreateDirectory(Path.Combine(AppData, "Download"));
-            foreach (string file in Directory.GetFiles(Path.Combine(keys.Value, "cashier")))
-                File.Copy(file, Path.Combine(AppData, "Download", Path.GetFileName(file)));
+            FiscalTestKeys.CopyCashier(FiscalTestKeys.Keys, Path.Combine(AppData, "Download"));
             File.WriteAllText(Path.Combine(AppData, "Config.xml"), "<data><FiscalServerURL>http://127.0.0.1:" + Port + "/er/</FiscalServerURL></data>");
         }
 
@@ -144,9 +134,17 @@ namespace Security.Tests
         /// </summary>
         public string GoToRegisterMenu()
         {
-            LogIn();
-            Tap("Магазин «Тест»");
+            GoToPointOfSale();
             return Tap("Каса № 1");
+        }
+
+        /// <summary>
+        /// Logs in and chooses the point of sale: its registers.
+        /// </summary>
+        public string GoToPointOfSale()
+        {
+            LogIn();
+            return Tap("Магазин «Тест»");
         }
 
         /// <summary>
@@ -154,11 +152,46 @@ namespace Security.Tests
         /// </summary>
         public string GoToOpenShift()
         {
-            string screen = GoToRegisterMenu();
-            if (!screen.Contains("Відкрити зміну"))
-                return screen;
+            return OpenShift(GoToRegisterMenu());
+        }
+
+        /// <summary>
+        /// From the register's menu (its screen): the menu with its shift open.
+        /// </summary>
+        public string OpenShift(string menu)
+        {
+            if (!menu.Contains("Відкрити зміну"))
+                return menu;
             Tap("Відкрити зміну");
             return Run("yes");
+        }
+
+        /// <summary>
+        /// From the goods list: adds a ware on the edit page and saves it; the goods list again.
+        /// </summary>
+        public string AddWare(string code, string name, string price)
+        {
+            Tap("addproduct.png");
+            Type("[entry] (0)", code);
+            Type("(найменування)", name);
+            Type("(0.00)", price);
+            string list = Tap("Готово");
+            Assert.Contains(name, list);
+            return list;
+        }
+
+        /// <summary>
+        /// From the register's menu: a receipt (menu "Новий чек" or "Повернення товару") of one
+        /// scanned ware, fiscalized; the receipt's screen.
+        /// </summary>
+        public string ScannedReceipt(string menu, string code)
+        {
+            Tap(menu);
+            Run("scan " + code);
+            Tap("Додати");
+            Tap("Готово");
+            Tap("Фіскал");
+            return Run("ok");
         }
 
         /// <summary>

@@ -22,19 +22,10 @@ namespace Security.Tests
         public void J11TheJournalOpensASoldReceipt()
         {
             OpenGoods();
-            AddWare("4820000000110", "Батон", "18.5");
+            session.AddWare("4820000000110", "Батон", "18.5");
             session.Tap("back.png");
-            if (session.Tap("Каса № 1").Contains("Відкрити зміну"))
-            {
-                session.Tap("Відкрити зміну");
-                session.Run("yes");
-            }
-            session.Tap("Новий чек");
-            session.Run("scan 4820000000110");
-            session.Tap("Додати");
-            session.Tap("Готово");
-            session.Tap("Фіскал");
-            string number = Regex.Match(session.Run("ok"), @"Фіскальний номер: (\d+)").Groups[1].Value;
+            session.OpenShift(session.Tap("Каса № 1"));
+            string number = Regex.Match(session.ScannedReceipt("Новий чек", "4820000000110"), @"Фіскальний номер: (\d+)").Groups[1].Value;
             Assert.NotEqual("", number);
             session.Tap("back.png");
 
@@ -68,8 +59,8 @@ namespace Security.Tests
         public void J13TheGoodsListFindsGoodsByName()
         {
             OpenGoods();
-            AddWare("4820000000130", "Молоко 2,5%", "40");
-            string list = AddWare("4820000000131", "Сир твердий", "120");
+            session.AddWare("4820000000130", "Молоко 2,5%", "40");
+            string list = session.AddWare("4820000000131", "Сир твердий", "120");
             Assert.Contains("[row] Молоко 2,5% · 4820000000130 · 40.00", list);
             Assert.Contains("[row] Сир твердий · 4820000000131 · 120.00", list);
 
@@ -82,8 +73,8 @@ namespace Security.Tests
         public void J14GoodsAreAddedEditedAndDeletedInTheStore()
         {
             OpenGoods();
-            AddWare("4820000000140", "Кефір", "30");
-            AddWare("4820000000141", "Ряжанка", "35");
+            session.AddWare("4820000000140", "Кефір", "30");
+            session.AddWare("4820000000141", "Ряжанка", "35");
             session.Tap("Кефір");
             session.Type("[entry] 30", "32.5");
             session.Tap("Готово");
@@ -117,21 +108,8 @@ namespace Security.Tests
         /// </summary>
         private string OpenGoods()
         {
-            session.LogIn();
-            session.Tap("Магазин «Тест»");
+            session.GoToPointOfSale();
             return session.Tap("nomenclature.png");
-        }
-
-        /// <summary>
-        /// From the goods list: adds a ware on the edit page and saves it; the goods list again.
-        /// </summary>
-        private string AddWare(string code, string name, string price)
-        {
-            session.Tap("addproduct.png");
-            session.Type("(0)", code);
-            session.Type("(найменування)", name);
-            session.Type("(0.00)", price);
-            return session.Tap("Готово");
         }
     }
 }

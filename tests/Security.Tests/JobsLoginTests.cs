@@ -43,8 +43,7 @@ namespace Security.Tests
         [Fact]
         public void J3ThePointOfSaleListsItsRegisters()
         {
-            session.LogIn();
-            string screen = session.Tap("Магазин «Тест»");
+            string screen = session.GoToPointOfSale();
             Assert.Contains("== Магазин «Тест» ==", screen);
             Assert.Contains("[row] Каса № 1", screen);
             Assert.Contains("[row] Каса № 2", screen);

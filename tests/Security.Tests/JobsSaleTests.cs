@@ -48,7 +48,7 @@ namespace Security.Tests
             Assert.Contains("Хліб. 2.000 Х 12.50", receipt);
             Assert.Contains("Молоко. 1.000 Х 30.00", receipt);
             string fiscalNum = receipt.Split('\n').Single(l => l.Contains("Фіскальний номер:")).Split(':')[1].Trim();
-            string html = ((HtmlWebViewSource)Find<WebView>(session.Screen.CurrentPage).Source).Html;
+            string html = ((HtmlWebViewSource)Droid.Screen.Find<WebView>(session.Screen.CurrentPage).Source).Html;
             string qr = Convert.ToBase64String(DependencyService.Get<IPlatformInfo>().ConvertImageStream(fiscalNum, 300, 300, true));
             Assert.Contains("data:image/jpg;base64," + qr, html);
 
@@ -63,12 +63,7 @@ namespace Security.Tests
         public void J7AReturnIsFiscalizedAsAnExpenseReceipt()
         {
             OpenShiftWithGoods();
-            session.Tap("Повернення товару");
-            session.Run("scan " + Milk);
-            session.Tap("Додати");
-            session.Tap("Готово");
-            session.Tap("Фіскал");
-            string receipt = session.Run("ok");
+            string receipt = session.ScannedReceipt("Повернення товару", Milk);
             Assert.Contains("ВИДАТКОВИЙ ЧЕК", receipt);
             Assert.Contains("Молоко. 1.000 Х 30.00", receipt);
             Assert.Contains("<DOCSUBTYPE>1</DOCSUBTYPE>", LastServerXml());
@@ -121,29 +116,15 @@ namespace Security.Tests
         /// </summary>
         private void OpenShiftWithGoods()
         {
-            session.LogIn();
-            session.Tap("Магазин «Тест»");
+            session.GoToPointOfSale();
             if (POSTerminalService.NomenclatureWares == null || !POSTerminalService.NomenclatureWares.Any(w => w.CODE == Milk))
             {
                 session.Tap("nomenclature.png");
-                AddWare(Bread, "Хліб", "12.50");
-                AddWare(Milk, "Молоко", "30");
+                session.AddWare(Bread, "Хліб", "12.50");
+                session.AddWare(Milk, "Молоко", "30");
                 session.Tap("back.png");
             }
-            if (session.Tap("Каса № 1").Contains("Відкрити зміну"))
-            {
-                session.Tap("Відкрити зміну");
-                session.Run("yes");
-            }
-        }
-
-        private void AddWare(string code, string name, string price)
-        {
-            session.Tap("addproduct.png");
-            session.Type("[entry] (0)", code);
-            session.Type("(найменування)", name);
-            session.Type("(0.00)", price);
-            Assert.Contains(name, session.Tap("Готово"));
+            session.OpenShift(session.Tap("Каса № 1"));
         }
 
         /// <summary>
@@ -161,13 +142,6 @@ namespace Security.Tests
         {
             return session.ServerXml(Directory.GetFiles(Path.Combine(session.ServerData, "docs"), "*.xml")
                 .Select(f => long.Parse(Path.GetFileNameWithoutExtension(f))).Max());
-        }
-
-        private static T Find<T>(Element element) where T : Element
-        {
-            if (element is T found)
-                return found;
-            return ((IElementController)element).LogicalChildren.Select(Find<T>).FirstOrDefault(e => e != null);
         }
     }
 }

@@ -30,10 +30,7 @@ namespace Security.Tests
         public void WithKeyTheStartPageAsksThePasswordAndRejectsAWrongOne()
         {
             string data = DataFolder();
-            FiscalServer.TestKeys.Write(Path.Combine(root, "keys"), "right-password");
-            Directory.CreateDirectory(Path.Combine(data, "Download"));
-            foreach (string file in Directory.GetFiles(Path.Combine(root, "keys", "cashier")))
-                File.Copy(file, Path.Combine(data, "Download", Path.GetFileName(file)));
+            FiscalTestKeys.CopyCashier(FiscalTestKeys.Keys, Path.Combine(data, "Download"));
 
             using (Host host = Host.Start(data))
             {

@@ -21,9 +21,8 @@ namespace Security.Tests
             System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
             string dir = Path.Combine(Path.GetTempPath(), "fiscal-keys-" + Guid.NewGuid().ToString("N"));
             TestKeys.Write(Path.Combine(dir, "keys"), Password);
-            Directory.CreateDirectory(Path.Combine(dir, "cert"));
-            foreach (string file in Directory.GetFiles(Path.Combine(dir, "keys", "cashier")))
-                File.Copy(file, Path.Combine(dir, "cert", Path.GetFileName(file)));
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(dir, true);
+            CopyCashier(Path.Combine(dir, "keys"), Path.Combine(dir, "cert"));
             return dir;
         });
 
@@ -36,6 +35,16 @@ namespace Security.Tests
         {
             Config.PlatformInfo = new TestPlatform(root.Value);
             Crypto.init(() => { }, true);
+        }
+
+        /// <summary>
+        /// Copies the cashier's key files into folder (the app's cert or Download folder).
+        /// </summary>
+        public static void CopyCashier(string keys, string folder)
+        {
+            Directory.CreateDirectory(folder);
+            foreach (string file in Directory.GetFiles(Path.Combine(keys, "cashier")))
+                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
         }
 
         public static byte[] Read(string name) { return File.ReadAllBytes(Path.Combine(Keys, name)); }
