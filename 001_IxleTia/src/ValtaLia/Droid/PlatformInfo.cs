@@ -152,9 +152,9 @@ namespace ValtaLia.Droid
             {
                 if (conMgr == null) conMgr = global::Android.App.Application.Context.GetConnectivityManager();
                 // Connected on either mobile or Wi-Fi counts as online; GetNetworkInfo can return
-                // null on devices without that radio type, and GetState would then throw.
-                return conMgr.GetNetworkInfo(ConnectivityType.Mobile).GetState() == NetworkInfo.State.Connected ||
-                       conMgr.GetNetworkInfo(ConnectivityType.Wifi).GetState() == NetworkInfo.State.Connected;
+                // null on devices without that radio type, which then counts as not connected.
+                return conMgr.GetNetworkInfo(ConnectivityType.Mobile)?.GetState() == NetworkInfo.State.Connected ||
+                       conMgr.GetNetworkInfo(ConnectivityType.Wifi)?.GetState() == NetworkInfo.State.Connected;
             }
         }
         ConnectivityManager conMgr;
@@ -169,8 +169,8 @@ namespace ValtaLia.Droid
                 if (conMgr == null) conMgr = global::Android.App.Application.Context.GetConnectivityManager();
                 // True only for mobile data with Wi-Fi not connected, so callers can tell metered
                 // traffic apart from Wi-Fi.
-                return conMgr.GetNetworkInfo(ConnectivityType.Mobile).GetState() == NetworkInfo.State.Connected &&
-                    conMgr.GetNetworkInfo(ConnectivityType.Wifi).GetState() != NetworkInfo.State.Connected;
+                return conMgr.GetNetworkInfo(ConnectivityType.Mobile)?.GetState() == NetworkInfo.State.Connected &&
+                    conMgr.GetNetworkInfo(ConnectivityType.Wifi)?.GetState() != NetworkInfo.State.Connected;
             }
         }
         //=========================================================================================================================
@@ -418,7 +418,7 @@ namespace ValtaLia.Droid
 				{
 					var ips = System.Net.Dns.GetHostAddresses(hostAddr);
 					if (ips != null && ips.Length > 0)
-						ip = ips[0];
+						ip = ips.FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork);
 				}
 				catch { }
 				if (ip == null)
@@ -481,10 +481,8 @@ namespace ValtaLia.Droid
             {
                 using (var decompressedDataStream = new System.IO.MemoryStream())
                 {
-                    // With a negative count the length is data.Length even when index is above 0,
-                    // so the range then runs past the end and the constructor throws, which the
-                    // catch turns into null.
-                    using (var compressedDataStream = new System.IO.MemoryStream(data, index, count<0 ? data.Length : count))
+                    // With a negative count the range runs from index to the end of the array.
+                    using (var compressedDataStream = new System.IO.MemoryStream(data, index, count<0 ? data.Length - index : count))
                     {
                         using (var zipStream = new System.IO.Compression.GZipStream(compressedDataStream, System.IO.Compression.CompressionMode.Decompress))
                         {
