@@ -114,7 +114,15 @@ namespace CSPLibNET2
         }
         public virtual string getCypherOID()
         {
-            // Always picks from the 128-bit OID list, whatever keybytes is.
+            // Picks from the OID list that matches keybytes.
+            if (this.keybytes == 24)
+            {
+                return OID192[this.mode];
+            }
+            if (this.keybytes == 32)
+            {
+                return OID256[this.mode];
+            }
             return OID128[this.mode];
         }
         public virtual int GetKeyLength()
