@@ -149,12 +149,14 @@ namespace CSPLibNET2
             if (cypher == null || blockStream == null)
                 throw new CryptoLibException("DESCypher not initialized while FinalCypher");
             if (encryptDirection) {
-                blockStream.tail = addPadding(blockStream.tail, s_blockSize);
+                if (usePadding)
+                    blockStream.tail = addPadding(blockStream.tail, s_blockSize);
                 cypher.ProcessBuffer(blockStream.tail, 0, blockStream.tail.Length);
 
             } else {
                 cypher.ProcessBuffer(blockStream.tail, 0, blockStream.tail.Length);
-                blockStream.tail = delPadding(blockStream.tail);
+                if (usePadding)
+                    blockStream.tail = delPadding(blockStream.tail);
             }
             cypher = null;
             return blockStream.tail;
