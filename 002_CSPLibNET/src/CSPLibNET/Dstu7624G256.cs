@@ -127,7 +127,7 @@ namespace CSPLibNET2
 
         public byte[] ProcessCypher(byte[] data)
         {
-            if (cypher == null)
+            if (cypher == null || blockStream == null)
             {
                 throw new CryptoLibException("Dstu7624G256 not initialized while ProcessCypher");
             }
@@ -157,10 +157,11 @@ namespace CSPLibNET2
                 cypher.doFinal(blockStream.tail, 0, blockStream.tail.Length);
                 blockStream.tail = delPadding(blockStream.tail);
             }
-            // After finishing, cypher is cleared, so the next call to ProcessCypher or FinalCypher
+            // After finishing, the block stream is cleared, so the next call to ProcessCypher or FinalCypher
             // throws until InitCypher runs again.
-            cypher = null;
-            return blockStream.tail;
+            var tail = blockStream.tail;
+            blockStream = null;
+            return tail;
         }
 
         protected byte[] AddPadding(byte[] data)
