@@ -118,9 +118,8 @@ namespace CSPLibNET
         /// </summary>
         public virtual string getName()
         {   // find the name of the extension
-            // An OID shorter than 7 characters makes Substring throw rather than return the empty
-            // string.
-            if (oid.Substring(0, 7).Equals("2.5.29.")
+            // An OID that is not set or is shorter than 7 characters gives the empty string.
+            if (oid != null && oid.StartsWith("2.5.29.", StringComparison.Ordinal)
              && (oid.Length <= 10)) // OID can consists 2-digit number of specs
             {
                 int e = Codec.StringToInt(oid.Substring(7));
