@@ -109,8 +109,8 @@ namespace CSPLibNET2
 			startField();
 			if (name != null)
 			{
-				// The name is escaped but not wrapped in quotes.
-				buf.Append(JavaScriptStringEncode(name));
+				// The name is escaped and wrapped in quotes.
+				buf.Append(JavaScriptStringEncode(name, true));
 				buf.Append(": ");
 			}
 		}
@@ -156,8 +156,8 @@ namespace CSPLibNET2
 
 		public void printValue(bool value)
 		{
-			// Convert.ToString(bool) produces "True" or "False", with capital letters.
-			buf.Append(Convert.ToString(value));
+			// JSON literals are lowercase.
+			buf.Append(value ? "true" : "false");
 		}
 
 		public void printValue(Printable obj)
