@@ -143,15 +143,25 @@ namespace CSPLibNET2
             return this.hasher;
         }
 
+        private static readonly System.Security.Cryptography.RandomNumberGenerator padRng =
+            System.Security.Cryptography.RandomNumberGenerator.Create();
+
         // MEssage encryption according to PKCS#1 specification
         internal static byte[] EM_PKCS1(byte[] m, int emlen, byte header)
         {
             byte[] tmpbuf = new byte[emlen];
             int j = 0;
             tmpbuf[j++] = header;
+            byte[] pad = new byte[1];
             for (; j < emlen - m.Length - 1; j++)
             {
-                tmpbuf[j] = (byte)0xFF;
+                if (header == 0x02)
+                {
+                    do { padRng.GetBytes(pad); } while (pad[0] == 0);
+                    tmpbuf[j] = pad[0];
+                }
+                else
+                    tmpbuf[j] = (byte)0xFF;
             }
             tmpbuf[j++] = 0x00;
             for (int i = 0; i < m.Length; i++)
@@ -256,15 +266,15 @@ namespace CSPLibNET2
         {
             try
             {
-                // The message is hashed with exthasher, but the DigestInfo OID comes from this
-                // signer's own hasher. The two must agree.
+                // The message is hashed with exthasher, and the DigestInfo OID comes from the
+                // same hasher.
                 byte[] hash = exthasher.EvalHash(message);
 
                 PrivateKey key = new PrivateKey();
                 key.DecodeByteArray(privateKey);
                 int emlen = round16(key.n.value.Length);
                 ObjectToken tmp = new ObjectToken();
-                tmp.CreateObject(this.getHasher().getHasherOID());
+                tmp.CreateObject(exthasher.getHasherOID());
                 return Helpers.Codec.reverse(RSA.Function(Helpers.Codec.reverse(EMSA_PKCS1(hash, emlen - 1, tmp)),
                     key.d.value, key.n.value));
             }
@@ -287,8 +297,8 @@ namespace CSPLibNET2
         {
             try
             {
-                // As in signing, exthasher hashes the message while the DigestInfo OID comes from
-                // getHasher().
+                // As in signing, exthasher hashes the message and the DigestInfo OID comes from
+                // exthasher as well.
                 byte[] hash = exthasher.EvalHash(message);
 
                 PublicKey key = new PublicKey();
@@ -296,7 +306,7 @@ namespace CSPLibNET2
                 int emlen = round16(key.n.value.Length);
                 byte[] decrypted = Helpers.Codec.reverse(RSA.Function(Helpers.Codec.reverse(sign), key.e.value, key.n.value));
                 ObjectToken tmp = new ObjectToken();
-                tmp.CreateObject(this.getHasher().getHasherOID());
+                tmp.CreateObject(exthasher.getHasherOID());
                 byte[] hashed = EMSA_PKCS1(hash, emlen - 1, tmp);
                 return Utils.Equals(decrypted, 0, hashed, 0, emlen - 1);
             }
