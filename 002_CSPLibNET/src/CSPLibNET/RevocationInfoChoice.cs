@@ -11,9 +11,9 @@ namespace CSPLibNET2
         public ObjectToken other = new ObjectToken();
         public RevocationInfoChoice()
         {
-            // A CRL is untagged. The other form is recognized by the implicit 0xA0 tag.
+            // A CRL is untagged. The other form is recognized by the implicit 0xA1 tag.
             add(crl);
-            add(Token.IMPLICIT(0xA0, other));
+            add(Token.IMPLICIT(0xA1, other));
         }
 
         public override Object Clone()
