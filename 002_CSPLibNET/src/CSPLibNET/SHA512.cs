@@ -138,8 +138,8 @@ namespace CSPLibNET2
 			// ulongs and must not be reordered.
 			Utils.byteReverse(m_data, m_data, (m_blockSize - 16));
 			// The bit count goes into the last two words of the final block.
-			m_data[14] = m_counter >> 32;
-			m_data[15] = m_counter & unchecked((ulong) (0xffffffffL));
+			m_data[14] = 0;
+			m_data[15] = m_counter;
 			TransformBlock();
 			// Puts the result words into the byte order returned to the caller.
 			Utils.byteReverse(m_digest, m_digest, getDigestLength());

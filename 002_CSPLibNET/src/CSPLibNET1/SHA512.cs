@@ -107,8 +107,8 @@ namespace CSPLibNET1
             // kept for the bit count written below.
             PadLastBlock(m_blockSize - 16, 0x80);
             Utils.byteReverse(m_data, m_data, m_blockSize - 16);
-	        m_data[m_blockSize/8-2] = (ulong)(m_counter>>32);
-            m_data[m_blockSize / 8 - 1] = (ulong)(m_counter & 0xffffffff);
+	        m_data[m_blockSize/8-2] = 0;
+            m_data[m_blockSize / 8 - 1] = m_counter;
 	        TransformBlock();
             Utils.byteReverse(m_digest, m_digest, getDigestLength());
 	        byte[] digestTmp = new  byte[ getDigestLength()];
