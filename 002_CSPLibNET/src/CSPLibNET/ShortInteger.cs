@@ -76,7 +76,7 @@ namespace CSPLibNET2
 
         public override void EncodeBody(bytesink buf)
         {
-            if (oldvalue != value)
+            if (oldvalue != value || valuelen == 0)
             {
                 // A changed value is encoded in the fewest bytes, with no sign padding. For
                 // example, 0x80 becomes one byte 80, which DER would read as negative. Negative
@@ -84,7 +84,7 @@ namespace CSPLibNET2
                 if (value == 0)
                     buf.append((byte)0);
 
-                else if (value > 0x00ffffff)
+                else if (value < 0 || value > 0x00ffffff)
                     buf.append(new byte[] { (byte)(value >> 24),
                           (byte)(value >> 16), (byte)(value >> 8), (byte)value });
 
