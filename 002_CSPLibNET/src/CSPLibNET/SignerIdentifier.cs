@@ -19,7 +19,7 @@ namespace CSPLibNET
         public SignerIdentifier()
         {
             add(issuerAndSN.add(name).add(sn));
-            add(Token.EXPLICIT(0x80, id));
+            add(Token.IMPLICIT(0x80, id));
        }
 
         public override Object Clone()
