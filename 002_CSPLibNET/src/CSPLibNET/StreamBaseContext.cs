@@ -562,6 +562,15 @@ namespace CSPLibNET2
 			}
 		}
 
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				Flush();
+			}
+			base.Dispose(disposing);
+		}
+
 		public override bool CanRead
 		{
 			get
