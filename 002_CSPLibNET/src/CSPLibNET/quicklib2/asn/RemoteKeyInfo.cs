@@ -401,8 +401,8 @@ public class RemoteKeyInfo : Interface.PrivateKeyInfo
         for (int i = 0; i < m_requests.keyExchanges.count(); i++)
         {
             KeyExchangeRequest req = (KeyExchangeRequest)m_requests.keyExchanges.at(i);
-            // Key exchange requests count the opposite way: only while no input key has been set.
-            if (req.inputKey.getValue() == null)
+            // Key exchange requests count only once an input key has been set.
+            if (req.inputKey.getValue() != null)
             {
                 res++;
             }
