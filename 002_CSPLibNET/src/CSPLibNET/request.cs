@@ -86,11 +86,11 @@ namespace CSPLibNET2
         /// <param name="cert"></param>
         public void Import(Certificate cert)
         {
-            // The version is written as 1 only if includeVersion is set; otherwise the field is
+            // The version is written as v1 (encoded 0) only if includeVersion is set; otherwise the field is
             // left optional and omitted.
             if (this.includeVersion)
             {
-                this.version.value = 1;
+                this.version.value = 0;
             }
             else
             {
@@ -134,7 +134,7 @@ namespace CSPLibNET2
         {
             if (this.includeVersion)
             {
-                this.version.value = 1;
+                this.version.value = 0;
             }
             else
             {
