@@ -9,8 +9,8 @@ namespace CSPLibNET
         public const int superseded = 4;
         public const int cessationOfOperation = 5;
         public const int certificateHold = 6;
-        public const int removeFromCRL = 7;
-        public const int privilegeWithdrawn = 8;
+        public const int removeFromCRL = 8;
+        public const int privilegeWithdrawn = 9;
         internal Enumerated par = new Enumerated(names);
 
 
@@ -28,7 +28,7 @@ namespace CSPLibNET
         }
         internal static string[] names = new string[] { "unspecified", "keyCompromise",
  "cACompromise", "affiliationChanged","superseded","cessationOfOperation","certificateHold",
- "removeFromCRL","privilegeWithdrawn"
+ "unused","removeFromCRL","privilegeWithdrawn"
  };
         public static CrlReasonsExt factory=new CrlReasonsExt();
     }

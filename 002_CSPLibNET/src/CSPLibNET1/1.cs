@@ -487,7 +487,7 @@ namespace CSPLibNET2 {
         public static int superseded = 4;
         public static int cessationOfOperation = 5;
         public static int certificateHold = 6;
-        public static int removeFromCRL = 7;
+        public static int removeFromCRL = 8;
 
         /// <summary>
         /// Static initializers run in text order, and the instance initializer of par reads names.
@@ -496,7 +496,7 @@ namespace CSPLibNET2 {
         /// </summary>
         static string[] names =
             new string[] { "unspecified","keyCompromise","cACompromise","affiliationChanged", "superseded",
-                                "cessationOfOperation","certificateHold","removeFromCRL" };
+                                "cessationOfOperation","certificateHold","unused","removeFromCRL" };
         public static CrlReasonsExt factory = new CrlReasonsExt();
     }
     /////////////////////////////////////////////////////////////////////////
