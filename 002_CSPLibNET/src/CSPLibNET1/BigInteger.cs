@@ -1235,7 +1235,7 @@ namespace CSPLibNET1
         {
             StringBuilder sb = new StringBuilder();
             for (int i = (int)m_word32Count - 1;i >=0; i--)
-                sb.Append(m_data[i].ToString("X"));
+                sb.Append(m_data[i].ToString(i == (int)m_word32Count - 1 ? "X" : "X8"));
             return sb.ToString();
         }
 

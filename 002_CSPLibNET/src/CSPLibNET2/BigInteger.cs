@@ -830,9 +830,8 @@ namespace CSPLibNET2 {
     
     public string toString() {
       StringBuilder s = new StringBuilder();
-      // Words are printed without zero padding, so a word below 0x10000000 prints fewer than 8
-      // digits.
-      for (int i=(int)m_word32Count-1;i>=0;--i) s.Append(m_data[i].ToString("X"));
+      // Words below the top one are padded to 8 digits.
+      for (int i=(int)m_word32Count-1;i>=0;--i) s.Append(m_data[i].ToString(i==(int)m_word32Count-1 ? "X" : "X8"));
       return(s.ToString()); 
     }
 
