@@ -360,18 +360,18 @@ public static UInt32 AddBuf(UInt32[] a, UInt32[] b, UInt32[] x, UInt32 na, UInt3
 //=============================================================================
 public static UInt32 SubBuf(UInt32[] a, UInt32[] b, UInt32[] x, UInt32 na, UInt32 nb)
 {
-    // The borrow arrives as 0xFFFFFFFF rather than -1. Added back as a UInt64 it adds 2^32 - 1
-    // instead of subtracting 1, so this differs from sub whenever a borrow occurs.
+    // The borrow arrives as 0xFFFFFFFF rather than -1. It is read back as Int32 before being added
+    // as a UInt64, so it subtracts 1 from the next word, as in sub.
     UInt32 c = 0; UInt64 uv; int i;
     for (i=0; i<nb; i++)
     { 
-      uv = ( (UInt64)(a[i]) - (UInt64)(b[i]) + (UInt64)(c) );
+      uv = ( (UInt64)(a[i]) - (UInt64)(b[i]) + (UInt64)(Int32)(c) );
       x[i] = (UInt32)(uv);
       c = (UInt32)(uv >> 32);
     } /* finish extending carry bits */
     for (;i<na;i++)
     { 
-      uv = ( (UInt64)(a[i]) + (UInt64)(c) );
+      uv = ( (UInt64)(a[i]) + (UInt64)(Int32)(c) );
       x[i] = (UInt32)(uv);
       c = (UInt32)(uv >> 32);
     }
