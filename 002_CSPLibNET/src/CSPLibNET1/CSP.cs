@@ -684,7 +684,7 @@ namespace CSPLibNET2
 				    else if(encryptionScheme==RSA_DES_CTR)   schemeoid=DESCypher.OID[4];
 				    else if(encryptionScheme==RSA_TDEA_CTR)   schemeoid=DESCypher.TDEAOID[4];
 			        
-				    else if(encryptionScheme==DEFAULT)   schemeoid=DESCypher.OID[0];
+				    else if(encryptionScheme==DEFAULT)   schemeoid=AESCypher.OID256[1];
 				    else
 					    throw new CryptoLibException(11001,
 						    "Can't apply encryption scheme");
@@ -771,7 +771,7 @@ namespace CSPLibNET2
                 else if (symmetricEncryptionScheme == RSA_DES_CTR) schemeoid = DESCypher.OID[4];
                 else if (symmetricEncryptionScheme == RSA_TDEA_CTR) schemeoid = DESCypher.TDEAOID[4];
 
-                else if (symmetricEncryptionScheme == DEFAULT) schemeoid = DESCypher.OID[0];
+                else if (symmetricEncryptionScheme == DEFAULT) schemeoid = AESCypher.OID256[1];
                 else
                     throw new CryptoLibException(11001,
                         "Can't apply symmetric encryption scheme");
@@ -1655,7 +1655,7 @@ namespace CSPLibNET2
 				}
 				if (encryptionScheme >= RSA_DES_ECB && encryptionScheme <= RSA_DES_CTR) return DESCypher.OID[encryptionScheme - RSA_DES_ECB];
 				if (encryptionScheme >= RSA_TDEA_ECB && encryptionScheme <= RSA_TDEA_CTR) return DESCypher.TDEAOID[encryptionScheme - RSA_TDEA_ECB];
-				if (encryptionScheme == DEFAULT) return DESCypher.OID[0];
+				if (encryptionScheme == DEFAULT) return AESCypher.OID256[1];
 			}
 			else
 				throw new CryptoLibException(11002, "Unknown public key algorithm");
