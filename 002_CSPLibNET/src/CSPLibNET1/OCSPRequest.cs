@@ -68,7 +68,7 @@ public class OCSPRequest : Sequence
 	/// </exception>
 	public void Import(Certificate cert)
 	{
-		version.value = 1;
+		version.value = 0;
 		requestList.clear();
 		requestorName.clear();
 

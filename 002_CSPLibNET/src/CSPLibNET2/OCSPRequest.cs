@@ -62,7 +62,7 @@ namespace CSPLibNET2
 		{
 			if (includeVersion)
 			{
-				version.value = 1;
+				version.value = 0;
 			}
 			else
 				version.optional();
@@ -89,7 +89,7 @@ namespace CSPLibNET2
 		{
 			if (includeVersion)
 			{
-				version.value = 1;
+				version.value = 0;
 			}
 			else
 				version.optional();
