@@ -357,8 +357,13 @@ namespace CSPLibNET1
 				TSTInfo tstinfo = new TSTInfo();
 				d.contentInfo.setObject(TSTInfo.getoid(), tstinfo);
 				// The imprint is copied from the request, since RFC 3161 requires it to match; the
-				// request nonce is not copied here.
+				// request nonce is echoed when present.
 				tstinfo.message.CopyFrom(req.message);
+				if (req.nonce.isupdated())
+				{
+					tstinfo.nonce.value = req.nonce.value;
+					tstinfo.nonce.updated();
+				}
 				tstinfo.genTime.value = ti.genTime;
 				// ti.serialNumber must be a hex string; Utils.load throws on any other character
 				// and a null string fails.
