@@ -18,9 +18,9 @@ public class CryptoAsn1Tests
     static readonly byte[] Pass = System.Text.Encoding.UTF8.GetBytes("secret");
 
     // A certificate around spki, made with BouncyCastle; the signature value is not checked by these tests.
-    static byte[] MakeCert(SubjectPublicKeyInfo spki, string cn, int serial)
+    static byte[] MakeCert(SubjectPublicKeyInfo spki, string cn, int serial, X509Name name = null)
     {
-        var name = new X509Name("CN=" + cn + ",O=Shop,C=UA");
+        name = name ?? new X509Name("CN=" + cn + ",O=Shop,C=UA");
         var tbs = new V3TbsCertificateGenerator();
         tbs.SetSerialNumber(DerInteger.ValueOf(serial));
         tbs.SetIssuer(name);
@@ -35,7 +35,7 @@ public class CryptoAsn1Tests
         return new DerSequence(tbs.GenerateTbsCertificate(), DstuLe, new DerBitString(new DerOctetString(new byte[64]))).GetDerEncoded();
     }
 
-    static byte[] BouncyCastleDstuCert()
+    static byte[] BouncyCastleDstuCert(X509Name name = null)
     {
         var gen = new Dstu4145KeyPairGenerator();
         gen.Init(new ECKeyGenerationParameters(new ECNamedDomainParameters(Curve, Dstu4145NamedCurves.GetByOid(Curve)), new SecureRandom()));
@@ -43,7 +43,7 @@ public class CryptoAsn1Tests
         byte[] q = Dstu4145PointEncoder.EncodePoint(((ECPublicKeyParameters)kp.Public).Q);
         Array.Reverse(q); // dstu4145le: little-endian key
         var spki = new SubjectPublicKeyInfo(new AlgorithmIdentifier(DstuLe.Algorithm, new Org.BouncyCastle.Asn1.UA.Dstu4145Params(Curve)), new DerOctetString(q));
-        return MakeCert(spki, "Test Cashier", 0x1234567);
+        return MakeCert(spki, "Test Cashier", 0x1234567, name);
     }
 
     // A key container and a certificate for its key, through CSP.createSimpleCertRequest.
@@ -84,6 +84,12 @@ public class CryptoAsn1Tests
         Assert.StartsWith("240102030405", info.dtBeg);
         Assert.StartsWith("260102030405", info.dtEnd);
         Assert.Equal(0xC0, info.KeyUsage);
+
+        // A name in a BMPString, as some CAs write it
+        var bmp = X509Name.GetInstance(new DerSequence(new DerSet(new DerSequence(X509Name.CN, new DerBmpString("Іваненко Іван")))));
+        var bmpCert = new Certificate();
+        bmpCert.DecodeByteArray(BouncyCastleDstuCert(bmp));
+        Assert.Equal("Іваненко Іван", bmpCert.toUACertificateInfo().subject.Name);
 
         // OtherCertID (CAdES reference) of that certificate, DER round trip
         var id = new OtherCertID();

@@ -96,10 +96,15 @@ namespace CSPLibNET2
         }
         public override void DecodeBody(bytesource src)
         {
-            // Tag 12 is handled as UTF-8; every other allowed tag goes through the IA5 codec.
+            // Tag 12 is handled as UTF-8 and tag 30 (BMPString) as UCS-2; every other allowed tag
+            // goes through the IA5 codec.
             if (this.hastag == 12)
             {
                 this.value = Codec.StrFromUTF8(src.getBytes());
+            }
+            else if (this.hastag == 30)
+            {
+                this.value = Encoding.BigEndianUnicode.GetString(src.getBytes());
             }
             else
             {
@@ -111,6 +116,10 @@ namespace CSPLibNET2
             if (this.hastag == 12)
             {
                 buf.append(Codec.StrToUTF8(this.value));
+            }
+            else if (this.hastag == 30)
+            {
+                buf.append(Encoding.BigEndianUnicode.GetBytes(this.value));
             }
             else
             {

@@ -85,10 +85,13 @@ public class AnyString : Token {
   }
 
   public override void DecodeBody(bytesource src) {
-    // Only UTF8String is read as UTF-8; every other accepted tag is read as IA5.
+    // Only UTF8String is read as UTF-8 and BMPString as UCS-2; every other accepted tag is read as IA5.
     switch (hastag) {
     case TAG_UTF8String:
       value = Codec.StrFromUTF8(src.getBytes());
+      break;
+    case 30: // BMPString
+      value = Encoding.BigEndianUnicode.GetString(src.getBytes());
       break;
     default:
       value = Codec.StrFromIA5(src.getBytes());
@@ -104,6 +107,9 @@ public class AnyString : Token {
     switch (hastag) {
     case TAG_UTF8String:
       buf.append(Codec.StrToUTF8(value));
+      break;
+    case 30: // BMPString
+      buf.append(Encoding.BigEndianUnicode.GetBytes(value));
       break;
     default:
       buf.append(Codec.StrToIA5(value));
