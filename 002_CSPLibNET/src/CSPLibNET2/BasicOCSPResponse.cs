@@ -83,11 +83,11 @@ namespace CSPLibNET2
 				{
 					if (responderID.index == 0 && !byName.EqualsTo(c.subject))
 					{
-						break;
+						continue;
 					}
 					else if (responderID.index == 1 && !equals(byKey.value, c.getSubjectKeyId()))
 					{
-						break;
+						continue;
 					}
 					else if (responderID.index == -1)
 					{
