@@ -269,12 +269,12 @@ namespace CSPLibNET2
 			UInt32	c = 0;
 			int i;
 			for (i = 0; i < nb; i++) {
-				UInt64	r = (UInt64)a[i] - (UInt64)b[i] + c;
+				UInt64	r = (UInt64)a[i] - (UInt64)b[i] + (UInt64)(Int32)c;
 				x[i] = (UInt32)r;
 				c = (UInt32)(r >> 32);
 			}
 			for (; i < na; i++) {
-				UInt64	r = (UInt64)a[i] + (UInt64)c;
+				UInt64	r = (UInt64)a[i] + (UInt64)(Int32)c;
 				x[i] = (UInt32)r;
 				c = (UInt32)(r >> 32);
 			}
