@@ -98,6 +98,7 @@ namespace CSPLibNET2
 			rs.responses.clear();
 			rs.includeCert = includeCert;
 			rs.includeVersion = includeVersion;
+			rs.signerIdent = signerIdent;
 			
 			if (certInfos != null)
 			{
