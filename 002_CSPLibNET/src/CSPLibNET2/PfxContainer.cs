@@ -127,10 +127,10 @@ namespace CSPLibNET2
 							}
 							else if (obt.getObject() is CertificateBag)
 							{
-								ShroudedKeyBag skb = obt.getObject() as ShroudedKeyBag;
+								CertificateBag skb = obt.getObject() as CertificateBag;
 								if (certIndex == index && skb.value != null && skb.value.Length != 0)
 								{
-									return skb.value;
+									return skb.certBytes();
 								}
 								certIndex++;
 							}
