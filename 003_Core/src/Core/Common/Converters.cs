@@ -99,7 +99,7 @@ namespace Core.Common
                 {"iu", "ю"},
                 {"Iu", "Ю"},
                 {"kh", "х"},
-                {"Kh", "X"},
+                {"Kh", "Х"},
                 {"sh", "ш"},
                 {"Sh", "Ш"},
                 {"ts", "ц"},
@@ -119,7 +119,7 @@ namespace Core.Common
 
                 //буквы которые могут совпасть c 2 болгарскими диграфами
                 {"'", "ь"},
-                {"a", "a"},
+                {"a", "а"},
                 {"A", "А"},
                 {"b", "б"},
                 {"B", "Б"},
@@ -155,7 +155,7 @@ namespace Core.Common
                 {"V", "В"},
                 {"z", "з"},
                 {"Z", "З"},
-                {"о", "o"},
+                {"o", "о"},
                 {"O", "О"},
                 {"’", "ь"}
             };
@@ -191,6 +191,8 @@ namespace Core.Common
             {"к", "k"},
             {"л", "l"},
             {"м", "m"},
+            {"Nю", "yu"},
+            {"Nя", "ya"},
             {"н", "n"},
             {"о", "o"},
             {"п", "p"},
@@ -208,9 +210,7 @@ namespace Core.Common
             {"ь", ""},
             {"ъ", ""},
             {"ё", "e"},
-            {"Nю", "yu"},
             {"ю", "iu"},
-            {"Nя", "ya"},
             {"я", "ia"},
             {"'", ""},
             {"’","" },
@@ -237,12 +237,12 @@ namespace Core.Common
 
                 string res = string.Empty;
                 str = str.Trim();
-                // Splitting on single spaces means a double space yields an empty word. arr[i][0]
-                // then throws IndexOutOfRangeException.
+                // Splitting on single spaces means a double space yields an empty word, which gets
+                // no marker.
                 string[] arr = str.Split(' ');
                 for (int i = 0; i < arr.Length; i++)
                 {
-                    res += (isComplex(arr[i][0]) ? "N" : string.Empty) + arr[i] + (i != arr.Length - 1 ? " " : string.Empty);
+                    res += (arr[i].Length > 0 && isComplex(arr[i][0]) ? "N" : string.Empty) + arr[i] + (i != arr.Length - 1 ? " " : string.Empty);
                 }
 
                 foreach (var key in KMU)
