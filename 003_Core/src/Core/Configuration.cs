@@ -34,7 +34,7 @@ namespace Core
                 if (!String.IsNullOrEmpty(val))
                 {
                     if (Value == null)
-                        Value = val+"";
+                        Value = val == Convert.ToBase64String(Encoding.UTF8.GetBytes(Common.JSON.Serialize((Object)null))) ? null : val+"";
                     else if (Value is String)
                         Value = val;
                     else if (Value is Int32||Value is Int16||Value is Int64||Value is Byte)
@@ -282,7 +282,7 @@ namespace Core
         private void SetupServerIO()
         {
             List<String> srvs = (List<String>)Settings["Servers"].Value;
-            if (CurentServer < srvs.Count)
+            if (CurentServer >= 0 && CurentServer < srvs.Count)
             {
                 Settings["ServerURL"].Value = srvs[CurentServer];
                 // Needs ShortTimeOut to be an int. Its int default makes FromNode parse the stored
