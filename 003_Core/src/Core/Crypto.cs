@@ -330,9 +330,9 @@ namespace Core
                                     Logger.LogException("CheckKeyPair", ex);
                                 }
 
-                                // The first contained key that does not match the certificate ends
-                                // the whole search with WRONG_PASS. Later entries and later files
-                                // are not tried.
+                                // A contained key that does not match the certificate is skipped
+                                // with WRONG_PASS as the result, and later entries and later files
+                                // are still tried.
                                 if (isPair)
                                 {
                                     item.SetContBuf(cont, keyPair.Key);
@@ -350,7 +350,7 @@ namespace Core
                                 }
                                 else
                                 {
-                                    return KeyItem.CheckResult.WRONG_PASS;
+                                    code = KeyItem.CheckResult.WRONG_PASS;
                                 }
                             }
                         }
@@ -379,15 +379,15 @@ namespace Core
                                 }
                                 else
                                 {
-                                    return KeyItem.CheckResult.WRONG_PASS;
+                                    code = KeyItem.CheckResult.WRONG_PASS;
                                 }
                             }
                             catch (Exception ex2)
                             {
                                 Logger.LogException("PfxGetFileCount", ex2);
                                 // If the conversion also fails, the result is WRONG_PASS whatever
-                                // the first failure was.
-                                return KeyItem.CheckResult.WRONG_PASS;
+                                // the first failure was, and later files are still tried.
+                                code = KeyItem.CheckResult.WRONG_PASS;
                             }
                             Logger.LogException("PfxGetFileCount", ex);
                         }
