@@ -41,7 +41,10 @@ namespace Core.DataIO
 						List<GooogleGeoResult> ggr = (List<GooogleGeoResult>)JSON.Deserialize(JSON.Parse(stream.ReadToEnd())["results"], typeof(List<GooogleGeoResult>));
 						// An empty or missing results list leaves ret null.
 						if (ggr != null && ggr.Count > 0)
+						{
 							ret = ggr[0];
+							ret.formated_address = ret.formatted_address;
+						}
 						return;
 					}
 				}
@@ -75,7 +78,10 @@ namespace Core.DataIO
 					{
 						List<GooogleGeoResult> ggr = (List<GooogleGeoResult>)JSON.Deserialize(JSON.Parse(stream.ReadToEnd())["results"], typeof(List<GooogleGeoResult>));
 						if (ggr != null && ggr.Count > 0)
+						{
 							ret = ggr[0];
+							ret.formated_address = ret.formatted_address;
+						}
 						return;
 					}
 				}
@@ -88,6 +94,7 @@ namespace Core.DataIO
 	{
 		public List<GoogleAddressComponent> address_components;
 		public string formated_address;
+		public string formatted_address;
 		public GoogleGeometry geometry;
 	}
 
