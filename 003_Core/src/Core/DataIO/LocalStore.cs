@@ -201,13 +201,13 @@ namespace Core.DataIO
             // near DateTime.MaxValue.
             if (to < DateTime.MaxValue.AddDays(-1))
             { to = to.AddDays(1); }            
-            // GetFilter returns an empty string when region, type and hb1 are all null, and this
-            // text starts with AND, so at least one of the three lists must be non-null for the
-            // SQL to be valid.
-            string sql = "SELECT * FROM DOCUMENT " + GetFilter(region, type, hb1) + " AND DATE >= '" + from.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "' AND DATE < '" + to.ToString("yyyy-MM-dd",CultureInfo.InvariantCulture) + "'";
-            // The SQL built above has no ? placeholder, so this extra argument is not referenced
-            // by the statement text.
-            List<Document> l = db.Query<Document>(sql, string.Join(",", region.Cast<int>()));
+            // GetFilter returns an empty string when region, type and hb1 are all null, so
+            // "WHERE 1=1" is used then to keep the AND clauses below valid.
+            string filter = GetFilter(region, type, hb1);
+            if (filter.Length == 0) { filter = "WHERE 1=1"; }
+            string sql = "SELECT * FROM DOCUMENT " + filter + " AND DATE >= '" + from.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "' AND DATE < '" + to.ToString("yyyy-MM-dd",CultureInfo.InvariantCulture) + "'";
+            // The SQL built above has no ? placeholder, so no arguments are passed.
+            List<Document> l = db.Query<Document>(sql);
             // Document rows are returned as they are; any other T is produced through
             // Document.Load<T>.
             if (typeof(T).Equals(typeof(Document)))
@@ -376,7 +376,7 @@ namespace Core.DataIO
             string sql = "SELECT idData as id, DateStore as tiks FROM YTSTORE WHERE idData > 0 AND DateStore > 0 AND user = ?";
             // Only rows with a positive idData and a positive DateStore are moved to the new user;
             // each moved item is also sent to the server under its type. The callback is invoked
-            // only when the two user names are equal.
+            // once all items have been moved.
             foreach (SyncReq item in db.Query<SyncReq>(sql, OldUser))
             {
                 StoreData sd = Get(item.id);
@@ -388,6 +388,8 @@ namespace Core.DataIO
                     ServerStore.addData(null, si.data, si.RTYPE);
                 }
             }
+            if (callback != null)
+                callback(true);
         }
 
         public static void Sync(Events.ModifyDelegate callback)
