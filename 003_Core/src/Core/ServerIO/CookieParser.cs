@@ -24,7 +24,7 @@ namespace Core.ServerIO
                     {
                         // Turns "expires=Day, dd-Mon-yyyy hh:mm:ss GMT" into "expires=Day
                         // dd-Mon-yyyy ..." so the split keeps the date whole.
-                        String cookieExpiresPT = @"(?<day>expires=[A-Z,a-z]{3}),(?<date>\s\d{2}-[A-Z,a-z]{3}-\d{4}\s\d{2}:\d{2}:\d{2}\sgmt)";
+                        String cookieExpiresPT = @"(?<day>expires=[A-Z,a-z]{3}),(?<date>\s\d{2}[-\s][A-Z,a-z]{3}[-\s]\d{4}\s\d{2}:\d{2}:\d{2}\sgmt)";
                         String replacement = @"${day}${date}";
                         rawCookies = Regex.Replace(rawCookies, cookieExpiresPT, replacement, RegexOptions.IgnoreCase);
                     }
@@ -54,11 +54,11 @@ namespace Core.ServerIO
                                 ck.Path = flds[1];
                             }
                         }
-                        // The first field is name=value. A value holding '=' is cut at that '=',
-                        // and a first field without '=' throws.
+                        // The first field is name=value, split at its first '='. A first field
+                        // without '=' throws.
                         fields[0] = fields[0].Trim();
                         ck.Name = fields[0].Split('=')[0];
-                        ck.Value = fields[0].Split('=')[1];
+                        ck.Value = fields[0].Split(new[] { '=' }, 2)[1];
                         cookies.Add(ck);
                     }
                 }
