@@ -249,7 +249,7 @@ namespace Core.ServerIO
         public static void DoCmd(ServerCmd cmd, CmdResult success, int timeOut) 
         { ServerExchange.DoCmd(cmd, EncryptRequestType.scrypt, success, new Dictionary<string, object>(), timeOut, false, null); }
         public static void DoCmd(ServerCmd cmd, CmdResult success, bool waitAll) 
-        { ServerExchange.DoCmd(cmd, EncryptRequestType.scrypt, success, new Dictionary<string, object>(), -1, false, null); }
+        { ServerExchange.DoCmd(cmd, EncryptRequestType.scrypt, success, new Dictionary<string, object>(), -1, waitAll, null); }
 
 
         public static void DoCmd(ServerCmd cmd, EncryptRequestType rtype, CmdResult success, Dictionary<string, object> parameters, int timeOut) 
@@ -263,20 +263,22 @@ namespace Core.ServerIO
         { ServerExchange.DoCmd(cmd, EncryptRequestType.scrypt, success, parameters); }
 
         /// <summary>
-        /// Main overload that all the other DoCmd forms call. Each check that fails calls success
-        /// at once, without queuing anything.
+        /// Main overload that all the other DoCmd forms call. Each check that fails calls success,
+        /// when given, at once, without queuing anything.
         /// </summary>
         public static void DoCmd(ServerCmd cmd, EncryptRequestType rtype, CmdResult success, Dictionary<string, object> parameters, int timeOut, bool waitAll, IsoDateTimeConverter converter)
         {
             VerifyTimeOut();
             if (rtype == EncryptRequestType.scrypt && !Core.Common.CurentUser.isSet)
             {
-                success(new ServerResponce("-1", Language.Errors.NoUser, ErrorLevel.Internal));
+                if (success != null)
+                    success(new ServerResponce("-1", Language.Errors.NoUser, ErrorLevel.Internal));
                 return;
             }
             if (rtype == EncryptRequestType.zcrypt && !Crypto.isCanCrypt)
             {
-                success(new ServerResponce("-1", Language.Errors.ServerNoConnection, ErrorLevel.Internal));
+                if (success != null)
+                    success(new ServerResponce("-1", Language.Errors.ServerNoConnection, ErrorLevel.Internal));
                 return;
             }
             //Не обрабатывать запросы если включён оффлайн режим
@@ -360,14 +362,14 @@ namespace Core.ServerIO
         {
             athr.reqStr=SetupParameters(athr, athr.crpType);
             athr.URL=Services.URL(athr.cmd);
-            // With waitAll the request waits until it is the only entry left in threadPool,
-            // checking every 1 ms. Stale entries are pruned on each pass, so a hung request blocks
+            // With waitAll the request waits until the only other entries left in threadPool are
+            // later waitAll requests, checking every 1 ms. Stale entries are pruned on each pass, so a hung request blocks
             // this one only until it passes twice its own timeout.
             if (athr.waitAll)
             {
                 using (EventWaitHandle wh = new ManualResetEvent(false))
                 {
-                    while (threadPool.Count>1)
+                    while (HasPendingBefore(athr))
                     {
                         wh.WaitOne(1);
                         ServerExchange.VerifyTimeOut();
@@ -385,6 +387,18 @@ namespace Core.ServerIO
                     wh.WaitOne(500);
                 }
             }            
+        }
+
+        private static bool HasPendingBefore(ActiveThread athr)
+        {
+            lock (threadPool)
+            {
+                int own = threadPool.IndexOf(athr);
+                for (int i = 0; i < threadPool.Count; i++)
+                    if (i != own && (!threadPool[i].waitAll || i < own))
+                        return true;
+            }
+            return false;
         }
 
         private static string SetupParameters(ActiveThread athr, EncryptRequestType rtype)
@@ -425,7 +439,7 @@ namespace Core.ServerIO
                 if (!string.IsNullOrEmpty(item.Key))
                 {
                     if (item.Value is string)
-                        queryString += item.Key + "=" + (string)item.Value;
+                        queryString += item.Key + "=" + Uri.EscapeDataString((string)item.Value);
                     else
                         queryString += item.Key + "=" + JSON.Serialize(item.Value);
                     queryString += "&";
@@ -533,12 +547,20 @@ namespace Core.ServerIO
                         bool readAll = true;
                         // The buffer is sized from ContentLength, and the loop reads until exactly
                         // that many bytes arrive. A stream that ends early makes the whole
-                        // response a read failure.
-                        byte[] bytes = new byte[resp.ContentLength];
+                        // response a read failure. Without a ContentLength the stream is read to its end.
+                        byte[] bytes = new byte[resp.ContentLength < 0 ? 0 : resp.ContentLength];
                         using (Stream stream = resp.GetResponseStream())
                         {
                             if (stream != null)
                             {
+                                if (resp.ContentLength < 0)
+                                {
+                                    using (MemoryStream ms = new MemoryStream())
+                                    {
+                                        stream.CopyTo(ms);
+                                        bytes = ms.ToArray();
+                                    }
+                                }
                                 int curoffset = 0;
                                 while (curoffset < resp.ContentLength)
                                 {
