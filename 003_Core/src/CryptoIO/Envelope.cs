@@ -479,6 +479,7 @@ namespace CryptoIO
 				4 + data.Length))
 			using (var dataStream = new EnvelopeOutputStream (mem)) {
 				dataStream.Write (Envelope.QLB_STAMP);
+				dataStream.WriteIntValue (4 + 1 + 1 + hash.Length + 4 + cert.Length + 4 + ts.Length + 4 + data.Length);
 				dataStream.WriteIntValue (0); // reserved
 				dataStream.Write ((byte)Envelope.CSP_LIB_VER);
 				dataStream.WriteBufByteSize (hash);
