@@ -25,7 +25,7 @@ namespace CryptoIO
         }
 
         Dstu4145Rng rng;
-        System.Random rngSystem;
+        System.Security.Cryptography.RandomNumberGenerator rngCsp;
 
         public RandomGenerator()
         {
@@ -35,7 +35,7 @@ namespace CryptoIO
             }
             catch (CryptoLibException)
             {
-                rngSystem = new System.Random();
+                rngCsp = System.Security.Cryptography.RandomNumberGenerator.Create();
             }
         }
         /// <summary>
@@ -51,10 +51,10 @@ namespace CryptoIO
                 {
                     return rng.nextBytes((uint)length);
                 }
-                else if (rngSystem != null)
+                else if (rngCsp != null)
                 {
                     byte[] bytes = new byte[length];
-                    rngSystem.NextBytes(bytes);
+                    rngCsp.GetBytes(bytes);
                     return bytes;
                 }
                 else
@@ -63,8 +63,8 @@ namespace CryptoIO
             catch (Exception ex)
             {
                 ErrorLogger.Log(ex);
+                throw;
             }
-            return new byte[length];
         }
     }
 }
