@@ -7,7 +7,7 @@ namespace CryptoIO
 	{
         public static byte[] GetClone(byte[] src)
         {
-            return src;
+            return src == null ? null : (byte[])src.Clone();
         }
 
         public static String GetClone(String src)
