@@ -117,8 +117,8 @@ namespace Language.Currency
         }
 
         /// <summary>
-        /// A new CurrencyInfo is built on every call and then stored under "UKR" by the next
-        /// overload.
+        /// A new CurrencyInfo is built on every call and used by the next overload for this call
+        /// only.
         /// </summary>
         public static string Str(decimal val, bool has_currency, int digit, bool useShortCurrency)
         {
@@ -133,12 +133,11 @@ namespace Language.Currency
 
         public static string Str(decimal val, bool has_currency, int digit, CurrencyInfo currInfo)
         {
-            // This replaces the shared "UKR" entry for all later callers, not just this call.
-            // After a call with useShortCurrency = true, Str(decimal) also prints "грн."/"коп."
-            // until some other call stores the long forms again. A null currInfo leaves the
-            // current entry in place.
+            // The given currInfo applies to this call only; the shared "UKR" entry is not
+            // changed. A null currInfo uses the registered "UKR" entry.
             if (currInfo != null && currencies.ContainsKey("UKR"))
-                currencies["UKR"] = currInfo;
+                return Str(val, currInfo.male, currInfo.seniorOne, currInfo.seniorTwo, currInfo.seniorFive,
+                    currInfo.juniorOne, currInfo.juniorTwo, currInfo.juniorFive, currInfo.zero, has_currency, digit);
 
             return Str(val, "UKR", has_currency, digit);
         }
