@@ -90,6 +90,7 @@ namespace Security.Tests
             Assert.Equal(2, z.ZFORMBODY.ORDERCOUNT);
             Assert.Equal(6, z.ZFORMBODY.ORDERLAST);
             Assert.Equal(new[] { "ГОТІВКА 100.00", "КАРТКА 70.00" }, z.ZFORMPAY.ZFORMREALIZ.Select(r => r.FORMPAYREAL + " " + r.SUMPAYREAL));
+            Assert.Equal(new[] { "Обіг Д 120.00", "Обіг А 170.00" }, z.ZFORMSUMREAL.ZFORMTURNOVER.Select(t => t.TURNOVERNAME + " " + t.TURNOVERTOTAL));
         }
 
         [Fact]

@@ -1126,11 +1126,11 @@ namespace Logic.POSTerminal
                             string sss = "Обіг " + cHECKsSale[i].CHECKEXCISE[j].EXCISECODE;
                             if (!taxCodeOrExciseList.ContainsKey(sss))
                             {
-                                taxCodeOrExciseList.Add(sss, cHECKsSale[i].CHECKTOTAL._TOTALSUM);
+                                taxCodeOrExciseList.Add(sss, cHECKsSale[i].CHECKBODY[j]._COST);
                             }
                             else
                             {
-                                taxCodeOrExciseList[sss] += cHECKsSale[i].CHECKTOTAL._TOTALSUM;
+                                taxCodeOrExciseList[sss] += cHECKsSale[i].CHECKBODY[j]._COST;
                             }
                         }
                     }
@@ -1142,11 +1142,11 @@ namespace Logic.POSTerminal
                             string sss =  "Обіг " + cHECKsSale[i].CHECKTAX[j].TAXCODE;
                             if (!taxCodeOrExciseList.ContainsKey(sss))
                             {
-                                taxCodeOrExciseList.Add(sss, cHECKsSale[i].CHECKTOTAL._TOTALSUM);
+                                taxCodeOrExciseList.Add(sss, cHECKsSale[i].CHECKBODY[j]._COST);
                             }
                             else
                             {
-                                taxCodeOrExciseList[sss] += cHECKsSale[i].CHECKTOTAL._TOTALSUM;
+                                taxCodeOrExciseList[sss] += cHECKsSale[i].CHECKBODY[j]._COST;
                             }
                         }
                     }
@@ -1262,11 +1262,11 @@ namespace Logic.POSTerminal
                             string sss = "Обіг " + cHECKsReturn[i].CHECKEXCISE[j].EXCISECODE;
                             if (!taxCodeOrExciseRetList.ContainsKey(sss))
                             {
-                                taxCodeOrExciseRetList.Add(sss, cHECKsReturn[i].CHECKTOTAL._TOTALSUM);
+                                taxCodeOrExciseRetList.Add(sss, cHECKsReturn[i].CHECKBODY[j]._COST);
                             }
                             else
                             {
-                                taxCodeOrExciseRetList[sss] += cHECKsReturn[i].CHECKTOTAL._TOTALSUM;
+                                taxCodeOrExciseRetList[sss] += cHECKsReturn[i].CHECKBODY[j]._COST;
                             }
                         }
                     }
@@ -1278,11 +1278,11 @@ namespace Logic.POSTerminal
                             string sss = "Обіг " + cHECKsReturn[i].CHECKTAX[j].TAXCODE;
                             if (!taxCodeOrExciseRetList.ContainsKey(sss))
                             {
-                                taxCodeOrExciseRetList.Add(sss, cHECKsReturn[i].CHECKTOTAL._TOTALSUM);
+                                taxCodeOrExciseRetList.Add(sss, cHECKsReturn[i].CHECKBODY[j]._COST);
                             }
                             else
                             {
-                                taxCodeOrExciseRetList[sss] += cHECKsReturn[i].CHECKTOTAL._TOTALSUM;
+                                taxCodeOrExciseRetList[sss] += cHECKsReturn[i].CHECKBODY[j]._COST;
                             }
                         }
                     }
@@ -1514,8 +1514,8 @@ namespace Logic.POSTerminal
                 var totalCost = 0.0;
                 ROW[] CHECBODY = new ROW[1];
                 Checktotal cHECKTOTAL = new Checktotal();
-                CHECKTAX[] cHECKTAXAll = new CHECKTAX[shoplist.Count];
-                CHECKEXCISE[] cHECKEXCISEAll = new CHECKEXCISE[shoplist.Count];
+                CHECKTAX[] cHECKTAXAll = new CHECKTAX[shoplist != null ? shoplist.Count : 0];
+                CHECKEXCISE[] cHECKEXCISEAll = new CHECKEXCISE[shoplist != null ? shoplist.Count : 0];
                 if (shoplist != null && shoplist.Count > 0)
                 {
                     CHECBODY = shoplist.ToArray();
@@ -1615,7 +1615,7 @@ namespace Logic.POSTerminal
 
         public static string GetHtmlCheck(CHECK check, string strHtml)
         {
-            strHtml = strHtml.Replace("#TIME#", check.CHECKHEAD.dtCreate.ToString("dd.MM.yyyy hh:mm:ss"));
+            strHtml = strHtml.Replace("#TIME#", check.CHECKHEAD.dtCreate.ToString("dd.MM.yyyy HH:mm:ss"));
             strHtml = strHtml.Replace("#NAMEFOP#", HtmlText(check.CHECKHEAD.ORGNAME));
             strHtml = strHtml.Replace("#NAMESHOP#", HtmlText(check.CHECKHEAD.POINTNAME));
             strHtml = strHtml.Replace("#ADDRESS#", HtmlText(check.CHECKHEAD.POINTADDR));
