@@ -199,12 +199,13 @@ namespace IxleTia.Forms
 		// Обробка кнопки 'назад'
 		protected override bool OnBackButtonPressed()
 		{
-			// Back signs the user out and redraws the login view. Returning false lets the default
-			// back handling also run.
+			// Back signs the user out and redraws the login view. The default back handling runs
+			// only when no user was signed in.
+			bool wasAuthorised = App.IsAutorization;
 			App.IsAutorization = false;
 			SetView();
 
-			return false;
+			return wasAuthorised;
 		}
 
 		// Обробка вибору торг. точки

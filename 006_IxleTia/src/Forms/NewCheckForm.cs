@@ -416,13 +416,13 @@ namespace IxleTia.Forms
 					else
 					{				
 						IsDissabledForm = false;
-						return false;
+						return true;
 					}					
 
 				case TypeView.AddWares:
 					viewMode = TypeView.ScanStart;
 					IsDissabledForm = false;
-					return false;
+					return true;
 
 				case TypeView.ScanStartToList:
 				case TypeView.EditWares:
@@ -436,17 +436,17 @@ namespace IxleTia.Forms
 
 					IsDissabledForm = false;
 
-					return false;
+					return true;
 
 				case TypeView.AddWaresToList:
 					viewMode = TypeView.ScanStartToList;
 					IsDissabledForm = false;
-					return false;
+					return true;
 
 				case TypeView.List:
 					viewMode = TypeView.ScanStart;
 					IsDissabledForm = false;
-					return false;
+					return true;
 
 				case TypeView.TypePay:
 					viewMode = TypeView.List;
@@ -454,7 +454,7 @@ namespace IxleTia.Forms
 					// SetView.
 					payTypeView.Dispose();
 					IsDissabledForm = false;
-					return false;
+					return true;
 
 				case TypeView.CheckHTML:
 					Dispose();
