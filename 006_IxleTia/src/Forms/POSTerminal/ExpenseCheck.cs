@@ -107,6 +107,15 @@ namespace IxleTia.Forms.POSTerminal
                             Device.BeginInvokeOnMainThread(()=>
                             {
                                 HideMask();
+                                if (error)
+                                {
+                                    ShowMessage("Помилка!", Language.Errors.ErrorSaving, (saveResult, saveValue) =>
+                                    {
+                                        Dispose();
+                                        base.OnBackButtonPressed();
+                                    });
+                                    return;
+                                }
                                 Dispose(); 
                                 // Calls the base handler directly, skipping this class's override,
                                 // which is why Dispose is called explicitly just before.
