@@ -419,11 +419,16 @@ namespace IxleTia.Forms.POSTerminal
 						if (resultDialog == DialogResultType.Yes)
 						{    
 							ShowMask();
-                            // The error from DelWares is not checked. The mask is hidden and the
-                            // screen closes either way.
+                            // On an error from DelWares the user stays on the screen and sees the
+                            // message; otherwise the screen closes.
                             _EnvrService.DelWares(Wares, (error, obj) =>
 							{
 								HideMask();
+								if (error)
+								{
+									ShowMessage("Увага!", Language.Errors.FailedDelete, null);
+									return;
+								}
 								OnBackButtonPressed();
 							});
 						}
@@ -667,11 +672,16 @@ namespace IxleTia.Forms.POSTerminal
 
 				if(IsCorrectAddWares)
 				{
-					// The callback ignores the error argument. It always hides the mask and leaves
-					// the screen, whatever the service reported.
+					// The callback always hides the mask. On an error the user stays on the form
+					// and sees the message; otherwise the screen is left.
 					_EnvrService.AddWares(Wares, (error, obj) =>
 					  {
 						  HideMask();
+						  if (error)
+						  {
+							  ShowMessage("Увага!", Language.Errors.ErrorSaving, null);
+							  return;
+						  }
 						  OnBackButtonPressed();
 					  });
 				}
@@ -690,6 +700,11 @@ namespace IxleTia.Forms.POSTerminal
                 _EnvrService.UpdWares(Wares, (error, obj) =>
 				 {
 					 HideMask();
+					 if (error)
+					 {
+						 ShowMessage("Увага!", Language.Errors.ErrorSaving, null);
+						 return;
+					 }
 					 OnBackButtonPressed();
 				 });
 			}
