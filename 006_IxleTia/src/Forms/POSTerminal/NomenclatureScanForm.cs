@@ -88,6 +88,7 @@ namespace IxleTia.Forms.POSTerminal
 				// yields one result.
 				zxing.IsAnalyzing = false;
 				PageForm.IsDissabledForm = true;
+				IsDissabledForm = true;
 				
 				string scanResult = result.Text;
 								
@@ -102,6 +103,7 @@ namespace IxleTia.Forms.POSTerminal
 							// until then scanning stays paused.
 							zxing.IsAnalyzing = true;
 							PageForm.IsDissabledForm = false;
+							IsDissabledForm = false;
 						} );
 					} );
 				}
