@@ -299,9 +299,9 @@ namespace IxleTia.Forms
 								{
 									// The stored Z report carries the tax number from the ticket
 									// returned for it. SaveZForm is only called when the request
-									// document is a ZFORM, and its result is ignored.
+									// document is a ZFORM; a failed save shows a message.
 									sendZForm.ZFORMHEAD.ORDERTAXNUM = getTICKET.ORDERTAXNUM;
-									_EnvrService.SaveZForm(sendZForm, (error, data) => { });
+									_EnvrService.SaveZForm(sendZForm, (error, data) => { if (error) Device.BeginInvokeOnMainThread(() => ShowMessage("Помилка!", Language.Errors.ErrorSaving)); });
 								}
 
 								// The next local number is one past the order number in the Z
@@ -341,12 +341,12 @@ namespace IxleTia.Forms
 
 														// The closing CHECK is saved with its tax number
 														// after the page is already back in the closed-shift
-														// state. The save result is ignored.
+														// state. A failed save shows a message.
 														Logic.POSTerminal.CHECK sendCHECK = resClose.RequestDocument as Logic.POSTerminal.CHECK;
 														if (sendCHECK != null)
 														{
 															sendCHECK.CHECKHEAD.ORDERTAXNUM = resultClose.ORDERTAXNUM;
-															_EnvrService.SaveCheck(sendCHECK, (error, data) => { });
+															_EnvrService.SaveCheck(sendCHECK, (error, data) => { if (error) Device.BeginInvokeOnMainThread(() => ShowMessage("Помилка!", Language.Errors.ErrorSaving)); });
 														}
 													}
 												});
@@ -427,7 +427,7 @@ namespace IxleTia.Forms
                                 if (sendCHECK != null)
                                 {
                                     sendCHECK.CHECKHEAD.ORDERTAXNUM = resultClose.ORDERTAXNUM;
-                                    _EnvrService.SaveCheck(sendCHECK, (error, data) => { });
+                                    _EnvrService.SaveCheck(sendCHECK, (error, data) => { if (error) Device.BeginInvokeOnMainThread(() => ShowMessage("Помилка!", Language.Errors.ErrorSaving)); });
                                 }
                             }
                             else

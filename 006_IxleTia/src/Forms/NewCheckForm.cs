@@ -321,12 +321,13 @@ namespace IxleTia.Forms
 								{
 									completedCheck.CHECKHEAD.ORDERTAXNUM = ticket.ORDERTAXNUM;
 
-									// The save result is ignored and the confirmation is shown
+									// A failed save shows a message; the confirmation is shown
 									// without waiting for the save to finish.
 									_EnvrService.SaveCheck(completedCheck,
 									(bool error, object data) =>
 									{
-										return;
+										if (error)
+											Device.BeginInvokeOnMainThread(() => ShowMessage("Помилка!", Language.Errors.ErrorSaving));
 									});
 								}
 
@@ -369,7 +370,8 @@ namespace IxleTia.Forms
 										_EnvrService.SaveCheck(completedCheck,
 										(bool error, object data) =>
 										{
-											return;
+											if (error)
+												Device.BeginInvokeOnMainThread(() => ShowMessage("Помилка!", Language.Errors.ErrorSaving));
 										});
 									}
 

@@ -117,6 +117,11 @@ namespace IxleTia.Forms.POSTerminal
 									// Here the form closes only after the save callback fires,
 									// unlike the sale form, which does not wait for the save.
 									HideMask();
+									if (error)
+									{
+										ShowMessage("Помилка!", Language.Errors.ErrorSaving, (saveResult, saveValue) => base.OnBackButtonPressed());
+										return;
+									}
 									base.OnBackButtonPressed();
 								});
 							}

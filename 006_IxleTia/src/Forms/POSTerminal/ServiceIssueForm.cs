@@ -119,6 +119,17 @@ namespace IxleTia.Forms.POSTerminal
                                 _EnvrService.SaveCheck(serviceIssuanceById,(error, data)=>
                                 {
                                     HideMask();
+                                    if (error)
+                                    {
+                                        Device.BeginInvokeOnMainThread(() =>
+                                        {
+                                            ShowMessage("Помилка!", Language.Errors.ErrorSaving, delegate(DialogResultType saveResult, object saveValue)
+                                            {
+                                                OnBackButtonPressed();
+                                            });
+                                        });
+                                        return;
+                                    }
                                     OnBackButtonPressed();
                                 });  
                             }
