@@ -165,7 +165,7 @@ namespace Droid
             if (word == "yes" || word == "no" || word == "ok")
                 note = "no alert is open";
             else if (word == "back")
-                CurrentPage.SendBackButtonPressed();
+                nav.SendBackButtonPressed();
             else if (word == "scan")
             {
                 ZXingScannerView scanner = Find<ZXingScannerView>(CurrentPage);

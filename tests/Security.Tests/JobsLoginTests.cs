@@ -53,6 +53,8 @@ namespace Security.Tests
         public void J4ARegisterOpensItsMenuUnlessAnotherCashierHoldsItsShift()
         {
             Assert.Contains("== Каса № 1, Зміна", session.GoToRegisterMenu());
+            Assert.Contains("== Магазин «Тест» ==", session.Run("back"));
+            session.Tap("Каса № 1");
             session.Tap("back.png");
             string screen = session.Tap("Каса № 2");
             Assert.Contains("== Магазин «Тест» ==", screen);

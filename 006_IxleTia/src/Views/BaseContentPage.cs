@@ -281,11 +281,13 @@ namespace IxleTia.Views
 
         protected override bool OnBackButtonPressed()
         {
-            // The page pops itself, and the base result is passed back to the platform back-key
-            // handling.
+            // The page pops itself, and true is returned so the platform back-key handling does
+            // not pop again. A root page leaves it to the platform.
+            if (Navigation.NavigationStack.Count < 2)
+                return base.OnBackButtonPressed();
             this.IsDissabledForm = true;
             Navigation.PopAsync();
-            return base.OnBackButtonPressed();
+            return true;
         }
 
         protected virtual void HeaderButtonClick()
