@@ -270,6 +270,13 @@ namespace IxleTia.Views
                         PageForm.DisplayAlert("Увага!", Language.Desktop.Authentication.WrongCert, "OK");
                     });
             }
+            else
+            {
+                Device.BeginInvokeOnMainThread(() => {
+                    PageForm.HideMask();
+                    PageForm.DisplayAlert("Увага!", "Знайдено декілька ключів ЕЦП для цього пароля", "OK");
+                });
+            }
         }
 
         private CryptoIO.KeyItem _SelectedKey;
