@@ -10,7 +10,7 @@ using Org.BouncyCastle.Pkcs;
 using Org.BouncyCastle.Security;
 using Xunit;
 
-// The library's ASN.1 types (002 issue 3) and CSP as Core calls it (issue 7).
+// The library's ASN.1 types and CSP as Core calls it.
 public class CryptoAsn1Tests
 {
     static readonly DerObjectIdentifier Curve = new DerObjectIdentifier("1.2.804.2.1.1.1.1.3.1.1.2.6");

@@ -78,7 +78,7 @@ namespace Security.Tests
 
         /// <summary>
         /// Starts the app with the "Е-Чек" page (IxleTia.Forms.MyChecks.MainMenuForm) as its root
-        /// page instead (PLAN decision 5).
+        /// page instead.
         /// </summary>
         public string StartMyChecks()
         {

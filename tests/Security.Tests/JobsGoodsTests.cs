@@ -4,7 +4,7 @@ using Xunit;
 namespace Security.Tests
 {
     /// <summary>
-    /// J11–J15 from the start: the register's journal with a receipt and a Z report opened, the
+    /// From the start: the register's journal with a receipt and a Z report opened, the
     /// goods list and its search, adding, editing and deleting goods, a scanned code in a goods
     /// item; on the host stand-in's text screen against the fiscal server stand-in.
     /// </summary>
@@ -19,7 +19,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void J11TheJournalOpensASoldReceipt()
+        public void TheJournalOpensASoldReceipt()
         {
             OpenGoods();
             session.AddWare("4820000000110", "Батон", "18.5");
@@ -38,7 +38,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void J12TheJournalOpensTheZReportOfAClosedShift()
+        public void TheJournalOpensTheZReportOfAClosedShift()
         {
             session.GoToOpenShift();
             session.Tap("Закрити зміну");
@@ -56,7 +56,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void J13TheGoodsListFindsGoodsByName()
+        public void TheGoodsListFindsGoodsByName()
         {
             OpenGoods();
             session.AddWare("4820000000130", "Молоко 2,5%", "40");
@@ -70,7 +70,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void J14GoodsAreAddedEditedAndDeletedInTheStore()
+        public void GoodsAreAddedEditedAndDeletedInTheStore()
         {
             OpenGoods();
             session.AddWare("4820000000140", "Кефір", "30");
@@ -90,7 +90,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void J15AScannedCodeBecomesTheGoodsCode()
+        public void AScannedCodeBecomesTheGoodsCode()
         {
             OpenGoods();
             session.Tap("addproduct.png");

@@ -9,7 +9,7 @@ using Xunit;
 namespace Security.Tests
 {
     /// <summary>
-    /// J1–J5 from the start: log in, log out, point of sale, register (and another cashier's open
+    /// From the start: log in, log out, point of sale, register (and another cashier's open
     /// shift), open shift; on the host stand-in's text screen against the fiscal server stand-in.
     /// </summary>
     [Collection("Core")]
@@ -23,7 +23,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void J1LogInShowsThePointsOfSaleOfTheCashier()
+        public void LogInShowsThePointsOfSaleOfTheCashier()
         {
             string screen = session.LogIn();
             Assert.Contains("== Точки продажу ==", screen);
@@ -31,7 +31,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void J2BackFromThePointsOfSaleLogsOut()
+        public void BackFromThePointsOfSaleLogsOut()
         {
             session.LogIn();
             string screen = session.Tap("back.png");
@@ -41,7 +41,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void J3ThePointOfSaleListsItsRegisters()
+        public void ThePointOfSaleListsItsRegisters()
         {
             string screen = session.GoToPointOfSale();
             Assert.Contains("== Магазин «Тест» ==", screen);
@@ -50,7 +50,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void J4ARegisterOpensItsMenuUnlessAnotherCashierHoldsItsShift()
+        public void ARegisterOpensItsMenuUnlessAnotherCashierHoldsItsShift()
         {
             Assert.Contains("== Каса № 1, Зміна", session.GoToRegisterMenu());
             Assert.Contains("== Магазин «Тест» ==", session.Run("back"));
@@ -63,7 +63,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void J5OpenShiftIsRegisteredOnTheServer()
+        public void OpenShiftIsRegisteredOnTheServer()
         {
             session.GoToRegisterMenu();
             session.Tap("Відкрити зміну");
@@ -81,7 +81,7 @@ namespace Security.Tests
 namespace Security.Tests
 {
     /// <summary>
-    /// J16–J17: the "Е-Чек" page as its own root page; the receipt it looks up is sold on the
+    /// The "Е-Чек" page as its own root page; the receipt it looks up is sold on the
     /// server beforehand by the client's service with the cashier's key.
     /// </summary>
     [Collection("Core")]
@@ -114,7 +114,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void J16AReceiptScannedByItsFiscalNumberIsShown()
+        public void AReceiptScannedByItsFiscalNumberIsShown()
         {
             long fiscalNum = SoldReceipt();
             string screen = AddByFiscalNumber(fiscalNum);
@@ -124,7 +124,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void J17TheArchiveOpensAnAddedReceipt()
+        public void TheArchiveOpensAnAddedReceipt()
         {
             long fiscalNum = SoldReceipt();
             AddByFiscalNumber(fiscalNum);

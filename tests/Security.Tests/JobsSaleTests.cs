@@ -11,7 +11,7 @@ using Xunit;
 namespace Security.Tests
 {
     /// <summary>
-    /// J6–J10 from the start: sale, return, cash in, cash out, close shift with the Z report; on the
+    /// From the start: sale, return, cash in, cash out, close shift with the Z report; on the
     /// host stand-in's text screen against the fiscal server stand-in.
     /// </summary>
     [Collection("Core")]
@@ -27,7 +27,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void J6ASaleByScanAndSearchPaidByCashAndCardIsFiscalizedWithItsQr()
+        public void ASaleByScanAndSearchPaidByCashAndCardIsFiscalizedWithItsQr()
         {
             OpenShiftWithGoods();
             session.Tap("Новий чек");
@@ -60,7 +60,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void J7AReturnIsFiscalizedAsAnExpenseReceipt()
+        public void AReturnIsFiscalizedAsAnExpenseReceipt()
         {
             OpenShiftWithGoods();
             string receipt = session.ScannedReceipt("Повернення товару", Milk);
@@ -70,7 +70,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void J8CashInIsFiscalizedWithItsSum()
+        public void CashInIsFiscalizedWithItsSum()
         {
             session.GoToOpenShift();
             string screen = ServiceDocument("Службове внесення", "500");
@@ -81,7 +81,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void J9CashOutIsFiscalizedWithItsSum()
+        public void CashOutIsFiscalizedWithItsSum()
         {
             session.GoToOpenShift();
             ServiceDocument("Службова видача", "120.50");
@@ -91,7 +91,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void J10CloseShiftSendsAZReportAgreeingWithTheServer()
+        public void CloseShiftSendsAZReportAgreeingWithTheServer()
         {
             session.GoToOpenShift();
             ServiceDocument("Службове внесення", "75");

@@ -6,7 +6,7 @@ using Xunit;
 namespace Security.Tests
 {
     /// <summary>
-    /// J0 and J1's wrong password: the start page as App joins it, driven on the host stand-in's
+    /// The start and a wrong password: the start page as App joins it, driven on the host stand-in's
     /// text screen (stubs/Droid). The pages share Core's static state, hence the "Core" collection.
     /// </summary>
     [Collection("Core")]
