@@ -12,15 +12,14 @@ namespace IxleTia.Forms
 	{
 		ListView CashRegisterMenuView;
 
-		bool StateIsClose;
+		bool ShiftIsOpen;
 
 		/// <summary>
-		/// stateIsClose true means the shift is open: it selects the sales menu and the CloseShift
-		/// title text.
+		/// shiftIsOpen true selects the sales menu and the open-shift title text.
 		/// </summary>
-		public CashRegisterMenuForm(bool stateIsClose)
+		public CashRegisterMenuForm(bool shiftIsOpen)
 		{
-			StateIsClose = stateIsClose;
+			ShiftIsOpen = shiftIsOpen;
 			SetView();
 		}
 
@@ -115,9 +114,9 @@ namespace IxleTia.Forms
 
 		void SetHeaderTitle()
 		{
-			// The title shows the register's local number plus the shift action that matches
-			// StateIsClose. It is recomputed whenever the shift state changes.
-			PageTitle = Language.POSTerminal.Menu.Cashbox + " № " + Logic.POSTerminal.POSTerminalService.CashRegisterItem.NumLocal + ", " + (!StateIsClose ? Language.POSTerminal.Menu.CloseShift : Language.POSTerminal.Menu.OpenShift);
+			// The title shows the register's local number plus the shift state that matches
+			// ShiftIsOpen. It is recomputed whenever the shift state changes.
+			PageTitle = Language.POSTerminal.Menu.Cashbox + " № " + Logic.POSTerminal.POSTerminalService.CashRegisterItem.NumLocal + ", " + (!ShiftIsOpen ? Language.POSTerminal.Menu.CloseShift : Language.POSTerminal.Menu.OpenShift);
 		}
 
 		/// <summary>
@@ -168,7 +167,7 @@ namespace IxleTia.Forms
 		public ObservableCollection<MyMenuItem> GetMenu()
 		{
 			ObservableCollection<MyMenuItem> Items = new ObservableCollection<MyMenuItem>();
-			if (StateIsClose)
+			if (ShiftIsOpen)
 			{
 				Items.Add(new MyMenuItem()
 				{
@@ -236,7 +235,7 @@ namespace IxleTia.Forms
 		}
 
 		/// <summary>
-		/// Replacing ItemsSource rebuilds the list. Call it after changing StateIsClose.
+		/// Replacing ItemsSource rebuilds the list. Call it after changing ShiftIsOpen.
 		/// </summary>
 		public void SetMenu()
 		{
@@ -332,9 +331,9 @@ namespace IxleTia.Forms
 													if (result2 == Core.DialogResultType.Yes)
 													{
 														HideMask();
-														// StateIsClose false selects the two-item menu (open
-														// shift, journal) and the OpenShift header text.
-														StateIsClose = false;
+														// ShiftIsOpen false selects the two-item menu (open
+														// shift, journal) and the CloseShift header text.
+														ShiftIsOpen = false;
 														SetHeaderTitle();
 														SetMenu();
 														IsDissabledForm = false;
@@ -417,8 +416,8 @@ namespace IxleTia.Forms
                                 // After a successful open, numbering continues from the ticket's
                                 // ORDERNUM plus one.
                                 Logic.POSTerminal.POSTerminalService.NextLocalNum = Convert.ToInt64(resultClose.ORDERNUM) + 1;
-								// StateIsClose true selects the six-item menu for an open shift.
-								StateIsClose = true;
+								// ShiftIsOpen true selects the six-item menu for an open shift.
+								ShiftIsOpen = true;
 								SetHeaderTitle();
 								SetMenu();
 								IsDissabledForm = false;
