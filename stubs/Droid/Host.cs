@@ -1,4 +1,4 @@
-// Stand-in for the Android host's start (001_IxleTia MainActivity.OnCreate): Forms.Init's part, the
+// Stand-in for the Android host's start (IxleTia.Droid MainActivity.OnCreate): Forms.Init's part, the
 // platform services the pages take from DependencyService, then LoadApplication(new App()) on the
 // text screen.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the Android host's platform services (001_IxleTia ValtaLia.Droid.PlatformInfo) on a
+// Stand-in for the Android host's platform services (IxleTia.Droid ValtaLia.Droid.PlatformInfo) on a
 // desktop: the app's folders lie under a data folder, files go through System.IO, barcodes are drawn
 // with ZXing.Net into a PNG. What only a phone has (sound, camera, GPS, calls ...) is not here; no job
 // calls it.
