@@ -300,7 +300,7 @@ namespace IxleTia.Forms
 									// returned for it. SaveZForm is only called when the request
 									// document is a ZFORM; a failed save shows a message.
 									sendZForm.ZFORMHEAD.ORDERTAXNUM = getTICKET.ORDERTAXNUM;
-									_EnvrService.SaveZForm(sendZForm, (error, data) => { if (error) Device.BeginInvokeOnMainThread(() => ShowMessage("Помилка!", Language.Errors.ErrorSaving)); });
+									_EnvrService.SaveZForm(sendZForm, (error, data) => ShowSaveError(error));
 								}
 
 								// The next local number is one past the order number in the Z
@@ -345,7 +345,7 @@ namespace IxleTia.Forms
 														if (sendCHECK != null)
 														{
 															sendCHECK.CHECKHEAD.ORDERTAXNUM = resultClose.ORDERTAXNUM;
-															_EnvrService.SaveCheck(sendCHECK, (error, data) => { if (error) Device.BeginInvokeOnMainThread(() => ShowMessage("Помилка!", Language.Errors.ErrorSaving)); });
+															_EnvrService.SaveCheck(sendCHECK, (error, data) => ShowSaveError(error));
 														}
 													}
 												});
@@ -426,7 +426,7 @@ namespace IxleTia.Forms
                                 if (sendCHECK != null)
                                 {
                                     sendCHECK.CHECKHEAD.ORDERTAXNUM = resultClose.ORDERTAXNUM;
-                                    _EnvrService.SaveCheck(sendCHECK, (error, data) => { if (error) Device.BeginInvokeOnMainThread(() => ShowMessage("Помилка!", Language.Errors.ErrorSaving)); });
+                                    _EnvrService.SaveCheck(sendCHECK, (error, data) => ShowSaveError(error));
                                 }
                             }
                             else

@@ -324,11 +324,7 @@ namespace IxleTia.Forms
 									// A failed save shows a message; the confirmation is shown
 									// without waiting for the save to finish.
 									_EnvrService.SaveCheck(completedCheck,
-									(bool error, object data) =>
-									{
-										if (error)
-											Device.BeginInvokeOnMainThread(() => ShowMessage("Помилка!", Language.Errors.ErrorSaving));
-									});
+									(bool error, object data) => ShowSaveError(error));
 								}
 
 								// The receipt opens only when the user answers Yes; otherwise the
@@ -368,11 +364,7 @@ namespace IxleTia.Forms
 										completedCheck.CHECKHEAD.ORDERTAXNUM = ticket.ORDERTAXNUM;
 
 										_EnvrService.SaveCheck(completedCheck,
-										(bool error, object data) =>
-										{
-											if (error)
-												Device.BeginInvokeOnMainThread(() => ShowMessage("Помилка!", Language.Errors.ErrorSaving));
-										});
+										(bool error, object data) => ShowSaveError(error));
 									}
 
 									ShowMessage(null, Language.POSTerminal.Menu.FiscalizationconfirmedGFSU, (DialogResultDelegate)delegate (DialogResultType resultDialog, object value2)

@@ -360,6 +360,15 @@ namespace IxleTia.Views
                     callback(DialogResultType.D_YES, null);
             }
         }
+
+        /// <summary>
+        /// For a store callback whose result is not waited for: a failed save shows a message.
+        /// </summary>
+        public void ShowSaveError(bool error)
+        {
+            if (error)
+                Device.BeginInvokeOnMainThread(() => ShowMessage("Помилка!", Language.Errors.ErrorSaving));
+        }
         #endregion
     }
 }
