@@ -61,15 +61,42 @@ public class CryptoAsn1Tests
     public void PrimitivesRoundTripInSequence()
     {
         var seq = new CSPLibNET2.Sequence();
-        seq.add(new OctetString(new byte[] { 1, 2, 0xFF })).add(new CSPLibNET2.Boolean { value = true }).add(new Enumerated { value = 5 });
+        seq.add(new OctetString(new byte[] { 1, 2, 0xFF })).add(new CSPLibNET2.Boolean { value = true }).add(new Enumerated { value = 5 })
+            .add(new ShortInteger { value = 40000 });
         byte[] der = seq.EncodeByteArray();
-        Assert.Equal(new DerSequence(new DerOctetString(new byte[] { 1, 2, 0xFF }), DerBoolean.True, new DerEnumerated(5)).GetDerEncoded(), der);
+        Assert.Equal(new DerSequence(new DerOctetString(new byte[] { 1, 2, 0xFF }), DerBoolean.True, new DerEnumerated(5), new DerInteger(40000)).GetDerEncoded(), der);
 
-        var os = new OctetString(); var b = new CSPLibNET2.Boolean(); var en = new Enumerated();
-        new CSPLibNET2.Sequence().add(os).add(b).add(en).DecodeByteArray(der);
+        var os = new OctetString(); var b = new CSPLibNET2.Boolean(); var en = new Enumerated(); var i = new ShortInteger();
+        new CSPLibNET2.Sequence().add(os).add(b).add(en).add(i).DecodeByteArray(der);
         Assert.Equal(new byte[] { 1, 2, 0xFF }, os.value);
         Assert.True(b.value);
         Assert.Equal(5, en.value);
+        Assert.Equal(40000, i.value);
+    }
+
+    [Fact]
+    public void RecipientInfosDecodeTheirStandardForms()
+    {
+        var alg = new AlgorithmIdentifier(new DerObjectIdentifier("1.2.804.2.1.1.1.1.1.1.5"));
+        var keyId = new DerOctetString(new byte[] { 1, 2, 3 });
+        byte[] ktri = new Org.BouncyCastle.Asn1.Cms.KeyTransRecipientInfo(new Org.BouncyCastle.Asn1.Cms.RecipientIdentifier(keyId), alg, new DerOctetString(new byte[] { 4 })).GetDerEncoded();
+        var kt = new KeyTransRecipientInfo();
+        kt.DecodeByteArray(ktri);
+        Assert.Equal(1, kt.rid.index);
+        Assert.Equal(keyId.GetOctets(), kt.subjectKeyIdentifier.value);
+        Assert.Equal(ktri, kt.EncodeByteArray());
+
+        // A key agreement without the optional user keying material
+        var rek = new Org.BouncyCastle.Asn1.Cms.RecipientEncryptedKey(new Org.BouncyCastle.Asn1.Cms.KeyAgreeRecipientIdentifier(
+            new Org.BouncyCastle.Asn1.Cms.RecipientKeyIdentifier(keyId, null, null)), new DerOctetString(new byte[] { 5 }));
+        byte[] kari = new Org.BouncyCastle.Asn1.Cms.KeyAgreeRecipientInfo(new Org.BouncyCastle.Asn1.Cms.OriginatorIdentifierOrKey(new SubjectKeyIdentifier(keyId)),
+            null, alg, new DerSequence(rek)).GetDerEncoded();
+        var ka = new KeyAgreeRecipientInfo();
+        ka.DecodeByteArray(kari);
+        Assert.Null(ka.ukm.value);
+        Assert.Equal(keyId.GetOctets(), ka.subjectKeyIdentifier.value);
+        Assert.Equal(1, ka.keys.count());
+        Assert.Equal(kari, ka.EncodeByteArray());
     }
 
     [Fact]
@@ -137,6 +164,22 @@ public class CryptoAsn1Tests
 
         byte[] env = CSP.encryptData(data, contA, Pass, certB, null, CSP.DEFAULT);
         Assert.Equal(data, CSP.decryptData(env, contB, Pass, certA, null));
+
+        // The key's own algorithm signs when no certificate is given, and a hasher named by its
+        // OID alone verifies.
+        var sk = new PrivateKeyInfo();
+        sk.DecodeByteArray(CSP.loadKeystorage(contA, Pass));
+        var ocsp = (BasicOCSPResponse)BasicOCSPResponse.factory.Clone();
+        ocsp.producedAt.setValue("20260101000000Z");
+        ocsp.SetSignature(sk, null);
+        var cert = new Certificate();
+        cert.DecodeByteArray(certA);
+        Assert.True(ocsp.VerifySignature(cert));
+        var hasher = new ObjectToken();
+        hasher.CreateObject(Gost34311Hasher.getoid());
+        hasher.FreeObject();
+        byte[] sig = sk.EvalDataSign(data, cert.publicKeyOID, null);
+        Assert.True(cert.pkinfo.VerifyDataSign(data, sig, cert.publicKeyOID, hasher));
     }
 
     [Fact]

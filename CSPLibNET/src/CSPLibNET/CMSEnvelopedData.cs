@@ -210,6 +210,7 @@ namespace CSPLibNET2
             // value is stored in the envelope and passed to the key agreement, and the recipient
             // needs both to derive the same wrapping key.
             agreeinfo.ukm.value = new Dstu4145Rng().NextBytes(KeyAgr.sizeofUKM());
+            agreeinfo.ukm.updated();
 
             if (decoder is StoreDKE && encrdke != null)
                 ((StoreDKE)decoder).setDKE(encrdke);

@@ -21,9 +21,8 @@ namespace CSPLibNET2
 			// issuerAndSerialNumber, an implicit [0] key identifier and an implicit [1]
 			// constructed (161) originator public key.
 			add(Token.EXPLICIT(128, originator.add(issuerAndSerialNumber).add(Token.IMPLICIT(128, subjectKeyIdentifier)).add(Token.IMPLICIT(161, originatorKey))));
-			// The ukm is explicitly tagged [1]. It is not marked optional, so it is always
-			// encoded.
-			add(Token.EXPLICIT(129, ukm));
+			// The ukm is explicitly tagged [1] and optional: it is encoded once set or decoded.
+			add(Token.EXPLICIT(129, ukm.optional()));
 			add(encrAlg);
 			add(keys.of(RecipientEncryptedKey.factory));
 		}

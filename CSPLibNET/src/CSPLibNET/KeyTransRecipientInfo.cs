@@ -17,7 +17,7 @@ namespace CSPLibNET2
 		public KeyTransRecipientInfo()
 		{
 			add(version);
-			add(rid.add(issuerAndSerialNumber).add(subjectKeyIdentifier));
+			add(rid.add(issuerAndSerialNumber).add(Token.IMPLICIT(128, subjectKeyIdentifier)));
 			add(encrAlg);
 			add(encryptedKey);
 		}

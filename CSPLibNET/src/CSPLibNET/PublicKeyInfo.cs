@@ -112,10 +112,10 @@ namespace CSPLibNET2
                 if (hasherAlg != null)
                 {
                     ObjectToken hasheralg_ = new ObjectToken(hasherAlg);
+                    hasheralg_.getObjectAnyway();
                     if (hasheralg_.getObject() is Interface.Hasher)
                     {
                         Interface.Hasher hasher_ = (Interface.Hasher)hasheralg_.getObject();
-                        hasheralg_.getObjectAnyway();
                         if (!hasher_.ValidateParameters(this.alg.getObject()))
                         {
                             throw new CryptoLibException(2022,

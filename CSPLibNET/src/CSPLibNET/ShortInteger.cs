@@ -78,19 +78,19 @@ namespace CSPLibNET2
         {
             if (oldvalue != value || valuelen == 0)
             {
-                // A changed value is encoded in the fewest bytes, with no sign padding. For
-                // example, 0x80 becomes one byte 80, which DER would read as negative. Negative
-                // values take the four-byte branch.
+                // A changed value is encoded in the fewest bytes that keep its top bit clear, so
+                // that DER reads it as positive. For example, 0x80 becomes 00 80. Negative values
+                // take the four-byte branch.
                 if (value == 0)
                     buf.append((byte)0);
 
-                else if (value < 0 || value > 0x00ffffff)
+                else if (value < 0 || value > 0x007fffff)
                     buf.append(new byte[] { (byte)(value >> 24),
                           (byte)(value >> 16), (byte)(value >> 8), (byte)value });
 
-                else if (value > 0x0000ffff)
+                else if (value > 0x00007fff)
                     buf.append(new byte[] { (byte)(value >> 16), (byte)(value >> 8), (byte)value });
-                else if (value > 0x000000ff)
+                else if (value > 0x0000007f)
                     buf.append(new byte[] { (byte)(value >> 8), (byte)value });
                 else
                     buf.append((byte)value);

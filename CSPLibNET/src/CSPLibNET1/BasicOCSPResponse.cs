@@ -87,11 +87,13 @@ public class BasicOCSPResponse : Constructed
 		}
 		byKey.value = sk.getPublicKeyId();
 		responderID.select(1);
-		signatureAlg.CreateObject(signer.publicKeyOID.getoid());
+		// Without a signer certificate the key's own algorithm is used.
+		ObjectToken keyAlg = signer != null ? signer.publicKeyOID : sk.alg;
+		signatureAlg.CreateObject(keyAlg.getoid());
 		try
 		{
 			byte[] b = tbsResponseData.EncodeByteArray();
-			signature.value = sk.EvalDataSign(b, signer.publicKeyOID, null);
+			signature.value = sk.EvalDataSign(b, keyAlg, null);
 		}
 		catch (System.Exception e)
 		{

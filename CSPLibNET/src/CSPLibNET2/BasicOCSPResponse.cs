@@ -61,11 +61,13 @@ namespace CSPLibNET2
 				byKey.value = sk.getPublicKeyId();
 				responderID.select(1);
 			}
-			signatureAlg.CreateObject(signer.publicKeyOID.getoid());
+			// Without a signer certificate the key's own algorithm is used.
+			ObjectToken keyAlg = signer != null ? signer.publicKeyOID : sk.alg;
+			signatureAlg.CreateObject(keyAlg.getoid());
 			try
 			{
 				Byte[] toSign = tbsResponseData.EncodeByteArray();
-				signature.value = sk.EvalDataSign(toSign, signer.publicKeyOID, null);
+				signature.value = sk.EvalDataSign(toSign, keyAlg, null);
 			}
 			catch (Exception e)
 			{
