@@ -99,5 +99,33 @@ namespace Security.Tests
             Assert.Equal(x.EvalKEK(kb.publicKey, ka.privateKey, ukm, 32), x.EvalKEK(ka.publicKey, kb.privateKey, ukm, 32));
             Assert.Equal(x5.EvalKEK(kb.publicKey, ka.privateKey, ukm, 32), x5.EvalKEK(ka.publicKey, kb.privateKey, ukm, 32));
         }
+
+        [Fact]
+        public void SecondKeyParametersEncodeTheSignerThatWasSet()
+        {
+            var p = new DALNEZAPrivateKey2Parameters();
+            Dstu4145Signer curve = Signer(6);
+            curve.setDKE(Gost28147Cypher.defaultdke);
+            p.setDSTU4145Signer(curve);
+            p.setDke2(new byte[] { 7, 8, 9 });
+            var back = new DALNEZAPrivateKey2Parameters();
+            back.DecodeByteArray(p.EncodeByteArray());
+            Assert.True(back.param.EqualsTo(curve));
+            Assert.Equal(new byte[] { 7, 8, 9 }, back.getDke2());
+        }
+
+        [Fact]
+        public void KeyExchangerKeepsItsCurveAndAcceptsOnlyTheSameAgain()
+        {
+            var dstu = (EcdhKeyExchanger)EcdhKeyExchanger.CofactorGostFactory.Clone();
+            Assert.True(dstu.ValidateParameters(Signer(6)));
+            Assert.True(dstu.ValidateParameters(Signer(6)));
+            Assert.False(dstu.ValidateParameters(Signer(0)));
+
+            var ecdsa = (EcdhKeyExchanger)EcdhKeyExchanger.StdSha256Factory.Clone();
+            for (int i = 0; i < 3; i++)
+                Assert.True(ecdsa.ValidateParameters(new EcdsaSigner { value = "1.2.840.10045.3.1.7" }.updated()));
+            Assert.False(ecdsa.ValidateParameters(new EcdsaSigner { value = "1.3.132.0.34" }.updated()));
+        }
     }
 }

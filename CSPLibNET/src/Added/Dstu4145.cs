@@ -34,13 +34,10 @@ namespace CSPLibNET2
             ecCopy(p, P);
         }
 
-        /// <summary>
-        /// Works on a copy: ecDecompress takes the buffer it is given as the point's x.
-        /// </summary>
         public ECPointBB decompressPoint(BinaryBuffer e)
         {
             ECPointBB p = new ECPointBB();
-            ecDecompress(new BinaryBuffer(e), p);
+            ecDecompress(e, p);
             return p;
         }
 

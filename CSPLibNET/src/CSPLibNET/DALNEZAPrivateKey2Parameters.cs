@@ -38,8 +38,9 @@ namespace CSPLibNET2
 
         public virtual void setDSTU4145Signer(Dstu4145Signer newparam)
         {
-            // Replacing param does not update the set's member list, which still holds the signer
-            // added in the constructor.
+            // The new signer takes the old one's place in the set and carries dke2 inside it.
+            if (newparam != param)
+                children[children.IndexOf(param)] = newparam.add(dke2);
             param = newparam;
             param.ConvertToFormat(true);
             dke2.updated();

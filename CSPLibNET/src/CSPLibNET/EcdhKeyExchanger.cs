@@ -165,15 +165,15 @@ namespace CSPLibNET2
                 else if (getParams() is EcdsaSigner)
                 {
                     EcdsaSigner previewsw = (EcdsaSigner)getParams();                    
-                    // Stored ECDSA parameters are filled in only while they are still absent. Once
-                    // present, any further ECDSA parameters are refused, even identical ones.
+                    // Stored ECDSA parameters are filled in while they are still absent. Once
+                    // present, further ECDSA parameters are accepted only if they encode the same.
                     if (!previewsw.present())
                     {
                         previewsw.CopyFrom(ew);
                         previewsw.updated();
                         return true;
                     }else
-                        return false;
+                        return previewsw.EqualsTo(ew);
                 }
             }
 			return false;

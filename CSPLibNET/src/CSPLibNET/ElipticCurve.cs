@@ -264,9 +264,9 @@ namespace CSPLibNET2
 
             uint _r = getRBit(e);
 
-            // p.x takes the buffer e itself, so changes to p.x also change e. Bit 0 is rebuilt
-            // from the rule that a point's x has trace equal to A.
-            p.x = e;
+            // p.x takes a copy of e, which stays as given. Bit 0 is rebuilt from the rule that a
+            // point's x has trace equal to A.
+            copy(e, p.x);
             setRBit(p.x, 0);
             if (gfTrace(p.x) != A)
             {
