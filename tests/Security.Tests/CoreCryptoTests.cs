@@ -33,5 +33,14 @@ namespace Security.Tests
             Assert.Equal(text, Encoding.GetEncoding("windows-1251").GetString(data));
             Assert.Contains(certs, c => c.SequenceEqual(Crypto.Cert.CertBuf));
         }
+
+        [Fact]
+        public void ATransportableBlockReadsBackAsItWasWritten()
+        {
+            byte[] header = { 1, 2, 3 }, data = { 4, 5 };
+            TransportableBlock block = new TransportableBlock(new TransportableBlock(header, data).Encode());
+            Assert.Equal(header, block.header);
+            Assert.Equal(data, block.data);
+        }
     }
 }

@@ -543,9 +543,10 @@ namespace CryptoIO
         /// <returns>Результирующий массив байт</returns>
         public byte[] Encode()
         {
-            using (var mem = new MemoryStream (this.GetSignature ().Length + 4 + header.Length + 4 + data.Length))
+            using (var mem = new MemoryStream (this.GetSignature ().Length + 1 + 4 + header.Length + 4 + data.Length))
             using (var dataStream = new EnvelopeOutputStream (mem)) {
 				dataStream.Write (this.GetSignature());
+				dataStream.Write ((byte)Envelope.CSP_LIB_VER);
 				dataStream.WriteBufIntSize (header);
 				dataStream.Write (data);
 				return mem.ToArray ();

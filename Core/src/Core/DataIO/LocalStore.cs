@@ -320,7 +320,7 @@ namespace Core.DataIO
 
         #region DocumentRow
 
-        public static void DocumentRowDelete(Document row)
+        public static void DocumentRowDelete(DocumentRow row)
         {
             try
             {

@@ -45,9 +45,8 @@ namespace Core.ServerIO
                         List<ClientMsgItem> msgs = result[typeof(List<ClientMsgItem>)] as List<ClientMsgItem>;
                         if (msgs != null && msgs.Count > 0)
                             OnIncomingMessage(msgs);
-
-                        _WaitResp = false;
                     }
+                    _WaitResp = false;
                 }));
             }
         }
@@ -92,9 +91,8 @@ namespace Core.ServerIO
                         List<ClientMsgItem> msgs = result[typeof(List<ClientMsgItem>)] as List<ClientMsgItem>;
                         if (msgs != null && msgs.Count > 0)
                             OnIncomingMessage(msgs);
-
-                        _WaitResp = false;
                     }
+                    _WaitResp = false;
                 });
                 var param = new Dictionary<string, object>();
                 param.Add("PCSessionKey", Common.CurentUser.PCsessionKey);
