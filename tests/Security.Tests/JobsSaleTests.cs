@@ -70,6 +70,20 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void TheReturnSumPageFiscalizesTheSumEntered()
+        {
+            session.GoToOpenShift();
+            ((Droid.FormsPlatform)Device.PlatformServices).RunOnMain(() =>
+                Application.Current.MainPage.Navigation.PushAsync(new IxleTia.Forms.POSTerminal.ExpenseCheck()));
+            Assert.Contains("== Повернення товару ==", session.Screen.Text());
+            session.Type("(0.00)", "45.50");
+            Assert.Contains("[row] Повернення товару", session.Tap("Готово"));
+            string doc = LastServerXml();
+            Assert.Contains("<DOCSUBTYPE>1</DOCSUBTYPE>", doc);
+            Assert.Contains("<TOTALSUM>45.50</TOTALSUM>", doc);
+        }
+
+        [Fact]
         public void CashInIsFiscalizedWithItsSum()
         {
             session.GoToOpenShift();

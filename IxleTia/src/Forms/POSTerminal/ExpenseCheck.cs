@@ -85,8 +85,9 @@ namespace IxleTia.Forms.POSTerminal
             ShowMask();
             
             // Unlike the service withdrawal, this callback runs its first steps off the main
-            // thread and marshals only the UI work. No rows or payment dictionary are passed, so
-            // the entered sum is not part of the request.
+            // thread and marshals only the UI work. The entered sum goes as one row and is paid
+            // back in cash.
+            var row = new ROW { AMOUNT = "1", PRICE = sumField.Text, COST = sumField.Text };
             _EnvrService.SendExpenseCheck(delegate(POSTerminalResponseObjects resFiscalCheck)
             {
                 if (resFiscalCheck.StatusCode == HTTP_status.OK)
@@ -143,7 +144,7 @@ namespace IxleTia.Forms.POSTerminal
                         ShowMessage("Помилка!", resFiscalCheck.Message, null);
                     });
                 }
-            },POSTerminalService.NextLocalNum, (List<ROW>)null, (Dictionary<string, double>)null);
+            },POSTerminalService.NextLocalNum, new List<ROW> { row }, new Dictionary<string, double> { { "ГОТІВКА", row._COST } });
         }
 
         protected override bool OnBackButtonPressed()
