@@ -134,5 +134,25 @@ namespace Security.Tests
             Assert.Contains(fiscalNum.ToString(), screen);
             Assert.Contains("Хліб житній", screen);
         }
+
+        [Fact]
+        public void TheArchiveTotalsEachMonth()
+        {
+            session.StartMyChecks();
+            session.Screen.Settle();
+            POSTerminalService.HistoryMyChecks = new List<CHECK> { MyCheck("10122026", 1, "10.00"), MyCheck("15112026", 2, "5.50") };
+            string archive = session.Tap("Архів");
+            Assert.Contains("Сума · 10.00", archive);
+            Assert.Contains("Сума · 5.50", archive);
+        }
+
+        private static CHECK MyCheck(string date, long fiscalNum, string total)
+        {
+            return new CHECK
+            {
+                CHECKHEAD = new Checkhead { ORDERDATE = date, ORDERTIME = "120000", ORDERTAXNUM = fiscalNum.ToString() },
+                CHECKTOTAL = new Checktotal { TOTALSUM = total }
+            };
+        }
     }
 }

@@ -70,10 +70,19 @@ namespace IxleTia.Forms.MyChecks
                         var check = s.Item as CHECK;
 
                         // Both month and year are compared, so January of one year and January of
-                        // the next never merge under one heading. The running sum restarts at each
-                        // new month, so a total never spans two months.
+                        // the next never merge under one heading. A run still open gets its total
+                        // before the heading, and the sum restarts, so a total never spans two months.
                         if (check != null && ((check.CHECKHEAD.dtCreate.Month != buf.Month) || (check.CHECKHEAD.dtCreate.Year != buf.Year)))
                         {
+                            if (retval.Count > 0 && !retval.Last().IsTotal)
+                            {
+                                retval.Add(new MyJournaltem
+                                {
+                                    Title = "Сума",
+                                    Summa = sum.ToString("F2", CultureInfo.InvariantCulture),
+                                    IsTotal = true,
+                                });
+                            }
                             buf = check.CHECKHEAD.dtCreate;
                             retval.Add(new MyJournaltem { Title = DateTimes.MonthDateToString(s.Date), IsTitle = true });
                             sum = 0.00;
