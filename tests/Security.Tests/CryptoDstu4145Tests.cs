@@ -123,6 +123,7 @@ namespace Security.Tests
             Assert.False(dstu.ValidateParameters(Signer(0)));
 
             var ecdsa = (EcdhKeyExchanger)EcdhKeyExchanger.StdSha256Factory.Clone();
+            // The first call adopts the curve, the second fills the stored copy, the third compares.
             for (int i = 0; i < 3; i++)
                 Assert.True(ecdsa.ValidateParameters(new EcdsaSigner { value = "1.2.840.10045.3.1.7" }.updated()));
             Assert.False(ecdsa.ValidateParameters(new EcdsaSigner { value = "1.3.132.0.34" }.updated()));
